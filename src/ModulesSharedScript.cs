@@ -1,0 +1,16 @@
+using UnityEngine;
+
+
+public class ModulesSharedScript : MonoBehaviour
+{
+
+	void Start ()
+    {
+		
+	}
+	
+	void Update ()
+    {
+		
+	}
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PELVIREX
+{
+    public class HierarchyContainerRow : MonoBehaviour
+    {
+        public Text title;
+        public Image image;
+        public Button button;
+        public RectTransform panel;
+        public RectTransform rowContent;
+
+        HierarchyContainerElement element;
+        public HierarchyContainerElement Element { get { return element; } }
+
+        HierarchyContainer container;
+        public bool opened = false;
+
+        int lvl;
+        public int Level { get { return lvl; } }
+
+        public List<object> Children
+        {
+            get
+            {
+                return container.GetInitObjectChildren(Element.initObject);
+            }
+        }
+
+        public void Init(HierarchyContainer container, object initObject, int rowLvl)
+        {
+            lvl = rowLvl;
+
+            this.container = container;
+            Clear();
+
+            this.gameObject.GetComponent<RectTransform>().sizeDelta = container.rowPrefab.GetComponent<RectTransform>().sizeDelta;
+            rowContent.offsetMin = new Vector2(container.levelSpacing * rowLvl, 0);
+
+            CustomHI tmp = null;
+            try
+            {
+                tmp = (CustomHI)initObject;
+            }
+            catch (Exception) { }
+
+            if (tmp != null && tmp.customPrefab != null)
+            {
+                var go = Instantiate(tmp.customPrefab);
+                element = go.AddComponent<HierarchyContainerElement>();
+                element.Init(initObject, container);
+
+                var init = go.GetComponent<IInit>();
+                if (init != null)
+                    init.Init(tmp.data);
+
+                go.transform.SetParent(rowContent);
+                var tmpRectTr = go.GetComponent<RectTransform>();
+                tmpRectTr.localScale = Vector2.one;
+                tmpRectTr.anchorMin = new Vector2(0, 0);
+                tmpRectTr.anchorMax = new Vector2(1, 1);
+                tmpRectTr.offsetMin = new Vector2(50, 0);
+                tmpRectTr.offsetMax = new Vector2(0, 0);
+
+                Debug.Log(tmpRectTr.localScale);
+            }
+            else if (container.elementPrefab != null)
+            {
+                var go = Instantiate(container.elementPrefab);
+                element = go.AddComponent<HierarchyContainerElement>();
+                element.Init(initObject, container);
+
+                var init = go.GetComponent<IInit>();
+                if (init != null)
+                    init.Init(initObject);
+
+                go.transform.SetParent(rowContent);
+                var tmpRectTr = go.GetComponent<RectTransform>();
+                tmpRectTr.localScale = Vector2.one;
+                tmpRectTr.anchorMin = new Vector2(0, 0);
+                tmpRectTr.anchorMax = new Vector2(1, 1);
+                tmpRectTr.offsetMin = new Vector2(50, 0);
+                tmpRectTr.offsetMax = new Vector2(0, 0);
+            }
+            else
+            {
+                panel = Instantiate(container.textpanelPrefab).GetComponent<RectTransform>();
+                panel.SetParent(rowContent);
+                panel.localScale = Vector2.one;
+                panel.anchorMin = new Vector2(0, 0);
+                panel.anchorMax = new Vector2(1, 1);
+                panel.offsetMin = new Vector2(0, 0);
+                panel.offsetMax = new Vector2(0, 0);
+
+                title = panel.GetComponentInChildren<Text>();
+                element = panel.GetComponent<HierarchyContainerElement>();
+                if (element == null)
+                {
+                    element = panel.gameObject.AddComponent<HierarchyContainerElement>();
+                    panel.gameObject.AddComponent<Image>().color = Color.clear;
+                    Button tmpButton = panel.gameObject.AddComponent<Button>();
+                    if (container.OnClick != null)
+                        tmpButton.onClick.AddListener(() => { container.OnClick(element); });
+                }
+
+                element.Init(initObject, container);
+            }
+
+            if (title != null)
+            {
+                title.text = container.GetInitObjectName(initObject);
+            }
+
+            opened = container.openedDictionary.Contains(container.GetInitObjectID(element.initObject));
+
+            //Refresh the state (button and icon)
+            if (opened)
+            {
+                image.sprite = container.opened;
+                button.interactable = true;
+            }
+            else if (Children.Count > 0)
+            {
+                image.sprite = container.closed;
+                button.interactable = true;
+            }
+            else
+            {
+                image.sprite = container.leaf;
+                button.interactable = false;
+            }
+        }
+
+        public void Action()
+        {
+            if (opened)
+            {
+                Close();
+            }
+            else
+            {
+                Open();
+            }
+        }
+
+        private void Open()
+        {
+            container.InsertRows(this);
+
+            container.openedDictionary.Add(container.GetInitObjectID(element.initObject));
+            opened = true;
+            image.sprite = container.opened;
+        }
+
+        private void Close()
+        {
+            container.RemoveRows(this);
+
+            container.openedDictionary.Remove(container.GetInitObjectID(element.initObject));
+            opened = false;
+            image.sprite = container.closed;
+        }
+
+        public void Clear()
+        {
+            if (element != null)
+            {
+                var destroible = element.GetComponent<IClear>();
+                if (destroible != null)
+                    destroible.Clear();
+                Destroy(element.gameObject);
+            }
+
+            if (panel != null)
+            {
+                Destroy(panel.gameObject);
+                title = null;
+            }
+        }
+
+        public void Destroy()
+        {
+            Clear();
+            Destroy(this.gameObject);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+/*
+ * A drag handle that resizes a panel. It follows the pointer horizontally, and for the Left side
+ * type it sets the panel's right anchor from the panel's width plus the drag delta. During a drag
+ * the handle is parented to the panel and drawn last, then moved back to the panel's parent.
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class PinController : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHandler, IEventSystemHandler
+{
+	private Expander.SideType type;
+	public RectTransform rt;
+
+	public void Initialize(RectTransform rt, Expander.SideType type)
+	{
+		this.type = type;
+		this.rt = rt;
+	}
+
+	public void OnDrag(PointerEventData ed)
+	{
+		RectTransform t = GetComponent<RectTransform>(); 
+		t.position = new Vector3(ed.position.x, t.position.y, t.position.z);
+		switch(type)
+		{
+		case Expander.SideType.Left:
+			// Example: width 300 and delta 10 in a parent 1000 wide give anchorMax.x 0.31.
+			float dx = (rt.rect.width + ed.delta.x) / rt.parent.GetComponent<RectTransform>().rect.width;
+			rt.anchorMax = new Vector2(dx, rt.anchorMax.y);
+			break;
+		}
+	}
+
+	public void OnBeginDrag(PointerEventData ed)
+	{
+		transform.SetParent(rt.transform, false);
+		transform.SetAsLastSibling();
+	}
+
+	public void OnEndDrag(PointerEventData ed)
+	{
+		transform.SetParent(rt.transform.parent, false);
+		transform.SetAsLastSibling();
+	}
+}

@@ -1,0 +1,86 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SimplePDF : MonoBehaviour
+{
+    string attacName = "SimplePDF.pdf";
+    string catName = "PDF";
+
+    public Button button;
+    public Text t;
+
+    byte[] imageBytes;
+    Texture2D imageTex;
+
+    void Awake()
+    {
+        catName = Path.Combine(Application.persistentDataPath, catName);
+        if (!Directory.Exists(catName))
+        {
+            Directory.CreateDirectory(catName);
+        }
+        attacName = Path.Combine(catName, attacName);
+    }
+
+    void Start()
+    {
+
+
+        PELVIREX.IO.AddRequest("PIMG_2.png", (bytes, o) =>
+        {
+            PrepareImage(bytes,o);
+        });
+
+    }
+
+    void PrepareImage(byte[] bytes, object o)
+    {
+
+
+        imageTex = new Texture2D(1, 1, TextureFormat.RGBA32, false);
+        imageTex.LoadImage(bytes);
+        imageTex.Apply();
+
+        imageBytes = imageTex.EncodeToJPG(100);
+
+
+        CreatePDF();
+    }
+
+    public void CreatePDF()
+    {
+        try
+        {
+            sharpPDF.pdfDocument pdfDoc = new sharpPDF.pdfDocument("Sample Application", "Me", false);
+            sharpPDF.pdfPage myFirstPage = pdfDoc.addPage();
+
+            myFirstPage.addText("Test Driving", 10, 730, sharpPDF.Enumerators.predefinedFont.csTimes, 30, new sharpPDF.pdfColor(sharpPDF.Enumerators.predefinedColor.csBlack));
+
+            myFirstPage.newAddImage(imageBytes, imageTex.width, imageTex.height, 2, 100);
+
+
+            pdfDoc.createPDF(attacName);
+
+
+            button.gameObject.SetActive(true);
+        }
+        catch (System.Exception ex)
+        {
+            t.text = ex.ToString();
+        }
+    }
+
+    public void OpenPDF()
+    {
+        t.text = "open: " + attacName;
+        try
+        {
+            Application.OpenURL(attacName);
+        }
+        catch (System.Exception ex)
+        {
+            t.text = ex.ToString();
+        }
+    }
+}

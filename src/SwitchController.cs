@@ -1,0 +1,8 @@
+using PELVIREX;
+using protoUI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SwitchController : MonoBehaviour
+{
+}

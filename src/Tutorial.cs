@@ -1,0 +1,148 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using PELVIREX;
+using PELVIREX.UI;
+
+public class Tutorial : View
+{
+	public VideoPlayer player;
+	public Slider progressBar;
+	public Text title;
+
+	public Text timer;
+
+	private float progressValue;
+
+	public List<TutorialUnit> tutorials = new List<TutorialUnit>();
+
+	private int actualClipID;
+
+	private GameObject helpList;
+
+	private static Tutorial instance;
+	public static Tutorial Instance
+	{
+		get
+		{
+			if (instance == null)
+				instance = Resources.FindObjectsOfTypeAll(typeof(Tutorial))[0] as Tutorial;
+
+			return instance;
+		}
+	}
+
+	IEnumerator ActualizeProgressBar()
+	{
+		yield return new WaitForSeconds(1f);
+		progressValue = (float)(player.time / player.clip.length);
+		progressBar.value = progressValue;
+		ActualizeTimer();
+
+		StartCoroutine("ActualizeProgressBar");
+	}
+
+	public override void Enable()
+	{
+		base.Enable();
+		OnClick();
+	}
+
+	private void PlayClip()
+	{
+	}
+
+	public override void Disable()
+	{
+		base.Disable();
+
+		if (helpList != null && helpList.GetComponent<PELVIREX.UI.ListController>() != null)
+		{
+			helpList.GetComponent<PELVIREX.UI.ListController>().Clear();
+			helpList = null;
+		}
+	}
+
+
+
+	public void Right()
+	{
+		if (actualClipID < tutorials.Count - 1)
+			actualClipID++;
+		else
+			actualClipID = 0;
+
+		PlayClip();
+	}
+
+	public void Left()
+	{
+		if (actualClipID > 0)
+			actualClipID--;
+		else
+			actualClipID = tutorials.Count - 1;
+
+		PlayClip();
+	}
+
+	public void EditSliderValue()
+	{
+		if (Mathf.Abs(progressValue - progressBar.value) > 0.1f)
+		{
+			player.time = player.clip.length * progressBar.value;
+			ActualizeTimer();
+		}
+	}
+
+	void ActualizeTimer()
+	{
+		int minutes = (int)player.time / 60;
+		int seconds = (int)player.time % 60;
+		timer.text = minutes.ToString("00") + ":" + seconds.ToString("00");
+	}
+
+	public void PlayPause()
+	{
+		if(player.isPlaying)
+		{
+			player.Pause();
+		}
+		else
+		{
+			player.Play();
+		}
+	}
+
+	public void OnClick()
+	{
+		StopCoroutine("ActualizeProgressBar");
+		player.Stop();
+
+		List<object> data = new List<object>();
+		GameObject tempObj = new GameObject();
+		int i = 0;
+		foreach (TutorialUnit bi in tutorials)
+		{
+			tempObj = Instantiate(UniversalElements.Instance.listVerticalPrefab);
+			tempObj.GetComponent<ListVerticalTextElement>().Initialize(bi.name, null, Callback, i);
+			data.Add(tempObj);
+			i++;
+		}
+		helpList = ListController.Create("Wybierz poradnik", data, null, false, false, () => { base.Disable(); View_Menu.Instance.Enable(); });
+	}
+
+	private void Callback(object o)
+	{
+		ListVerticalTextElement el = o.Convert<ListVerticalTextElement>();
+		actualClipID = (int)el.data;
+	}
+}
+
+[System.Serializable]
+public class TutorialUnit
+{
+	public string name;
+	public string file;
+}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using PELVIREX;
+using UI = PELVIREX.UI;
 using System.Linq;
 using System;
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using PELVIREX;
+using UI = PELVIREX.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Networking;

@@ -682,7 +682,7 @@ public class Data : MonoBehaviour
 
 
     #region COMMUNICOLOR SHARING
-    public static void ExportCmdPackage(CommandView cmdView, string exportPath, ObjectMethod Callback, StringMethod progress = null, bool alwaysOverwrite = true)
+    public static void ExportCmdPackage(CommandView cmdView, string exportPath, ObjectMethod Callback, StringMethod progress = null, bool alwaysOverwrite = true, bool scuffled = false)
     {
         if (File.Exists(exportPath))
         {
@@ -772,7 +772,7 @@ public class Data : MonoBehaviour
                 additionalFiles[j] = jsonAudios.list[i].str;
             }
         }
-        Archivizer.PackArchive(parameters, Application.persistentDataPath, additionalFiles, exportPath, progress, Callback);
+        Archivizer.PackArchive(parameters, Application.persistentDataPath, additionalFiles, exportPath, progress, Callback, scuffled);
     }
 
     public static void ImportCmdPackage(string packagePath, ObjectMethod Callback, StringMethod progress = null, bool deletePckgWhenDone = true)
@@ -928,7 +928,7 @@ public class Data : MonoBehaviour
     }
     #endregion
     #region DATA SHARING
-    public static void ExportDrtPackage(string drtID, string exportPath, ObjectMethod Callback, StringMethod progress = null, bool alwaysOverwrite = true)
+    public static void ExportDrtPackage(string drtID, string exportPath, ObjectMethod Callback, StringMethod progress = null, bool alwaysOverwrite = true, bool scuffled = false)
     {
         if (File.Exists(exportPath))
         {
@@ -994,7 +994,7 @@ public class Data : MonoBehaviour
             parameters.Add("imgs", jsonImages.ToString());
             parameters.Add("pics", jsonPictograms.ToString());
 
-            Archivizer.PackArchive(parameters, ImageUtility.CustomImagesPath, jsonImages.list != null? jsonImages.list.Select(p => p.str).ToArray(): new string[0], exportPath, progress, Callback);
+            Archivizer.PackArchive(parameters, ImageUtility.CustomImagesPath, jsonImages.list != null? jsonImages.list.Select(p => p.str).ToArray(): new string[0], exportPath, progress, Callback, scuffled);
         }
     }
 

@@ -36,8 +36,8 @@ public class FloatRanges
                 switch (comp)
                 {
                     case -1:
-                        idBeforeMerged = i;
-                        break;
+                        this.ranges.Insert(i, fr);
+                        return;
                     case 0:
                         idBeforeMerged = i + 1;
                         break;

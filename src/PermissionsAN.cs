@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using PELVIREX.Native;
 using UnityEngine.UI;
 
 public class PermissionsAN : MonoBehaviour
@@ -43,7 +42,7 @@ public class PermissionsAN : MonoBehaviour
     System.Collections.IEnumerator Check(List<AN_Permission> nongranted)
     {
         yield return null;
-        if (Permissions.CheckPermissions(nongranted))
+        if (PELVIREX.Native.Permissions.CheckPermissions(nongranted))
         {
             Debug.Log("Permissions granted!");
             GoToMain();

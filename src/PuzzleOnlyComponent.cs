@@ -7,6 +7,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PELVIREX;
+using UI = PELVIREX.UI;
 
 public class PuzzleOnlyComponent : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using PELVIREX;
+using UI = PELVIREX.UI;
 using OneSignalPush.MiniJSON;
 using System;
 using System.Collections.Generic;
@@ -439,7 +440,7 @@ public class Resources_Mine : SubView
                         }
 
                         LoadBar.Run("exporting".LangGet(Lang.CaseType.Firstletter));
-                        Data.ExportCmdPackage(cv, Path.Combine(Application.persistentDataPath, "tempCommunicationTable.gzip"), callback: (o) =>
+                        Data.ExportCmdPackage(cv, Path.Combine(Application.persistentDataPath, "tempCommunicationTable.gzip"), Callback: (o) =>
                         {
                             View_Resources.Instance.SendResourceToServer(name, description, 1, IO.BytesFromFile(Path.Combine(Application.persistentDataPath, "tempCommunicationTable.gzip")), "Tablica", "4", callback: (b) =>
                             {
@@ -488,7 +489,7 @@ public class Resources_Mine : SubView
                         var description = "Struktura wyrażeń " + name + " z przygotowanymi katalogami i piktogramami.\nZawiera m.in. katalogi:";
 
                         LoadBar.Run("exporting".LangGet(Lang.CaseType.Firstletter));
-                        Data.ExportDrtPackage(id, Path.Combine(Application.persistentDataPath, "tempBook.gzip"), callback: (o) =>
+                        Data.ExportDrtPackage(id, Path.Combine(Application.persistentDataPath, "tempBook.gzip"), Callback: (o) =>
                         {
                             View_Resources.Instance.SendResourceToServer(name, description, 2, IO.BytesFromFile(Path.Combine(Application.persistentDataPath, "tempBook.gzip")), "Struktura", "4", callback: (b) =>
                             {

@@ -106,7 +106,7 @@ namespace PELVIREX
 
             public static void FromCamera(UnityAction<Texture2D> Callback = null)
             {
-                NativeCamera.TakePicture(new NativeCamera.CameraCallback((string path) =>
+                NativeCamera.TakePicture((string path) =>
                 {
 
                     Debug.Log("PICTURE FROM CAMERA");
@@ -124,7 +124,7 @@ namespace PELVIREX
                         {
                             Callback?.Invoke(null);
                         }
-                },-1));
+                },-1);
             }
             public void GetImageFromCamera ()
             {

@@ -36,6 +36,19 @@ namespace PELVIREX
 
         public static void Unzip(string zipfilePath, string exportLocation, ObjectMethod fun = null, StringMethod progressFun = null)
         {
+            Async.OperationToDo(o =>
+            {
+                try
+                {
+                    using (FileStream inputFile = new FileStream(zipfilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    using (GZipStream zipStream = new GZipStream(inputFile, CompressionMode.Decompress))
+                    {
+                        while (DecompressFile(exportLocation, zipStream, progressFun)) ;
+                    }
+                    return true;
+                }
+                catch (Exception) { return false; }
+            }, null, fun);
         }
 
         /// <summary>

@@ -689,22 +689,22 @@ public class Data : MonoBehaviour
             if (alwaysOverwrite)
             {
                 File.Delete(exportPath);
-                self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress);
+                self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress, scuffled);
             }
             else
             {
                 PopUpYesNo.Create(string.Format("Plik {0} już istnieje. Nadpisać?", IO.GetFileName(exportPath)), null, ()=> {
-                    self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress);
+                    self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress, scuffled);
                 });
             }
         }
         else
         {
-            self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress);
+            self.ExportCmdPackageSelf(cmdView, exportPath, Callback, progress, scuffled);
         }
     }
 
-    void ExportCmdPackageSelf(CommandView cmdView, string exportPath, ObjectMethod Callback, StringMethod progress)
+    void ExportCmdPackageSelf(CommandView cmdView, string exportPath, ObjectMethod Callback, StringMethod progress, bool scuffled)
     {
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         parameters.Add("cmdViewName", cmdView.name);
@@ -935,22 +935,22 @@ public class Data : MonoBehaviour
             if (alwaysOverwrite)
             {
                 File.Delete(exportPath);
-                self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress);
+                self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress, scuffled);
             }
             else
             {
                 PopUpYesNo.Create(string.Format("Plik {0} już istnieje. Nadpisać?", IO.GetFileName(exportPath)), null, () => {
-                    self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress);
+                    self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress, scuffled);
                 });
             }
         }
         else
         {
-            self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress);
+            self.ExportDrtPackageSelf(drtID, exportPath, Callback, progress, scuffled);
         }
     }
 
-    void ExportDrtPackageSelf(string drtID, string exportPath, ObjectMethod Callback, StringMethod progress)
+    void ExportDrtPackageSelf(string drtID, string exportPath, ObjectMethod Callback, StringMethod progress, bool scuffled)
     {
         if (customData.views.ContainsKey(drtID))
         {

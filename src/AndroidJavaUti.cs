@@ -1,0 +1,16 @@
+/*
+ * Stand-in for the app's AndroidJavaUti (missing from src): Android facts read through the JNI
+ * bridge.
+ */
+using UnityEngine;
+
+public static class AndroidJavaUti
+{
+    public static int GetSDKInt()
+    {
+        using (AndroidJavaClass version = new AndroidJavaClass("android.os.Build$VERSION"))
+        {
+            return version.GetStatic<int>("SDK_INT");
+        }
+    }
+}

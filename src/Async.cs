@@ -1,0 +1,36 @@
+// Stands in for the app's own Async (missing from the first commit): runs work off the main thread and hands its
+// result to the callback on the main thread (through the engine stand-in's main-thread queue).
+// Callers: Data.cs (JSON parsing), PELVIREX/ZipTool.cs.
+using System;
+using System.Threading;
+using UnityEngine;
+using PELVIREX;
+
+public static class Async
+{
+    /// <summary>callback(operation(parameter)) on the main thread; if the operation throws, the exception is logged
+    /// and callback(null) runs.</summary>
+    public static void OperationToDo(Func<object, object> operation, object parameter, ObjectMethod callback)
+    {
+        ThreadPool.QueueUserWorkItem(delegate (object state)
+        {
+            object result = null;
+            Exception error = null;
+            try
+            {
+                result = operation(parameter);
+            }
+            catch (Exception e)
+            {
+                error = e;
+            }
+            Engine.Post(delegate ()
+            {
+                if (error != null)
+                    Debug.LogException(error);
+                if (callback != null)
+                    callback(result);
+            });
+        });
+    }
+}

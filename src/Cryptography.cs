@@ -1,0 +1,48 @@
+// Stands in for the app's own Cryptography (missing from the first commit): the cipher of Password settings
+// ("password", "serial"). AES with a key built into the app (not bound to the device, so backups restore on
+// another one); the text is Base64 of a random IV followed by the cipher text, so it is safe inside JSON.
+// Callers: PELVIREX/ISettingsObject.cs (InputFieldObj), BackupElement.cs.
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+public static class Cryptography
+{
+    static readonly byte[] key = SHA256.HashData(Encoding.UTF8.GetBytes("PictogramsApp.Settings.Cipher"));
+
+    public static string Encrypt(string text)
+    {
+        using (Aes aes = Aes.Create())
+        {
+            aes.Key = key;
+            aes.GenerateIV();
+            byte[] plain = Encoding.UTF8.GetBytes(text);
+            byte[] cipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
+            byte[] all = new byte[aes.IV.Length + cipher.Length];
+            Buffer.BlockCopy(aes.IV, 0, all, 0, aes.IV.Length);
+            Buffer.BlockCopy(cipher, 0, all, aes.IV.Length, cipher.Length);
+            return Convert.ToBase64String(all);
+        }
+    }
+
+    /// <summary>Text that is not this cipher's output comes back as it is.</summary>
+    public static string Decrypt(string text)
+    {
+        try
+        {
+            byte[] all = Convert.FromBase64String(text);
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                byte[] iv = new byte[16];
+                Buffer.BlockCopy(all, 0, iv, 0, 16);
+                aes.IV = iv;
+                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(all, 16, all.Length - 16));
+            }
+        }
+        catch (Exception)
+        {
+            return text;
+        }
+    }
+}

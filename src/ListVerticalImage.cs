@@ -1,0 +1,42 @@
+/*
+ * Stand-in for the app's ListVerticalImage (missing from src): the image row of a
+ * PELVIREX.UI.ListController list (UniversalElements.listVerticalImage). A click passes the row
+ * itself to callback.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using PELVIREX;
+using PELVIREX.UI;
+
+public class ListVerticalImage : MonoBehaviour
+{
+    public Text label;
+    public Image image;
+    public Button button;
+
+    public ListController listController;
+
+    ObjectMethod callback;
+
+    public void Initialize(string text, object arg2, object arg3, ObjectMethod callback, object arg5)
+    {
+        label.text = text;
+        this.callback = callback;
+        button.onClick.AddListener(Click);
+    }
+
+    public void Click()
+    {
+        // The list that holds this row: callbacks close it through listController.
+        Transform t = transform;
+        while (listController == null && t != null)
+        {
+            listController = t.GetComponent<ListController>();
+            t = t.parent;
+        }
+        if (callback != null)
+        {
+            callback.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+// Stands in for the app's own static class PELVIREX.IO (missing from the first commit): file helpers of the app.
+// SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
+// after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
+// AddRequest reads a file on a worker thread and calls back on the main thread from a coroutine.
+// FileBrowser stands in for the device's save dialog: it returns the path written in APP_DATA/device/save_path.txt,
+// or APP_DATA/<defaultName> when that file is absent.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace PELVIREX
+{
+    public static class IO
+    {
+        public static string ReadFromFile(string path)
+        {
+            if (!File.Exists(path))
+                return "";
+            return File.ReadAllText(path);
+        }
+
+        public static void SaveToFile(string path, string text)
+        {
+            File.WriteAllText(path, text);
+        }
+
+        public static void SaveToFile(string path, byte[] bytes)
+        {
+            File.WriteAllBytes(path, bytes);
+        }
+
+        public static void SaveToFile(string path, object obj)
+        {
+            Type type = obj.GetType();
+            File.WriteAllText(path, type.AssemblyQualifiedName + "\n" + System.Text.Json.JsonSerializer.Serialize(obj, type));
+        }
+
+        public static object LoadFromFile(string path)
+        {
+            string text = File.ReadAllText(path);
+            int nl = text.IndexOf('\n');
+            Type type = Type.GetType(text.Substring(0, nl));
+            return System.Text.Json.JsonSerializer.Deserialize(text.Substring(nl + 1), type);
+        }
+
+        public static byte[] BytesFromFile(string path)
+        {
+            return File.ReadAllBytes(path);
+        }
+
+        // The name after the last separator of either kind (packages may carry Windows paths).
+        public static string GetFileName(string path)
+        {
+            return path.Substring(path.LastIndexOfAny(new char[] { '/', '\\' }) + 1);
+        }
+
+        public static void Remove(List<string> paths)
+        {
+            foreach (string path in paths)
+            {
+                if (Directory.Exists(path))
+                    Directory.Delete(path, true);
+                else if (File.Exists(path))
+                    File.Delete(path);
+            }
+        }
+
+        static RequestHost host;
+
+        public static void AddRequest(string path, UnityAction<byte[], object> callback, object arg3 = null, bool arg4 = true)
+        {
+            Task<byte[]> read = Task.Run(() => File.ReadAllBytes(path));
+            if (host == null)
+                host = new GameObject("IO requests").AddComponent<RequestHost>();
+            host.StartCoroutine(Answer(read, callback, arg3));
+        }
+
+        static IEnumerator Answer(Task<byte[]> read, UnityAction<byte[], object> callback, object arg)
+        {
+            while (!read.IsCompleted)
+                yield return null;
+            callback(read.GetAwaiter().GetResult(), arg);
+        }
+
+        // Runs the coroutines that hand the read bytes back on the main thread.
+        public class RequestHost : MonoBehaviour
+        {
+        }
+
+        public static class FileBrowser
+        {
+            public static string SaveSingleFile(Crosstales.FB.ExtensionFilter[] extensions, string defaultName)
+            {
+                string answer = Path.Combine(Path.Combine(Application.persistentDataPath, "device"), "save_path.txt");
+                if (File.Exists(answer))
+                    return File.ReadAllText(answer).Trim();
+                return Path.Combine(Application.persistentDataPath, defaultName);
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+// Stands in for the app's own component PELVIREX.UI.ListController (missing from the first commit): a titled list of
+// element GameObjects (ListVerticalTextElement / ListVerticalImage rows, which get a link back to the list).
+// Clear and Disable close the list; Close (the list's close button) also runs onClose. Look and layout: a later issue.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PELVIREX.UI
+{
+    public class ListController : MonoBehaviour
+    {
+        public Text title;
+        public List<object> elements;
+        public VoidMethod onClose;
+
+        public static GameObject Create(string title, List<object> elements, object arg3 = null, bool arg4 = false, bool arg5 = false, VoidMethod onClose = null, bool arg7 = false, float arg8 = 0)
+        {
+            GameObject go = new GameObject("ListController");
+            ListController list = go.AddComponent<ListController>();
+            list.title = new GameObject("Title").AddComponent<Text>();
+            list.title.transform.SetParent(go.transform, false);
+            list.title.text = title;
+            list.elements = elements;
+            list.onClose = onClose;
+            foreach (object o in elements)
+            {
+                GameObject element = (GameObject)o;
+                element.transform.SetParent(go.transform, false);
+                ListVerticalTextElement text = element.GetComponent<ListVerticalTextElement>();
+                if (text != null)
+                    text.listController = list;
+                ListVerticalImage image = element.GetComponent<ListVerticalImage>();
+                if (image != null)
+                    image.listController = list;
+            }
+            return go;
+        }
+
+        public void Close()
+        {
+            if (onClose != null)
+                onClose();
+            Clear();
+        }
+
+        public void Clear()
+        {
+            Destroy(gameObject);
+        }
+
+        public void Disable()
+        {
+            Clear();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stands in for the app's own class PELVIREX.PainterUndoEvent (missing from the first commit): one undo step of the painter (pixels and size).
+using UnityEngine;
+
+namespace PELVIREX
+{
+    public class PainterUndoEvent
+    {
+        public Color32[] colors;
+        public int w;
+        public int h;
+
+        public PainterUndoEvent(Color32[] colors, int w, int h)
+        {
+            this.colors = colors;
+            this.w = w;
+            this.h = h;
+        }
+    }
+}

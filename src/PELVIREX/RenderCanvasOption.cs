@@ -1,0 +1,18 @@
+// Stands in for the app's own class PELVIREX.RenderCanvasOption (missing from the first commit): what RenderCanvas does
+// to a child (by name) of the duplicated content before rendering.
+namespace PELVIREX
+{
+    public class RenderCanvasOption
+    {
+        public enum Option { destroyGameObject }
+
+        public string name;
+        public Option option;
+
+        public RenderCanvasOption(string name, Option option)
+        {
+            this.name = name;
+            this.option = option;
+        }
+    }
+}

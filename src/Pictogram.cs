@@ -1,0 +1,174 @@
+// Stands in for the app's own class Pictogram (missing from the first commit): one pictogram of the catalogue
+// tree. Read from an AppStruct "Pictograms" entry (and written back by GetJson) with these fields:
+// {"id": number, "type": number, "name": text (own pictograms), "image": "file.png" or "", "Parents": [ids],
+//  "Children": [ids]}; ids may also come as strings. Names per language are in Data.pLanguage.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PELVIREX;
+
+[Serializable]
+public class Pictogram : IInitData, IPictogramElement
+{
+    public int id;
+    public int type;
+    public string name;
+    /// <summary>
+    /// Image file name without extension, or null.
+    /// </summary>
+    public string image;
+    /// <summary>
+    /// Id of the descendant whose image stands in when this pictogram has none (-1: none).
+    /// </summary>
+    public int AltImagePic = -1;
+    public List<int> Parents = new List<int>();
+    public List<int> Children = new List<int>();
+    public Dictionary<int, int> Suggestions = new Dictionary<int, int>();
+
+    public Pictogram(JSONObject json)
+    {
+        id = Int(json["id"]);
+        if (json["type"] != null)
+            type = Int(json["type"]);
+        if (json["name"] != null)
+            name = json["name"].str;
+        if (json["image"] != null && !string.IsNullOrEmpty(json["image"].str))
+            image = Path.GetFileNameWithoutExtension(json["image"].str);
+        if (json["Parents"] != null && json["Parents"].list != null)
+            foreach (JSONObject o in json["Parents"].list)
+                Parents.Add(Int(o));
+        if (json["Children"] != null && json["Children"].list != null)
+            foreach (JSONObject o in json["Children"].list)
+                Children.Add(Int(o));
+    }
+
+    static int Int(JSONObject o)
+    {
+        return o.str != null ? int.Parse(o.str) : (int)o.n;
+    }
+
+    /// <summary>
+    /// Own image, else the image of AltImagePic, else null.
+    /// </summary>
+    public string GetImage()
+    {
+        if (!string.IsNullOrEmpty(image))
+            return image;
+        if (AltImagePic != -1 && AltImagePic != id && Data.pictograms.ContainsKey(AltImagePic))
+            return Data.pictograms[AltImagePic].GetImage();
+        return null;
+    }
+
+    /// <summary>
+    /// Own name if set, else the name in the current pictogram language.
+    /// </summary>
+    public string GetName()
+    {
+        if (!string.IsNullOrEmpty(name))
+            return name;
+        PicLanguage lang;
+        string n;
+        if (Data.pLanguage.TryGetValue(Data.CurrentLang, out lang) && lang.Names.TryGetValue(id, out n))
+            return n;
+        return "";
+    }
+
+    public void SetName(string name)
+    {
+        this.name = name;
+    }
+
+    public bool IsCustom()
+    {
+        return Data.customData.customPictograms.ContainsKey(id);
+    }
+
+    public int GetID()
+    {
+        return id;
+    }
+
+    public bool IsPictogram()
+    {
+        return true;
+    }
+
+    public int GetPictogramID()
+    {
+        return id;
+    }
+
+    public int GetReferenceID()
+    {
+        return -1;
+    }
+
+    /// <summary>
+    /// The pictogram in the layout the constructor reads (id as a number). Both callers pass (true, true).
+    /// </summary>
+    public JSONObject GetJson(bool arg1, bool arg2)
+    {
+        return new JSONObject(string.Format("{{\"id\":{0},\"type\":{1},\"name\":{2},\"image\":{3},\"Parents\":[{4}],\"Children\":[{5}]}}",
+            id, type, Quote(name), Quote(image), string.Join(",", Parents), string.Join(",", Children)));
+    }
+
+    static string Quote(string s)
+    {
+        return s == null ? "\"\"" : "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+    }
+
+    public void AddParent(int parentID)
+    {
+        if (!Parents.Contains(parentID))
+            Parents.Add(parentID);
+    }
+
+    public int AddNewChild()
+    {
+        throw new NotImplementedException();
+    }
+
+    public int AddNewChild(JSONObject json, object arg2, bool arg3)
+    {
+        throw new NotImplementedException();
+    }
+
+    public void RemovePictogram()
+    {
+        throw new NotImplementedException();
+    }
+
+    public void DuplicatePictogram(int containerID, bool arg2 = true)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The children, as objects for a grid.
+    /// </summary>
+    public List<object> GetChildrenInits(bool onlyVisible)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// Size in bytes of the smallest stored image file (0 if none).
+    /// </summary>
+    public int GetSmllstImgSize()
+    {
+        return FileSize(ImageUtility.GetBestImagePath(GetImage(), ImageUtility.ImageSize._50));
+    }
+
+    /// <summary>
+    /// Size in bytes of the biggest stored image file (0 if none).
+    /// </summary>
+    public int GetBgstImgSize()
+    {
+        return FileSize(ImageUtility.GetBestImagePath(GetImage(), ImageUtility.ImageSize._1000));
+    }
+
+    static int FileSize(string path)
+    {
+        return path != null && File.Exists(path) ? (int)new FileInfo(path).Length : 0;
+    }
+}

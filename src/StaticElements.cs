@@ -1,0 +1,27 @@
+// Stands in for the app's own StaticElements (missing from the first commit): a scene object holding shared UI
+// pieces (corner loader, main canvas, list prefab, resource sprites).
+// Callers: ChatController.cs, Resources_Global.cs, Resources_Mine.cs, UniversalResource.cs, NinjaGameInterface.cs,
+// PELVIREX/DropdownSet.cs, PELVIREX/GridContainerSettings.cs.
+using UnityEngine;
+
+public class StaticElements : MonoBehaviour
+{
+    public GameObject cornerLoader;
+    public Canvas mainCanvas;
+    public GameObject listVerticalPrefab;
+    public Sprite tablicaSprite;
+    public Sprite strukturaSprite;
+    public Sprite taskSprite;
+    public Sprite cyrorixLogo;
+
+    static StaticElements instance;
+    public static StaticElements Instance
+    {
+        get
+        {
+            if (instance == null)
+                instance = Resources.FindObjectsOfTypeAll(typeof(StaticElements))[0] as StaticElements;
+            return instance;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Stands in for the app's own class SubView (missing from the first commit): the base of a panel shown
+// inside a view.
+using UnityEngine;
+
+public class SubView : MonoBehaviour
+{
+    public virtual void Enable()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public virtual void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public bool IsActive()
+    {
+        return gameObject.activeInHierarchy;
+    }
+}

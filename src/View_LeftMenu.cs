@@ -1,0 +1,48 @@
+/*
+ * Stand-in for the app's View_LeftMenu (missing from src): the side menu with the back button
+ * (SetReturnMethod) and the new-version button; GetCurrentView is the view shown beside it.
+ */
+using UnityEngine;
+using PELVIREX;
+
+public class View_LeftMenu : View
+{
+	private static View_LeftMenu instance;
+	public static View_LeftMenu Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = Resources.FindObjectsOfTypeAll(typeof(View_LeftMenu))[0] as View_LeftMenu;
+			}
+			return instance;
+		}
+	}
+
+	public GameObject newVersionButton;
+
+	VoidMethod returnMethod;
+
+	public View GetCurrentView()
+	{
+		foreach (View v in Resources.FindObjectsOfTypeAll(typeof(View)))
+		{
+			if (v != this && v.gameObject.activeInHierarchy)
+			{
+				return v;
+			}
+		}
+		return null;
+	}
+
+	public void SetReturnMethod(VoidMethod method)
+	{
+		returnMethod = method;
+	}
+
+	public void DisableWideMenu()
+	{
+		throw new System.NotImplementedException();
+	}
+}

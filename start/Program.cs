@@ -1,1 +1,21 @@
-class P{static void Main(){}}
+// The start: runs the app the way its users run it. Arguments: --demo for the demo build.
+// Reads one command a line from standard input (click, type, frames, wait, show, quit).
+using System;
+using System.Linq;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Host.Start(args.Contains("--demo"));
+        Console.WriteLine(Host.Show());
+        string line;
+        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            var output = Host.Exec(line);
+            if (output.Length > 0) Console.WriteLine(output);
+        }
+        Backend.BackendServer.Stop();
+        return 0;
+    }
+}

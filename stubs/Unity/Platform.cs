@@ -15,7 +15,9 @@ namespace UnityEngine
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+        /// <summary>Every exception logged (host and tests read it).</summary>
+        public static readonly System.Collections.Generic.List<Exception> exceptions = new System.Collections.Generic.List<Exception>();
+        public static void LogException(Exception exception) { exceptions.Add(exception); Console.Error.WriteLine("Exception: " + exception); }
     }
 
     public static class Application

@@ -1,0 +1,111 @@
+// The host program's part: starts the backend stand-in (unless APP_SERVER is set), loads the first scene,
+// runs frames and carries out typed commands as a user's input would reach the app.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Host
+{
+    /// <summary>Starts the app: the demo flag, the backend, the Preload scene, then frames until Main runs.</summary>
+    public static void Start(bool demo)
+    {
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("APP_SERVER")))
+            Environment.SetEnvironmentVariable("APP_SERVER",
+                Backend.BackendServer.Start(Path.Combine(Application.persistentDataPath, "..", Path.GetFileName(Application.persistentDataPath) + "_server")).TrimEnd('/'));
+        Engine.Reset();
+        Scenes.demo = demo;
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadNow("Preload");
+        Engine.RunFrames(60);
+    }
+
+    /// <summary>Carries out one typed command; returns what it prints.</summary>
+    public static string Exec(string line)
+    {
+        var parts = line.Trim().Split(new[] { ' ' }, 3);
+        switch (parts[0])
+        {
+            case "": return "";
+            case "frames": Engine.RunFrames(int.Parse(parts[1])); return "";
+            case "wait": Engine.RunFrames((int)Math.Ceiling(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / Time.deltaTime)); return "";
+            case "show": return Show();
+            case "click": { var r = Click(line.Trim().Substring(6).Trim()); Engine.RunFrames(30); return r; }
+            case "type": { var r = Type(parts[1], parts.Length > 2 ? parts[2] : ""); Engine.RunFrames(30); return r; }
+            default: return "unknown command: " + parts[0];
+        }
+    }
+
+    /// <summary>A scene object by path ("Canvas/View_Menu/exitBtn"), or by name where the path has no slash;
+    /// active objects first.</summary>
+    public static GameObject Find(string path)
+    {
+        var all = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().ToList();
+        Func<GameObject, bool> match = g => path.Contains("/") ? PathOf(g).EndsWith(path) : g.name == path;
+        return all.Where(match).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+    }
+
+    public static string PathOf(GameObject g)
+    {
+        var s = g.name;
+        for (var t = g.transform.parent; t != null; t = t.parent) s = t.name + "/" + s;
+        return s;
+    }
+
+    /// <summary>Clicks a button (only when active and interactable, as a pointer would), or calls
+    /// Component.Method(args) on the scene's active component of that type, as a persistent listener would.</summary>
+    public static string Click(string target)
+    {
+        var dot = target.IndexOf('.');
+        var go = Find(target);
+        if (go == null && dot > 0 && !target.Contains("/"))
+        {
+            var typeName = target.Substring(0, dot);
+            var rest = target.Substring(dot + 1).Split(new[] { ' ' }, 2);
+            var comp = Resources.FindObjectsOfTypeAll(typeof(Component)).Cast<Component>()
+                .Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy).FirstOrDefault();
+            if (comp == null) return "no active " + typeName;
+            var args = rest.Length > 1 ? rest[1].Split(' ') : new string[0];
+            var m = comp.GetType().GetMethods().FirstOrDefault(x => x.Name == rest[0] && x.GetParameters().Length == args.Length);
+            if (m == null) return "no method " + target;
+            m.Invoke(comp, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+            return "";
+        }
+        if (go == null || !go.activeInHierarchy) return "not on screen: " + target;
+        var b = go.GetComponent<Button>();
+        if (b != null) return b.Press() ? "" : "not interactable: " + target;
+        return PointerInput.Click(go) != null ? "" : "nothing to click: " + target;
+    }
+
+    public static string Type(string path, string text)
+    {
+        var go = Find(path);
+        var f = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
+        if (f == null) return "no input field on screen: " + path;
+        f.ActivateInputField();
+        f.text = text;
+        f.DeactivateInputField();
+        return "";
+    }
+
+    /// <summary>What is on screen: the active views, open dialogs, and the texts of active Text and
+    /// InputField components.</summary>
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        var views = Resources.FindObjectsOfTypeAll(typeof(View)).Cast<View>().Where(v => v.gameObject.activeInHierarchy);
+        sb.AppendLine("views: " + string.Join(", ", views.Select(v => v.GetType().Name)));
+        foreach (var t in Resources.FindObjectsOfTypeAll(typeof(Text)).Cast<Text>())
+            if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)) sb.AppendLine(PathOf(t.gameObject) + ": " + t.text);
+        foreach (var f in Resources.FindObjectsOfTypeAll(typeof(InputField)).Cast<InputField>())
+            if (f.gameObject.activeInHierarchy) sb.AppendLine(PathOf(f.gameObject) + " [" + f.text + "]");
+        foreach (var b in Resources.FindObjectsOfTypeAll(typeof(Button)).Cast<Button>())
+            if (b.gameObject.activeInHierarchy && b.interactable) sb.AppendLine(PathOf(b.gameObject) + " (button)");
+        return sb.ToString();
+    }
+}

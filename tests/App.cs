@@ -1,0 +1,38 @@
+// Test helpers: each test runs the app from the start on a fresh data folder and a fresh backend stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class App
+{
+    /// <summary>A fresh, empty APP_DATA folder (the engine and the device stand-ins read it).</summary>
+    public static string NewData()
+    {
+        var d = Path.Combine(Path.GetTempPath(), "pict-" + Guid.NewGuid().ToString("N"), "appdata");
+        Directory.CreateDirectory(d);
+        Environment.SetEnvironmentVariable("APP_DATA", d);
+        Debug.exceptions.Clear();
+        return d;
+    }
+
+    /// <summary>Starts the app as start/ does, on a new backend stand-in; prepare (if given) lays down files
+    /// in APP_DATA before the start.</summary>
+    public static void Start(bool demo, Action<string> prepare = null)
+    {
+        var d = NewData();
+        if (prepare != null) prepare(d);
+        Backend.BackendServer.Stop();
+        Environment.SetEnvironmentVariable("APP_SERVER", null);
+        Host.Start(demo);
+    }
+
+    /// <summary>Runs typed commands; returns what they print.</summary>
+    public static string Do(params string[] commands)
+    {
+        return string.Join("\n", commands.Select(Host.Exec));
+    }
+}

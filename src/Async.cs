@@ -1,5 +1,4 @@
-// Stands in for the app's own Async (missing from the first commit): runs work off the main thread and hands its
-// result to the callback on the main thread (through the engine stand-in's main-thread queue).
+// Runs work off the main thread and hands its result to the callback on the main thread.
 // Callers: Data.cs (JSON parsing), PELVIREX/ZipTool.cs.
 using System;
 using System.Threading;
@@ -12,7 +11,7 @@ public static class Async
     /// and callback(null) runs.</summary>
     public static void OperationToDo(Func<object, object> operation, object parameter, ObjectMethod callback)
     {
-        ThreadPool.QueueUserWorkItem(delegate (object state)
+        Engine.Track(System.Threading.Tasks.Task.Run(delegate ()
         {
             object result = null;
             Exception error = null;
@@ -31,6 +30,6 @@ public static class Async
                 if (callback != null)
                     callback(result);
             });
-        });
+        }));
     }
 }

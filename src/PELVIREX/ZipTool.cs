@@ -85,9 +85,9 @@ namespace PELVIREX
             int FileLength = BitConverter.ToInt32(bytes, 0);
 
             // The whole file content is held in memory at once; a stored length of 1024 allocates
-            // 1024 bytes.
+            // 1024 bytes. A read may return fewer bytes than asked, so it is repeated until all are in.
             bytes = new byte[FileLength];
-            zipStream.Read(bytes, 0, bytes.Length);
+            for (int r = 0, n; r < FileLength && (n = zipStream.Read(bytes, r, FileLength - r)) > 0; r += n) ;
 
             // A stored name may include subfolders, which are created before the file is written.
             string outpath = Path.Combine(sourceDirectory, s);

@@ -32,6 +32,9 @@ namespace UnityEngine
 
         public static void Post(Action action) { posted.Enqueue(action); }
 
+        /// <summary>Background work that the next frame waits for (as it waits for HTTP requests), so runs repeat.</summary>
+        public static void Track(System.Threading.Tasks.Task task) { WWW.Track(task); }
+
         public static GameObject MakeAsset(GameObject go) { go.m_Asset = true; Sync(go, true); return go; }
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }

@@ -274,11 +274,27 @@ namespace UnityEngine
                 return rt;
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            if (!(c is Transform)) SerializerDefaults(c);
             c.m_GameObject = this;
             m_Components.Add(c);
             if (c is Behaviour) Engine.behaviours.Add((Behaviour)c);
             Engine.Sync(this, false);
             return c;
+        }
+
+        // As the engine's serializer leaves them: serialized strings, lists, arrays and [Serializable] objects are never null.
+        static void SerializerDefaults(object c)
+        {
+            for (var t = c.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    var ft = f.FieldType;
+                    if (f.IsNotSerialized || f.GetValue(c) != null || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))) continue;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+                }
         }
 
         public T GetComponent<T>()

@@ -1,7 +1,7 @@
 // Stands in for the app's own static class PELVIREX.IO (missing from the first commit): file helpers of the app.
 // SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
 // after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
-// AddRequest reads a file on a worker thread and calls back on the main thread from a coroutine.
+// AddRequest reads a file on a worker thread and calls back on the main thread.
 // FileBrowser stands in for the device's save dialog: it returns the path written in APP_DATA/device/save_path.txt,
 // or APP_DATA/<defaultName> when that file is absent.
 using System;
@@ -69,26 +69,17 @@ namespace PELVIREX
             }
         }
 
-        static RequestHost host;
-
         public static void AddRequest(string path, UnityAction<byte[], object> callback, object arg3 = null, bool arg4 = true)
         {
-            Task<byte[]> read = Task.Run(() => File.ReadAllBytes(path));
-            if (host == null)
-                host = new GameObject("IO requests").AddComponent<RequestHost>();
-            host.StartCoroutine(Answer(read, callback, arg3));
-        }
-
-        static IEnumerator Answer(Task<byte[]> read, UnityAction<byte[], object> callback, object arg)
-        {
-            while (!read.IsCompleted)
-                yield return null;
-            callback(read.GetAwaiter().GetResult(), arg);
-        }
-
-        // Runs the coroutines that hand the read bytes back on the main thread.
-        public class RequestHost : MonoBehaviour
-        {
+            Engine.Track(Task.Run(() =>
+            {
+                try
+                {
+                    byte[] bytes = File.ReadAllBytes(path);
+                    Engine.Post(() => callback(bytes, arg3));
+                }
+                catch (Exception e) { Engine.Post(() => Debug.LogException(e)); }
+            }));
         }
 
         public static class FileBrowser

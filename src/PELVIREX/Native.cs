@@ -126,8 +126,9 @@ namespace PELVIREX
                         }
                 },-1);
             }
-            public void GetImageFromCamera ()
+            public void GetImageFromCamera (UnityAction<Texture2D> Callback = null)
             {
+                this.Callback = Callback;
                 AndroidCamera.Instance.OnImagePicked += OnImagePicked;
                 AndroidNativeSettings.Instance.CameraCaptureMode = AN_CameraCaptureType.Image;
                 AndroidNativeSettings.Instance.MaxImageLoadSize = 1024;
@@ -168,7 +169,7 @@ namespace PELVIREX
             void OnImagePicked(AndroidImagePickResult result) {
                 if (result.IsSucceeded) {
                         Debug.Log("IMG W: " + result.Image.width);
-                    Callback.Invoke(new Texture2D(2,2));
+                    Callback.Invoke(result.Image);
 
                 }
                 else {

@@ -1,5 +1,5 @@
-// Stands in for the app's own ArchiveHeader (missing from the first commit): the header an unpacked archive hands
-// to its callback; the values are strings. Callers: Data.cs, View_Backups.cs.
+// ArchiveHeader: the header of an unpacked archive (Archivizer.UnpackArchive hands it to its callback); the values
+// are strings. Callers: Data.cs, View_Backups.cs.
 using System.Collections.Generic;
 
 public class ArchiveHeader

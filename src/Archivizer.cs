@@ -1,21 +1,161 @@
-// Stands in for the app's own Archivizer (missing from the first commit): packs a header (string values) and files
-// (relative paths under basePath, folders included) into one archive, and unpacks it with an optional header check.
-// Callers: Data.cs (communication-table and book packages), View_Backups.cs (backups).
+// Archivizer: packs a header (string values) and files or whole folders (paths relative to basePath kept) into
+// one archive, and unpacks it with an optional header check. Callers: Data.cs (packages), View_Backups.cs (backups).
+// Layout: GZip of ZipTool's records [int32 name length][name, 2-byte chars][int32 length][bytes]; the first record
+// has an empty name and holds the header as JSON. A scuffled archive has every byte XOR-ed with a running key, so
+// it is no plain gzip; UnpackArchive tells the kinds apart by the gzip magic. The work runs off the main thread
+// through Async, one part (pack) or record (unpack) at a time, so progress and callbacks run on the main thread.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using PELVIREX;
 
 public static class Archivizer
 {
-    /// <summary>callback(non-null) on success, callback(null) on failure.</summary>
+    /// <summary>callback(exportPath) when written, callback(null) on failure.</summary>
     public static void PackArchive(Dictionary<string, object> parameters, string basePath, string[] files, string exportPath, StringMethod progress, ObjectMethod callback, bool scuffled = false)
     {
-        throw new NotImplementedException();
+        Dictionary<string, string> header = new Dictionary<string, string>();
+        foreach (KeyValuePair<string, object> p in parameters)
+            header[p.Key] = p.Value == null ? "" : p.Value.ToString();
+        MemoryStream memory = new MemoryStream();
+        GZipStream zip = new GZipStream(memory, CompressionMode.Compress);
+        PackPart(zip, -1, Encoding.UTF8.GetBytes(new JSONObject(header).ToString()), basePath, files, memory, exportPath, scuffled, progress, callback);
     }
 
-    /// <summary>callback(ArchiveHeader) on success, callback(null) on failure or refusal by headerCheck.</summary>
+    static void PackPart(GZipStream zip, int i, byte[] header, string basePath, string[] files, MemoryStream memory, string exportPath, bool scuffled, StringMethod progress, ObjectMethod callback)
+    {
+        Async.OperationToDo(o =>
+        {
+            if (i < 0)
+                Write(zip, "", header);
+            else
+            {
+                string full = Path.Combine(basePath, files[i]);
+                if (Directory.Exists(full))
+                    foreach (string f in Directory.GetFiles(full, "*", SearchOption.AllDirectories))
+                        Write(zip, Path.GetRelativePath(basePath, f).Replace('\\', '/'), File.ReadAllBytes(f));
+                else if (File.Exists(full))
+                    Write(zip, files[i].Replace('\\', '/'), File.ReadAllBytes(full));
+            }
+            if (i + 1 == files.Length)
+            {
+                zip.Dispose();
+                byte[] bytes = memory.ToArray();
+                if (scuffled)
+                    Scuffle(bytes);
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(exportPath)));
+                File.WriteAllBytes(exportPath, bytes);
+            }
+            return true;
+        }, null, r =>
+        {
+            if (r == null)
+            {
+                zip.Dispose();
+                callback(null);
+                return;
+            }
+            if (i >= 0 && progress != null)
+                progress(files[i]);
+            if (i + 1 < files.Length)
+                PackPart(zip, i + 1, null, basePath, files, memory, exportPath, scuffled, progress, callback);
+            else
+                callback(exportPath);
+        });
+    }
+
+    /// <summary>callback(ArchiveHeader) when unpacked; callback(null) on failure or when headerCheck returns true.</summary>
     public static void UnpackArchive(string archivePath, string destinationPath, StringMethod progress, ObjectMethod callback, Func<Dictionary<string, object>, bool> headerCheck = null)
     {
-        throw new NotImplementedException();
+        Stream zip = null;
+        Async.OperationToDo(o =>
+        {
+            byte[] bytes = File.ReadAllBytes(archivePath);
+            if (bytes.Length < 2 || bytes[0] != 0x1F || bytes[1] != 0x8B)
+                Scuffle(bytes);
+            zip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress);
+            string name;
+            byte[] content = Read(zip, out name);
+            if (name != "")
+                throw new InvalidDataException(archivePath);
+            ArchiveHeader header = new ArchiveHeader();
+            JSONObject json = new JSONObject(Encoding.UTF8.GetString(content));
+            for (int k = 0; k < json.keys.Count; k++)
+                header.parameters[json.keys[k]] = json.list[k].str;
+            return header;
+        }, null, r =>
+        {
+            ArchiveHeader header = r as ArchiveHeader;
+            if (header == null || (headerCheck != null && headerCheck(header.parameters)))
+            {
+                if (zip != null)
+                    zip.Dispose();
+                callback(null);
+            }
+            else
+                UnpackRecord(zip, Path.GetFullPath(destinationPath), header, progress, callback);
+        });
+    }
+
+    static void UnpackRecord(Stream zip, string destination, ArchiveHeader header, StringMethod progress, ObjectMethod callback)
+    {
+        Async.OperationToDo(o =>
+        {
+            string name;
+            byte[] content = Read(zip, out name);
+            if (content == null)
+                return "";
+            string path = Path.GetFullPath(Path.Combine(destination, name));
+            if (!path.StartsWith(destination.TrimEnd('/', '\\') + Path.DirectorySeparatorChar))
+                throw new InvalidDataException(name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, content);
+            return name;
+        }, null, r =>
+        {
+            string name = r as string;
+            if (name != null && name != "")
+            {
+                if (progress != null)
+                    progress(name);
+                UnpackRecord(zip, destination, header, progress, callback);
+                return;
+            }
+            zip.Dispose();
+            callback(name == null ? null : header);
+        });
+    }
+
+    static void Write(Stream zip, string name, byte[] content)
+    {
+        zip.Write(BitConverter.GetBytes(name.Length), 0, 4);
+        foreach (char c in name)
+            zip.Write(BitConverter.GetBytes(c), 0, 2);
+        zip.Write(BitConverter.GetBytes(content.Length), 0, 4);
+        zip.Write(content, 0, content.Length);
+    }
+
+    /// <summary>The next record's content and name; null at the end of the stream.</summary>
+    static byte[] Read(Stream zip, out string name)
+    {
+        name = null;
+        byte[] length = new byte[4];
+        if (zip.ReadAtLeast(length, 4, false) < 4)
+            return null;
+        byte[] chars = new byte[BitConverter.ToInt32(length, 0) * 2];
+        zip.ReadExactly(chars, 0, chars.Length);
+        name = Encoding.Unicode.GetString(chars);
+        zip.ReadExactly(length, 0, 4);
+        byte[] content = new byte[BitConverter.ToInt32(length, 0)];
+        zip.ReadExactly(content, 0, content.Length);
+        return content;
+    }
+
+    static void Scuffle(byte[] bytes)
+    {
+        for (int i = 0; i < bytes.Length; i++)
+            bytes[i] ^= (byte)(0x5B + i * 29);
     }
 }

@@ -1,6 +1,5 @@
 /*
- * Stand-in for the app's ClientShort (missing from src): a contact picked as a receiver. A struct,
- * so List.Contains/Remove compare by value.
+ * A contact picked as a receiver of a share. A struct, so List.Contains/Remove compare by value.
  */
 public struct ClientShort
 {

@@ -76,6 +76,7 @@ public class ColorsController : MonoBehaviourPELVIREX {
         instance = this;
 
         Settings.AddChangedEventListener(ChangeColorCode, "colorCode");
+        ChangeColorCode();
     }
 
     void ChangeColorCode()

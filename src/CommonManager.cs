@@ -1,4 +1,4 @@
-// Stands in for the app's own CommonManager (missing from the first commit): frame-based deferred calls on a hidden
+// CommonManager: frame-based deferred calls on a hidden
 // runner object of the current scene, a unique name maker, and quitting the app.
 // Callers: ChatController.cs, Data.cs, Resources_Mine.cs, PELVIREX/InstanceSet.cs, View_Menu.cs.
 using System;

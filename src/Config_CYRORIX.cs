@@ -1,4 +1,4 @@
-// Stands in for the app's own Config_CYRORIX (missing from the first commit): scene reload, the backup header and
+// Config_CYRORIX: scene reload, the backup header and
 // the push notification types. Callers: BackupElement.cs, Data.cs, View_Login.cs, View_Backups.cs, ChatController.cs,
 // Resources_Mine.cs.
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the app's ContainerCascade (missing from src): a cascading list cleared when its
- * animator enters the hidden state (HiddenState).
+ * A cascading list whose items are its children; cleared (the items destroyed) when its animator enters the
+ * hidden state (HiddenState).
  */
 using UnityEngine;
 
@@ -8,6 +8,7 @@ public class ContainerCascade : MonoBehaviour
 {
     public void Clear()
     {
-        throw new System.NotImplementedException();
+        for (int i = transform.childCount - 1; i >= 0; i--)
+            Destroy(transform.GetChild(i).gameObject);
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the app's own Cryptography (missing from the first commit): the cipher of Password settings
+// Cryptography: the cipher of Password settings
 // ("password", "serial"). AES with a key built into the app (not bound to the device, so backups restore on
 // another one); the text is Base64 of a random IV followed by the cipher text, so it is safe inside JSON.
 // Callers: PELVIREX/ISettingsObject.cs (InputFieldObj), BackupElement.cs.

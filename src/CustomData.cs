@@ -1,4 +1,5 @@
-// Stands in for the app's own CustomData (missing from the first commit): the user's own pictograms and views ("books").
+// CustomData: the user's own pictograms, changes to standard ones and views ("books"), kept in persistentDataPath/CustomAppStruct
+// ({"Pictograms","Changes","ViewCategories","CurrentView"}) and persistentDataPath/Views/<ID>.
 // Callers: Data.cs (facade), View_Backups.cs (AllParts), View_NewPictogramType.cs, View_Login.cs, Resources_Mine.cs.
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,9 @@ public class CustomData
 
     string path;
     string currentView;
+    List<JSONObject> changes = new List<JSONObject>();
+    /// <summary>Children (joined) and image of each standard pictogram as the server sent them.</summary>
+    Dictionary<int, string[]> standard = new Dictionary<int, string[]>();
 
     public string CurrentView
     {
@@ -24,32 +28,87 @@ public class CustomData
     public CustomData(string path)
     {
         this.path = Path.Combine(Application.persistentDataPath, path);
-        AllParts = new string[] { path, "CustomImages", "Audios", DataReferenceTree.ViewsFolder };
+        AllParts = new string[] { path, "CustomImages", "Audios", DataReferenceTree.ViewsFolder, "CommunicationTables", "UserConfig", "GridsConfig", "Config" };
     }
 
+    /// <summary>Reads the file (own pictograms, changes to standard ones, view categories, current view) and the views.</summary>
     public void Load()
     {
-        throw new System.NotImplementedException();
+        customPictograms.Clear();
+        views.Clear();
+        viewCategories.Clear();
+        JSONObject json = new JSONObject(PELVIREX.IO.ReadFromFile(path));
+        foreach (JSONObject o in Items(json, "Pictograms"))
+        {
+            Pictogram p = new Pictogram(o);
+            customPictograms[p.id] = p;
+        }
+        changes = Items(json, "Changes");
+        foreach (JSONObject o in Items(json, "ViewCategories"))
+            AddViewCategory(o.str);
+        string dir = Path.Combine(Application.persistentDataPath, DataReferenceTree.ViewsFolder);
+        if (Directory.Exists(dir))
+            foreach (string f in Directory.GetFiles(dir))
+            {
+                DataReferenceTree drt = new DataReferenceTree(new JSONObject(File.ReadAllText(f)));
+                drt.ID = Path.GetFileName(f);
+                views[drt.ID] = drt;
+                AddViewCategory(drt.Category);
+            }
+        currentView = json["CurrentView"] != null && views.ContainsKey(json["CurrentView"].str) ? json["CurrentView"].str : null;
     }
 
+    static List<JSONObject> Items(JSONObject json, string field)
+    {
+        return json[field] != null && json[field].list != null ? json[field].list : new List<JSONObject>();
+    }
+
+    /// <summary>Notes the standard pictograms as the server sent them, then links the own pictograms into the tree.</summary>
     public void MergeCustomData()
     {
-        throw new System.NotImplementedException();
+        standard.Clear();
+        foreach (Pictogram p in Data.pictograms.Values)
+            standard[p.id] = new string[] { string.Join(",", p.Children), p.image };
+        foreach (Pictogram p in customPictograms.Values.ToList())
+        {
+            p.Parents.RemoveAll(id => !Data.pictograms.ContainsKey(id) && !customPictograms.ContainsKey(id));
+            p.Children.RemoveAll(id => !Data.pictograms.ContainsKey(id) && !customPictograms.ContainsKey(id));
+            Data.ConnectPictogram(p);
+        }
     }
 
+    /// <summary>The user's own names and images of standard pictograms.</summary>
     public void CombineWithChanges()
     {
-        throw new System.NotImplementedException();
+        Pictogram p;
+        foreach (JSONObject c in changes)
+            if (Data.pictograms.TryGetValue((int)c["id"].n, out p))
+            {
+                if (c["name"] != null) p.SetName(c["name"].str);
+                if (c["image"] != null) p.image = c["image"].str == "" ? null : c["image"].str;
+            }
     }
 
+    /// <summary>The user's order of children; children the server added since come after.</summary>
     public void SetCustomOrder()
     {
-        throw new System.NotImplementedException();
+        Pictogram p;
+        foreach (JSONObject c in changes)
+            if (c["children"] != null && Data.pictograms.TryGetValue((int)c["id"].n, out p))
+            {
+                List<int> order = c["children"].list.Select(o => (int)o.n).Where(p.Children.Contains).ToList();
+                p.Children = order.Concat(p.Children.Except(order)).ToList();
+            }
     }
 
+    /// <summary>Drops links to pictograms that are gone.</summary>
     public void PrepareStandard()
     {
-        throw new System.NotImplementedException();
+        foreach (Pictogram p in Data.pictograms.Values)
+        {
+            p.Children.RemoveAll(id => !Data.pictograms.ContainsKey(id));
+            p.Parents.RemoveAll(id => !Data.pictograms.ContainsKey(id));
+        }
     }
 
     public void ClearMissingsInViews()
@@ -58,14 +117,47 @@ public class CustomData
             drt.ClearMissings();
     }
 
+    /// <summary>Drops the own pictograms and views and deletes their files (the first five AllParts).</summary>
     public void ClearCustoms()
     {
-        throw new System.NotImplementedException();
+        foreach (Pictogram p in customPictograms.Values.ToList())
+            p.RemovePictogram();
+        customPictograms.Clear();
+        changes.Clear();
+        views.Clear();
+        viewCategories.Clear();
+        currentView = null;
+        PELVIREX.IO.Remove(AllParts.Take(5).Select(p => Path.Combine(Application.persistentDataPath, p)).ToList());
     }
 
+    /// <summary>Writes the own pictograms, what differs in the standard ones, the view categories and current view;
+    /// each view goes to its own file.</summary>
     public void SaveNow()
     {
-        throw new System.NotImplementedException();
+        JSONObject json = new JSONObject("{}");
+        json.AddField("Pictograms", new JSONObject("[" + string.Join(",", customPictograms.Values.Select(p => p.GetJson(true, true).ToString())) + "]"));
+        JSONObject list = new JSONObject("[]");
+        string[] was;
+        foreach (Pictogram p in Data.pictograms.Values)
+            if (!p.IsCustom() && standard.TryGetValue(p.id, out was))
+            {
+                JSONObject c = new JSONObject("{}");
+                if (p.name != null) c.AddField("name", p.name);
+                if (p.image != was[1]) c.AddField("image", p.image ?? "");
+                if (string.Join(",", p.Children) != was[0]) c.AddField("children", new JSONObject("[" + string.Join(",", p.Children) + "]"));
+                if (c.list.Count == 0) continue;
+                c.AddField("id", p.id);
+                list.Add(c);
+            }
+        json.AddField("Changes", list);
+        list = new JSONObject("[]");
+        foreach (string cat in viewCategories)
+            list.Add(cat);
+        json.AddField("ViewCategories", list);
+        json.AddField("CurrentView", currentView ?? "");
+        PELVIREX.IO.SaveToFile(path, json.ToString());
+        foreach (DataReferenceTree drt in views.Values)
+            drt.Save();
     }
 
     public DataReferenceTree AddNewView(JSONObject json, string structName, string categoryName, bool save)
@@ -96,6 +188,7 @@ public class CustomData
     {
         if (currentView == viewID)
             currentView = null;
+        PELVIREX.IO.Remove(new List<string> { Path.Combine(Application.persistentDataPath, DataReferenceTree.ViewsFolder, viewID) });
         return views.Remove(viewID);
     }
 
@@ -149,5 +242,6 @@ public class CustomData
     {
         AddViewCategory(categoryName);
         views[viewID].Category = categoryName;
+        views[viewID].Save();
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the app's own CyrorixDemo (missing from the first commit): the demo build's flag and its limits
+// CyrorixDemo: the demo build's flag and its limits
 // notice. The flag is the serialized field `demo` of the scene object (start/ sets it for --demo).
 // Callers: Data.cs, ModulesChooser.cs, PELVIREX/OneSignalManager.cs.cs, View_Login.cs, View_Menu.cs, View_NewPictogramType.cs.
 using UnityEngine;

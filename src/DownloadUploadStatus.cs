@@ -1,7 +1,9 @@
 /*
- * Stand-in for the app's DownloadUploadStatus (missing from src): the indicator of a running transfer (upload or download) and its progress.
+ * DownloadUploadStatus: the indicator of a running transfer, upload or download (SetImage), and its progress
+ * (Actualize, 0..1); it shows while a transfer runs and hides when it ends.
  */
 using UnityEngine;
+using UnityEngine.UI;
 
 public class DownloadUploadStatus : MonoBehaviour
 {
@@ -18,13 +20,19 @@ public class DownloadUploadStatus : MonoBehaviour
 		}
 	}
 
-	public void Actualize(float progress)
+	public Image progress;
+	public GameObject uploadImage;
+	public GameObject downloadImage;
+
+	public void Actualize(float value)
 	{
-		throw new System.NotImplementedException();
+		progress.fillAmount = value;
+		gameObject.SetActive(value < 1);
 	}
 
 	public void SetImage(bool upload)
 	{
-		throw new System.NotImplementedException();
+		uploadImage.SetActive(upload);
+		downloadImage.SetActive(!upload);
 	}
 }

@@ -98,12 +98,14 @@ public static class Extensions
     }
 
     /// <summary>
-    /// Puts the element at its parent's anchor point (after a change of parent).
+    /// Stretches the element over its (new) parent with zero offsets.
     /// </summary>
     public static void ResetPositions(this RectTransform rt)
     {
-        rt.anchoredPosition = Vector2.zero;
-        rt.localScale = Vector3.one;
+        rt.anchorMin = Vector2.zero;
+        rt.anchorMax = Vector2.one;
+        rt.offsetMin = Vector2.zero;
+        rt.offsetMax = Vector2.zero;
     }
 
     /// <summary>
@@ -126,6 +128,11 @@ public static class Extensions
     public static byte[] ToBytesSerialize(this string s)
     {
         return Encoding.UTF8.GetBytes(s);
+    }
+
+    public static string FromBytesSerialize(this byte[] bytes)
+    {
+        return Encoding.UTF8.GetString(bytes);
     }
 
     public static void ScrollHorizontally(this ScrollRect scroll, float value)

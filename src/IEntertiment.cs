@@ -1,5 +1,5 @@
-// Stands in for the app's own interface IEntertiment (missing from the first commit): a mini-game entry
-// (NinjaGameInterface).
+// A mini-game that the entertainment screen starts (NinjaGameInterface); the callback gets the score and
+// whether the game was played.
 using PELVIREX;
 
 public interface IEntertiment

@@ -1,9 +1,9 @@
-// Stands in for the app's own interface IGridElement (missing from the first commit): a cell that a grid
-// (GridContainer, GridToPDF) fills with one object.
+// A cell that a grid (GridContainer, GridToPDF) fills with one object.
 using PELVIREX;
 
 public interface IGridElement
 {
     void Init(object ob, GridContainer container = null, ObjectMethod onClick = null);
     void Clear();
+    int GetID();
 }

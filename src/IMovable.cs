@@ -1,5 +1,5 @@
-// Stands in for the app's own interface IMovable (missing from the first commit): an element that can be
-// dragged and dropped onto another (PCommand, DropArea, TopBarReplace declare these members).
+// An element that can be dragged and dropped onto another of the same shift id (PCommand, DropArea,
+// TopBarReplace); MovableController drives it.
 using UnityEngine;
 
 public interface IMovable

@@ -1,5 +1,4 @@
-// Stands in for the app's own interface IPictogramElement (missing from the first commit): what a main-screen
-// tile shows, either a pictogram or a reference to one in a book (View_MainElement).
+// What a main-screen tile shows: a pictogram or a reference to one in a book (View_MainElement).
 
 public interface IPictogramElement
 {

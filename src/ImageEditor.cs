@@ -1,6 +1,8 @@
-// Stands in for the app's own ImageEditor (missing from the first commit): makes a pictogram's own image in every
-// size under ImageUtility.CustomImagesPath, from a texture, the gallery or the camera.
+// ImageEditor: makes a pictogram's own image in every size folder under ImageUtility.CustomImagesPath (a new
+// unique name, PNG, fitted into the folder's size), from a texture, the gallery or the camera.
 // Callers: Data.cs (package import), View_NewPictogramType.cs.
+using System;
+using System.IO;
 using UnityEngine;
 using PELVIREX;
 
@@ -8,16 +10,55 @@ public static class ImageEditor
 {
     public static void SetImage(Pictogram pictogram, Texture2D texture, VoidMethod done, string path)
     {
-        throw new System.NotImplementedException();
+        string name = CommonManager.GetUniqueString();
+        for (int i = 0; i < ImageUtility.ImageSizesPaths.Length; i++)
+        {
+            string file = Path.Combine(ImageUtility.CustomImagesPath, ImageUtility.GetLocalCustomImagePath(name, (ImageUtility.ImageSize)i));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, Fit(texture, int.Parse(ImageUtility.ImageSizesPaths[i])).EncodeToPNG());
+        }
+        pictogram.image = name;
+        if (done != null)
+            done();
+    }
+
+    static Texture2D Fit(Texture2D src, int size)
+    {
+        float k = Math.Min(1f, (float)size / Math.Max(src.width, src.height));
+        int w = Math.Max(1, (int)(src.width * k)), h = Math.Max(1, (int)(src.height * k));
+        Color32[] from = src.GetPixels32(), to = new Color32[w * h];
+        for (int y = 0; y < h; y++)
+            for (int x = 0; x < w; x++)
+                to[y * w + x] = from[y * src.height / h * src.width + x * src.width / w];
+        Texture2D t = new Texture2D(w, h, TextureFormat.RGBA32, false);
+        t.SetPixels32(to);
+        t.Apply();
+        return t;
+    }
+
+    static void SetImageFromFile(Pictogram pictogram, BoolMethod done, string path)
+    {
+        if (path == null)
+        {
+            done(false);
+            return;
+        }
+        Texture2D tex = new Texture2D(1, 1, TextureFormat.RGBA32, false);
+        tex.LoadImage(File.ReadAllBytes(path));
+        SetImage(pictogram, tex, delegate ()
+        {
+            Data.Save();
+            done(true);
+        }, path);
     }
 
     public static void SetImageFromGallery(Pictogram pictogram, BoolMethod done)
     {
-        throw new System.NotImplementedException();
+        NativeGallery.GetImageFromGallery(path => SetImageFromFile(pictogram, done, path));
     }
 
     public static void SetImageFromCamera(Pictogram pictogram, BoolMethod done)
     {
-        throw new System.NotImplementedException();
+        NativeCamera.TakePicture(path => SetImageFromFile(pictogram, done, path));
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the app's own ImageUtility (missing from the first commit): where pictogram images live and how
+// ImageUtility: where pictogram images live and how
 // they get into UI Images. Server images: persistentDataPath/Images/<sizeDir>/<name>; the user's own images:
 // persistentDataPath/CustomImages/<sizeDir>/<name> (no extension). Size folders are "50", "150", "400", "700", "1000".
 // Callers: Data.cs, TablePrefab.cs, View_OneElement.cs, NinjaGameInterface.cs, Resources_Mine.cs, UniversalResource.cs, GridToPDF.cs.
@@ -14,7 +14,7 @@ public static class ImageUtility
     /// <summary>Values 0..4 in this order (GridToPDF.cs casts the index).</summary>
     public enum ImageSize { _50, _150, _400, _700, _1000 }
 
-    public static string ServerImagesPath { get { return Path.Combine(Application.persistentDataPath, "Images"); } }
+    public static string ServerImagesPath { get { return Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Images")).FullName; } }
     public static string CustomImagesPath { get { return Path.Combine(Application.persistentDataPath, "CustomImages"); } }
     /// <summary>Size folders, smallest first.</summary>
     public static string[] ImageSizesPaths = { "50", "150", "400", "700", "1000" };

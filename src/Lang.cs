@@ -1,8 +1,9 @@
-// Stands in for the app's own class Lang (missing from the first commit): UI texts by key in the chosen
-// language ("English", "Polish", ...), saved in PlayerPrefs "Lang", with listeners told of a switch.
-// The per-language texts ("dictionary") and the older per-language values such as "langCode" and "_DataLangID"
-// ("old dictionary") come from the language files; until those are loaded a key stands for itself.
+// Lang: the app's UI texts by key in the chosen language ("Polish", "English", ...), kept in PlayerPrefs "Lang",
+// with listeners told of a switch. Texts ("dictionary") and per-language values such as "langCode" and "_DataLangID"
+// ("old dictionary") come from Resources/Lang.json. A key missing in the language falls back to English, then to itself.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -10,34 +11,42 @@ public class Lang
 {
     public enum CaseType { original, lowercase, Firstletter }
 
-    static Dictionary<string, Dictionary<string, string>> dictionary = new Dictionary<string, Dictionary<string, string>>();
-    static Dictionary<string, Dictionary<string, string>> oldDictionary = new Dictionary<string, Dictionary<string, string>>();
+    public static readonly string[] Languages = { "Polish", "English", "German", "French", "Czech", "Portuguese", "Macedonian" };
+
+    static Dictionary<string, Dictionary<string, string>> dictionary;
+    static Dictionary<string, Dictionary<string, string>> oldDictionary;
     static List<UnityAction> listeners = new List<UnityAction>();
-    static string current;
 
     public static string Get(string key, CaseType caseType = CaseType.original, string language = null)
     {
+        Load();
         return ApplyCase(Find(dictionary, key, language), caseType);
     }
 
     public static string GetFromOldDictionary(string key, CaseType caseType, string language = null)
     {
+        Load();
         return ApplyCase(Find(oldDictionary, key, language), caseType);
     }
 
     public static string GetCurrentLanguage()
     {
-        if (current == null)
-            current = PlayerPrefs.GetString("Lang", "English");
-        return current;
+        string system = Application.systemLanguage.ToString();
+        return PlayerPrefs.GetString("Lang", Array.IndexOf(Languages, system) >= 0 ? system : "English");
     }
 
     public static void SetLanguage(string language)
     {
-        current = language;
+        if (Array.IndexOf(Languages, language) < 0)
+            return;
         PlayerPrefs.SetString("Lang", language);
         foreach (UnityAction l in listeners.ToArray())
-            l();
+        {
+            if (l.Target is UnityEngine.Object && (UnityEngine.Object)l.Target == null)
+                listeners.Remove(l);
+            else
+                l();
+        }
     }
 
     public static void AddListener(UnityAction listener)
@@ -47,7 +56,31 @@ public class Lang
 
     public static List<string> GetAvailableLanguages()
     {
+        Load();
         return new List<string>(dictionary.Keys);
+    }
+
+    static void Load()
+    {
+        if (dictionary != null)
+            return;
+        JSONObject json = new JSONObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Lang.json")));
+        dictionary = Read(json["dictionary"]);
+        oldDictionary = Read(json["oldDictionary"]);
+    }
+
+    static Dictionary<string, Dictionary<string, string>> Read(JSONObject json)
+    {
+        Dictionary<string, Dictionary<string, string>> all = new Dictionary<string, Dictionary<string, string>>();
+        for (int i = 0; i < json.keys.Count; i++)
+        {
+            Dictionary<string, string> words = new Dictionary<string, string>();
+            JSONObject lang = json.list[i];
+            for (int j = 0; j < lang.keys.Count; j++)
+                words[lang.keys[j]] = lang.list[j].str;
+            all[json.keys[i]] = words;
+        }
+        return all;
     }
 
     static string Find(Dictionary<string, Dictionary<string, string>> texts, string key, string language)
@@ -55,6 +88,8 @@ public class Lang
         Dictionary<string, string> words;
         string value;
         if (texts.TryGetValue(language ?? GetCurrentLanguage(), out words) && words.TryGetValue(key, out value))
+            return value;
+        if (texts.TryGetValue("English", out words) && words.TryGetValue(key, out value))
             return value;
         return key;
     }

@@ -1,7 +1,6 @@
 /*
- * Stand-in for the app's MessageServer (missing from src): one chat message as the server sends
- * it (GetMessagesFromConversation), read with JsonUtility; the attached resources come from
- * InitializeResources.
+ * One chat message as the server sends it (GetMessagesFromConversation, the received list), read
+ * with JsonUtility; the attached resources come from InitializeResources.
  */
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 /*
- * Stand-in for the app's PickerCategory (missing from src): one tab of the element picker
- * (View_PickElements), its pictograms, title and colour.
+ * One tab of the element picker (View_PickElements): its pictograms, title and colour.
  */
 using System.Collections.Generic;
 using UnityEngine;

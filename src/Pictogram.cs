@@ -1,7 +1,7 @@
-// Stands in for the app's own class Pictogram (missing from the first commit): one pictogram of the catalogue
+// Pictogram: one pictogram of the catalogue
 // tree. Read from an AppStruct "Pictograms" entry (and written back by GetJson) with these fields:
-// {"id": number, "type": number, "name": text (own pictograms), "image": "file.png" or "", "Parents": [ids],
-//  "Children": [ids]}; ids may also come as strings. Names per language are in Data.pLanguage.
+// {"id": number, "type": number, "name": text (own pictograms), "image": "file.png" or "", "parents": [ids],
+//  "children": [ids]}; ids may also come as strings. Names per language are in Data.pLanguage.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,10 @@ public class Pictogram : IInitData, IPictogramElement
     /// Id of the descendant whose image stands in when this pictogram has none (-1: none).
     /// </summary>
     public int AltImagePic = -1;
+    /// <summary>
+    /// False when the user hid the pictogram (UserConfig.LoadVisibles).
+    /// </summary>
+    public bool visible = true;
     public List<int> Parents = new List<int>();
     public List<int> Children = new List<int>();
     public Dictionary<int, int> Suggestions = new Dictionary<int, int>();
@@ -34,11 +38,11 @@ public class Pictogram : IInitData, IPictogramElement
             name = json["name"].str;
         if (json["image"] != null && !string.IsNullOrEmpty(json["image"].str))
             image = Path.GetFileNameWithoutExtension(json["image"].str);
-        if (json["Parents"] != null && json["Parents"].list != null)
-            foreach (JSONObject o in json["Parents"].list)
+        if (json["parents"] != null && json["parents"].list != null)
+            foreach (JSONObject o in json["parents"].list)
                 Parents.Add(Int(o));
-        if (json["Children"] != null && json["Children"].list != null)
-            foreach (JSONObject o in json["Children"].list)
+        if (json["children"] != null && json["children"].list != null)
+            foreach (JSONObject o in json["children"].list)
                 Children.Add(Int(o));
     }
 
@@ -108,7 +112,7 @@ public class Pictogram : IInitData, IPictogramElement
     /// </summary>
     public JSONObject GetJson(bool arg1, bool arg2)
     {
-        return new JSONObject(string.Format("{{\"id\":{0},\"type\":{1},\"name\":{2},\"image\":{3},\"Parents\":[{4}],\"Children\":[{5}]}}",
+        return new JSONObject(string.Format("{{\"id\":{0},\"type\":{1},\"name\":{2},\"image\":{3},\"parents\":[{4}],\"children\":[{5}]}}",
             id, type, Quote(name), Quote(image), string.Join(",", Parents), string.Join(",", Children)));
     }
 
@@ -123,24 +127,65 @@ public class Pictogram : IInitData, IPictogramElement
             Parents.Add(parentID);
     }
 
+    /// <summary>
+    /// A new own pictogram under this one; returns its id.
+    /// </summary>
     public int AddNewChild()
     {
-        throw new NotImplementedException();
+        return AddNewChild(new JSONObject("{\"id\":0}"), null, false);
     }
 
+    /// <summary>
+    /// A new own pictogram under this one, read from json (a package's GetJson) with a new id and no children.
+    /// </summary>
     public int AddNewChild(JSONObject json, object arg2, bool arg3)
     {
-        throw new NotImplementedException();
+        Pictogram p = new Pictogram(json);
+        p.id = 1000000;
+        foreach (int k in Data.customData.customPictograms.Keys)
+            p.id = Math.Max(p.id, k + 1);
+        while (Data.pictograms.ContainsKey(p.id))
+            p.id++;
+        p.Parents = new List<int> { id };
+        p.Children = new List<int>();
+        Data.ConnectPictogram(p);
+        return p.id;
     }
 
+    /// <summary>
+    /// Unlinks this pictogram from its parents and drops it, with the children it alone holds.
+    /// </summary>
     public void RemovePictogram()
     {
-        throw new NotImplementedException();
+        Pictogram other;
+        foreach (int c in Children.ToArray())
+            if (Data.pictograms.TryGetValue(c, out other) && other.Parents.Remove(id) && other.Parents.Count == 0)
+                other.RemovePictogram();
+        foreach (int p in Parents)
+            if (Data.pictograms.TryGetValue(p, out other))
+                other.Children.Remove(id);
+        Data.pictograms.Remove(id);
+        Data.customData.customPictograms.Remove(id);
     }
 
-    public void DuplicatePictogram(int containerID, bool arg2 = true)
+    /// <summary>
+    /// Adds a copy (type, name, image) into the container; withContent copies the children into the copy too.
+    /// </summary>
+    public void DuplicatePictogram(int containerID, bool withContent = true)
     {
-        throw new NotImplementedException();
+        int copyID = Data.AddPictogram(containerID);
+        if (copyID == int.MaxValue)
+            return;
+        Pictogram copy = Data.pictograms[copyID];
+        copy.type = type;
+        copy.name = GetName();
+        copy.image = image;
+        copy.AltImagePic = AltImagePic;
+        if (withContent)
+            foreach (int c in new List<int>(Children))
+                if (c != copyID && Data.pictograms.ContainsKey(c))
+                    Data.pictograms[c].DuplicatePictogram(copyID);
+        Data.Save();
     }
 
     /// <summary>
@@ -148,7 +193,11 @@ public class Pictogram : IInitData, IPictogramElement
     /// </summary>
     public List<object> GetChildrenInits(bool onlyVisible)
     {
-        throw new NotImplementedException();
+        List<object> list = new List<object>();
+        foreach (int c in Children)
+            if (Data.pictograms.ContainsKey(c))
+                list.Add(Data.pictograms[c]);
+        return list;
     }
 
     /// <summary>

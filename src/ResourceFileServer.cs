@@ -1,6 +1,6 @@
 /*
- * Stand-in for the app's ResourceFileServer (missing from src): one file of a resource sent to the
- * cloud (View_Resources.SendResourceToServer): its bytes, name and type code.
+ * One file of a resource sent to the cloud (View_Resources.SendResourceToServer): its bytes, name
+ * and type code (1 full image, 2 pictogram JSON, 3 thumbnail, 4 package).
  */
 public class ResourceFileServer
 {

@@ -1,7 +1,7 @@
 /*
- * Stand-in for the app's sentence bar (missing from src; reached only as View_Main.sentenceBar, so
- * the type name is ours): the pictograms of the sentence being built, kept in content and laid out
- * in container.
+ * The sentence bar of the main screen (reached as View_Main.sentenceBar): the tiles of the sentence being
+ * built, kept in content in order and laid out in container. Its tiles swap places when one is dropped on
+ * another (TopBarReplace).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,15 +9,25 @@ using UnityEngine;
 public class SentenceBar : MonoBehaviour
 {
     public Transform container;
+    public GameObject elementPrefab;
     public List<GameObject> content = new List<GameObject>();
 
     public void AddToBar(Pictogram pictogram)
     {
-        throw new System.NotImplementedException();
+        GameObject go = Instantiate(elementPrefab, container, false);
+        go.SetActive(true);
+        go.GetComponent<IGridElement>().Init(pictogram);
+        content.Add(go);
     }
 
     public void Replace(GameObject arg1, GameObject arg2)
     {
-        throw new System.NotImplementedException();
+        int a = content.IndexOf(arg1), b = content.IndexOf(arg2);
+        if (a < 0 || b < 0)
+            return;
+        content[a] = arg2;
+        content[b] = arg1;
+        for (int i = 0; i < content.Count; i++)
+            content[i].transform.SetSiblingIndex(i);
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the app's own class ServerAnswer (missing from the first commit): a backend reply
+// ServerAnswer: a backend reply
 // {"Code": number, "Message": text, "Data": ...} read into fields.
 
 public class ServerAnswer

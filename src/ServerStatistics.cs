@@ -1,6 +1,9 @@
 /*
- * Stand-in for the app's ServerStatistics (missing from src): usage statistics sent to the server (the statistics endpoint).
+ * ServerStatistics: usage events for the server's statistics endpoint (AddStatistic: user, name, data).
+ * AddStatistic queues an event and the queue is sent one event at a time; SendInstantStatistics sends at
+ * once and calls onSent only when the server took it.
  */
+using System.Collections.Generic;
 using UnityEngine;
 using PELVIREX;
 
@@ -19,18 +22,45 @@ public class ServerStatistics : MonoBehaviour
 		}
 	}
 
+	Queue<KeyValuePair<string, string>> queue = new Queue<KeyValuePair<string, string>>();
+	bool sending;
+
 	public void AddStatistic(string name, string value = "")
 	{
-		throw new System.NotImplementedException();
+		queue.Enqueue(new KeyValuePair<string, string>(name, value));
 	}
 
 	public void AddStatistic(string name, JSONObject value)
 	{
-		throw new System.NotImplementedException();
+		AddStatistic(name, value.ToString());
 	}
 
 	public void SendInstantStatistics(string name, JSONObject data, VoidMethod onSent)
 	{
-		throw new System.NotImplementedException();
+		Send(name, data.ToString(), onSent);
+	}
+
+	void Update()
+	{
+		if (sending || queue.Count == 0)
+			return;
+		sending = true;
+		KeyValuePair<string, string> s = queue.Dequeue();
+		Send(s.Key, s.Value, null);
+	}
+
+	void Send(string name, string data, VoidMethod onSent)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("user", UserConfig.USER_ID);
+		form.AddField("name", name);
+		form.AddField("data", data);
+		ServerManager.SendForm(form, UserConfig.serverURL + "api/get?method=AddStatistic", false, (bool success, object answer) =>
+		{
+			if (onSent == null)
+				sending = false;
+			else if (success && new ServerAnswer(answer.ToString()).code == 200)
+				onSent();
+		});
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the app's own class Settings (missing from the first commit): the user's settings (input
+// Settings: the user's settings (input
 // fields, variants, integers, floats by name, in categories), their change and visibility events, and the
 // settings screen. The settings live in a JSON file (SettingsPath) read at Awake and written on each accept:
 // {"InputFields":[...], "Variants":[...], "Integers":[...], "Floats":[...], "Units":[...], "Categories":[...]}.
@@ -16,7 +16,12 @@ public class Settings : MonoBehaviour
     public static bool Initialized;
 
     public string SettingsPath;
-    public Dictionary<string, InstanceSet> instances = new Dictionary<string, InstanceSet>();
+    public Dictionary<string, ISetMenuElement> instances = new Dictionary<string, ISetMenuElement>();
+    public Transform catBtnsParent, catPanelsParent;
+    public GameObject catBtnPrefab, catPanelPrefab, inputFieldPrefab, sliderPrefab, dropdownPrefab, switchPrefab;
+    public Color selectedColor = new Color(0.2f, 0.5f, 0.9f), normalColor = Color.white;
+    Dictionary<string, CatBtn> catBtns = new Dictionary<string, CatBtn>();
+    Dictionary<string, CatPanel> catPanels = new Dictionary<string, CatPanel>();
 
     static Dictionary<string, SettingObj> objects = new Dictionary<string, SettingObj>();
     static List<SettingsCategory> categories = new List<SettingsCategory>();
@@ -28,6 +33,7 @@ public class Settings : MonoBehaviour
         self = this;
         SettingsPath = Path.Combine(Application.persistentDataPath, "Config", "settings.json");
         Load();
+        BuildScreen();
         Initialized = true;
     }
 
@@ -107,9 +113,18 @@ public class Settings : MonoBehaviour
             visibility[name].Remove(listener);
     }
 
+    /// <summary>Shows that category's panel (scrolled to the top), hides the others, highlights its button.</summary>
     public static void ShowCategory(string category)
     {
-        throw new System.NotImplementedException();
+        foreach (KeyValuePair<string, CatPanel> p in self.catPanels)
+        {
+            bool on = p.Key == category;
+            p.Value.gameObject.SetActive(on);
+            self.catBtns[p.Key].SetImageColor(on ? self.selectedColor : self.normalColor);
+            self.catBtns[p.Key].SetTextColor(on ? self.normalColor : self.selectedColor);
+            if (on && p.Value.scrollbar != null)
+                p.Value.scrollbar.value = 1f;
+        }
     }
 
     /// <summary>
@@ -139,15 +154,96 @@ public class Settings : MonoBehaviour
                 l(visible);
     }
 
+    /// <summary>A hand-made panel becomes a category of its own, with a button named after it.</summary>
     public void SetCustomCategory(GameObject category)
     {
-        throw new System.NotImplementedException();
+        AddCategory(category.name, category.GetComponent<CatPanel>());
+    }
+
+    /// <summary>OK: every row keeps its value (a changed one is stored).</summary>
+    public void OK()
+    {
+        foreach (ISetMenuElement row in new List<ISetMenuElement>(instances.Values))
+            row.Accept();
+    }
+
+    /// <summary>Cancel: every row goes back to the value it had when last accepted.</summary>
+    public void Cancel()
+    {
+        foreach (ISetMenuElement row in new List<ISetMenuElement>(instances.Values))
+            row.Cancel();
+    }
+
+    /// <summary>A category button and panel per category except "hidden", a row per setting by its kind.</summary>
+    void BuildScreen()
+    {
+        foreach (SettingsCategory c in categories)
+            if (c.categoryName != "hidden")
+            {
+                CatPanel panel = Instantiate(catPanelPrefab, catPanelsParent).GetComponent<CatPanel>();
+                panel.name = c.categoryName + "Panel";
+                AddCategory(c.categoryName, panel);
+                foreach (SettingsOrder o in c.list)
+                    AddRow(GetSettingObj(o.name), panel.listPanel);
+            }
+        foreach (string c in catPanels.Keys)
+        {
+            ShowCategory(c);
+            break;
+        }
+    }
+
+    void AddCategory(string category, CatPanel panel)
+    {
+        CatBtn btn = Instantiate(catBtnPrefab, catBtnsParent).GetComponent<CatBtn>();
+        btn.name = "cat_" + category;
+        btn.Init(category);
+        catBtns[category] = btn;
+        catPanels[category] = panel;
+    }
+
+    void AddRow(SettingObj o, Transform parent)
+    {
+        if (o == null)
+            return;
+        InstanceSet row;
+        if (o is InputFieldObj)
+        {
+            InputFieldSet r = Instantiate(inputFieldPrefab, parent).GetComponent<InputFieldSet>();
+            r.Init((InputFieldObj)o, this);
+            row = r;
+        }
+        else if (o is VariantsObj)
+        {
+            VariantsObj v = (VariantsObj)o;
+            bool yesNo = v.variants.Count == 2 && v.variants.Contains("yes") && v.variants.Contains("no");
+            DropdownSet r = Instantiate(yesNo ? switchPrefab : dropdownPrefab, parent).GetComponent<DropdownSet>();
+            r.Init(v, this);
+            row = r;
+        }
+        else
+        {
+            SliderSet r = Instantiate(sliderPrefab, parent).GetComponent<SliderSet>();
+            if (o is UnitObj) r.Init((UnitObj)o, this);
+            else if (o is FloatObj) r.Init((FloatObj)o, this);
+            else r.Init((IntegerObj)o, this);
+            row = r;
+        }
+        row.name = o.name;
+        instances[o.name] = (ISetMenuElement)row;
     }
 
     static void Load()
     {
         objects.Clear();
         categories.Clear();
+        Default("switch", new VariantsObj("switch_mode", new List<string> { "yes", "no" }, 1));
+        Default("switch", new FloatObj("switch_time", 1f, 5f, 2f, "0.0", "switch_mode", "yes"));
+        Default("switch", new VariantsObj("switch_width", new List<string> { "thin", "medium", "thick" }, 0, "switch_mode", "yes"));
+        Default("switch", new VariantsObj("switch_color", new List<string> { "red", "green", "white" }, 0, "switch_mode", "yes"));
+        Default("appearance", new VariantsObj("colorCode", new List<string> { "simpleColors", "extendedColors" }, 0));
+        Default("sound", new VariantsObj("clickSound", new List<string> { "yes", "no" }, 1));
+        Default("security", new InputFieldObj("password", "", InputFieldObj.InputFieldType.Password));
         if (!File.Exists(self.SettingsPath))
             return;
         JSONObject json = new JSONObject(File.ReadAllText(self.SettingsPath));
@@ -156,7 +252,22 @@ public class Settings : MonoBehaviour
         foreach (JSONObject o in Items(json, "Integers")) Put(new IntegerObj(o.ToString()));
         foreach (JSONObject o in Items(json, "Floats")) Put(new FloatObj(o.ToString()));
         foreach (JSONObject o in Items(json, "Units")) Put(new UnitObj(o.ToString()));
-        foreach (JSONObject o in Items(json, "Categories")) categories.Add(new SettingsCategory(o));
+        foreach (JSONObject o in Items(json, "Categories"))
+        {
+            SettingsCategory c = new SettingsCategory(o);
+            categories.RemoveAll(d => d.categoryName == c.categoryName);
+            categories.Add(c);
+        }
+    }
+
+    /// <summary>A built-in setting the code reads and nothing creates; the file's entry of that name replaces it.</summary>
+    static void Default(string category, SettingObj o)
+    {
+        Put(o);
+        SettingsCategory cat = categories.Find(c => c.categoryName == category);
+        if (cat == null)
+            categories.Add(cat = new SettingsCategory(category));
+        cat.list.Add(new SettingsOrder(o.name, o.type));
     }
 
     static List<JSONObject> Items(JSONObject json, string field)

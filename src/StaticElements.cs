@@ -1,7 +1,8 @@
-// Stands in for the app's own StaticElements (missing from the first commit): a scene object holding shared UI
-// pieces (corner loader, main canvas, list prefab, resource sprites).
+// StaticElements: the Main scene's object holding shared UI pieces (corner loader, main canvas, list prefab,
+// resource sprites). When the scene starts it runs the app's start of every MonoBehaviourPELVIREX.
 // Callers: ChatController.cs, Resources_Global.cs, Resources_Mine.cs, UniversalResource.cs, NinjaGameInterface.cs,
 // PELVIREX/DropdownSet.cs, PELVIREX/GridContainerSettings.cs.
+using PELVIREX;
 using UnityEngine;
 
 public class StaticElements : MonoBehaviour
@@ -13,6 +14,11 @@ public class StaticElements : MonoBehaviour
     public Sprite strukturaSprite;
     public Sprite taskSprite;
     public Sprite cyrorixLogo;
+
+    void Start()
+    {
+        MonoBehaviourPELVIREX.AppStart();
+    }
 
     static StaticElements instance;
     public static StaticElements Instance

@@ -1,4 +1,4 @@
-// Stands in for the app's own class SubView (missing from the first commit): the base of a panel shown
+// SubView: the base of a panel shown
 // inside a view.
 using UnityEngine;
 

@@ -52,6 +52,17 @@ public class Tutorial : View
 
 	private void PlayClip()
 	{
+		if (helpList != null)
+		{
+			helpList.GetComponent<ListController>().Clear();
+			helpList = null;
+		}
+		StopCoroutine("ActualizeProgressBar");
+		title.text = tutorials[actualClipID].name;
+		player.clip = Resources.Load<VideoClip>(tutorials[actualClipID].file);
+		player.time = 0;
+		player.Play();
+		StartCoroutine("ActualizeProgressBar");
 	}
 
 	public override void Disable()
@@ -137,6 +148,7 @@ public class Tutorial : View
 	{
 		ListVerticalTextElement el = o.Convert<ListVerticalTextElement>();
 		actualClipID = (int)el.data;
+		PlayClip();
 	}
 }
 

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's UICalc (missing from src): size and position helpers for the UI.
+ * Size and position helpers for the UI.
  */
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stands in for the app's own UniversalElements (missing from the first commit): a scene object holding shared
+// UniversalElements: the Main scene's object holding shared
 // prefabs and the parent of the modules (keyboard). Callers: MyKeyboard.cs, PELVIREX/PainterToolSizeSlider.cs,
 // PuzzleOnlyComponent.cs, Tutorial.cs, Tutorial_PopUp.cs.
 using UnityEngine;

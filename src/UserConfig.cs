@@ -1,4 +1,4 @@
-// Stands in for the app's own static class UserConfig (missing from the first commit): who the user is, the
+// UserConfig: who the user is, the
 // content server's base address and the user's local file places.
 using System.Collections.Generic;
 using System.IO;
@@ -36,14 +36,36 @@ public static class UserConfig
         return string.Format("Model: {0}; Name: {1}; System: {2}", SystemInfo.deviceModel, SystemInfo.deviceName, SystemInfo.operatingSystem);
     }
 
-    public static void LoadSuggestions()
+    /// <summary>
+    /// The user's preferences for the pictograms, persistentDataPath/UserConfig:
+    /// {"Suggestions":[{"pictogramID":n,"suggestion":n}], "Hidden":[ids]} (optional).
+    /// </summary>
+    static JSONObject Preferences(string field)
     {
-        throw new System.NotImplementedException();
+        JSONObject json = new JSONObject(PELVIREX.IO.ReadFromFile(Path.Combine(Application.persistentDataPath, "UserConfig")));
+        return json[field] != null && json[field].list != null ? json[field] : new JSONObject("[]");
     }
 
+    /// <summary>
+    /// Adds the user's own suggestions to the loaded pictograms.
+    /// </summary>
+    public static void LoadSuggestions()
+    {
+        Pictogram p;
+        foreach (JSONObject o in Preferences("Suggestions").list)
+            if (Data.pictograms.TryGetValue((int)o["pictogramID"].n, out p))
+                p.Suggestions[(int)o["suggestion"].n] = 1;
+    }
+
+    /// <summary>
+    /// Hides the pictograms the user hid.
+    /// </summary>
     public static void LoadVisibles()
     {
-        throw new System.NotImplementedException();
+        Pictogram p;
+        foreach (JSONObject o in Preferences("Hidden").list)
+            if (Data.pictograms.TryGetValue((int)o.n, out p))
+                p.visible = false;
     }
 
     /// <summary>

@@ -1,7 +1,10 @@
 /*
- * Stand-in for the app's UserForm (missing from src): the panel that asks a newly registered user for a name.
+ * UserForm: the panel that asks a newly registered user for a name (after a code-200 registration). Accept
+ * keeps it as the hidden setting "name", closes the panel and resumes the start in View_Login.
  */
+using PELVIREX;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class UserForm : MonoBehaviour
 {
@@ -18,8 +21,18 @@ public class UserForm : MonoBehaviour
 		}
 	}
 
-	public void Open(bool arg1)
+	public InputField userName;
+
+	public void Open(bool cancellable)
 	{
-		throw new System.NotImplementedException();
+		gameObject.SetActive(true);
+	}
+
+	public void Accept()
+	{
+		Settings.AddInputFieldObj(new InputFieldObj("name", userName.text, InputFieldObj.InputFieldType.Name), "hidden");
+		UserConfig.USER_NAME = userName.text;
+		gameObject.SetActive(false);
+		View_Login.Instance.Enable();
 	}
 }

@@ -1,6 +1,9 @@
 /*
- * Stand-in for the app's VersionNotification (missing from src): shows the queued version and announcement messages after entering the menu.
+ * VersionNotification: the notes of this app version (messages, set in the scene), shown once per version
+ * after entering the menu; PlayerPrefs "VersionNotification" keeps the version whose notes were shown.
  */
+using System.Collections.Generic;
+using PELVIREX.UI.Dialogs;
 using UnityEngine;
 
 public class VersionNotification : MonoBehaviour
@@ -18,8 +21,14 @@ public class VersionNotification : MonoBehaviour
 		}
 	}
 
+	public List<string> messages = new List<string>();
+
 	public void DisplayMessages()
 	{
-		throw new System.NotImplementedException();
+		if (PlayerPrefs.GetString("VersionNotification") == Application.version)
+			return;
+		PlayerPrefs.SetString("VersionNotification", Application.version);
+		foreach (string message in messages)
+			Information.Create(TextTranslationModule.GetWord("Wersja") + " " + Application.version, TextTranslationModule.GetWord(message));
 	}
 }

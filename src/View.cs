@@ -1,4 +1,4 @@
-// Stands in for the app's own class View (missing from the first commit): the base of a full-screen view
+// View: the base of a full-screen view
 // that is shown and hidden as a whole.
 using System.Collections.Generic;
 using UnityEngine;

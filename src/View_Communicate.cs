@@ -1,9 +1,14 @@
 /*
- * Stand-in for the app's View_Communicate (missing from src): the communicator screen with the
- * communication tables (CommandView), its grid of commands and its edit mode.
+ * The communicator screen: the grid of communication tables (CommandView, kept in
+ * persistentDataPath/CommunicationTables as a JSON array) and, for the open table, the grid of its command
+ * tiles (PCommand). A tap reads the command aloud; edit mode selects commands; a command dropped on another
+ * swaps with it, one dropped on the delete area goes.
  */
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using PELVIREX;
 
 public class View_Communicate : View
@@ -24,35 +29,114 @@ public class View_Communicate : View
 	public bool inEditMode;
 	public List<CommandPictogram> selected = new List<CommandPictogram>();
 	public GridContainer container;
+	public GridContainer tablesContainer;
 	public GameObject deleteDropArea;
+	public Text title;
 
+	List<CommandView> tables;
+	CommandView current;
+
+	/// <summary>The user's tables, read from the file on first use.</summary>
+	public List<CommandView> Tables
+	{
+		get
+		{
+			if (tables == null)
+				tables = UserConfig.GetCommunicationTables();
+			return tables;
+		}
+	}
+
+	public void SaveTables()
+	{
+		JSONObject json = new JSONObject();
+		json.type = JSONObject.Type.ARRAY;
+		json.list = new List<JSONObject>();
+		foreach (CommandView view in Tables)
+			json.list.Add(view.GetJson());
+		IO.SaveToFile(Path.Combine(Application.persistentDataPath, "CommunicationTables"), json.ToString());
+	}
+
+	public override void Enable()
+	{
+		base.Enable();
+		current = null;
+		container.gameObject.SetActive(false);
+		tablesContainer.gameObject.SetActive(true);
+		tablesContainer.Init("communicationTables", delegate { return Tables.Cast<object>().ToList(); }, 0, 4, 2, GridContainer.SpacingSize.medium, OpenTable);
+		Refresh();
+	}
+
+	public override void Disable()
+	{
+		inEditMode = false;
+		selected.Clear();
+		base.Disable();
+	}
+
+	public void OpenTable(object view)
+	{
+		current = view as CommandView;
+		tablesContainer.gameObject.SetActive(false);
+		container.gameObject.SetActive(true);
+		container.Init("communicate", delegate { return current.commands.Cast<object>().ToList(); }, 0, 5, 3, GridContainer.SpacingSize.small, OnCommandClick);
+		Refresh();
+	}
+
+	void OnCommandClick(object o)
+	{
+		SpeakerController.Read(((CommandPictogram)o).command, true);
+	}
+
+	/// <summary>Adds a table (an imported package's) to the user's tables and saves them.</summary>
 	public void AddView(CommandView view)
 	{
-		throw new System.NotImplementedException();
+		Tables.Add(view);
+		SaveTables();
 	}
 
 	public void EditMode()
 	{
-		throw new System.NotImplementedException();
+		inEditMode = true;
+		container.Refresh();
 	}
 
 	public CommandView GetCurrentView()
 	{
-		throw new System.NotImplementedException();
+		return current;
 	}
 
 	public void OnCheckmarkClick(PCommand element)
 	{
-		throw new System.NotImplementedException();
+		CommandPictogram command = (CommandPictogram)element.myObject;
+		if (!selected.Remove(command))
+			selected.Add(command);
+		inEditMode = selected.Count > 0;
+		container.Refresh();
 	}
 
 	public void Refresh()
 	{
-		throw new System.NotImplementedException();
+		title.text = current != null ? current.name : "";
 	}
 
+	/// <summary>Swaps the two commands in the open table and saves; nothing when the drop was not on a command.</summary>
 	public void ReplaceElements(PCommand arg1, PCommand arg2)
 	{
-		throw new System.NotImplementedException();
+		if (arg1 == null || arg2 == null)
+			return;
+		List<CommandPictogram> commands = current.commands;
+		int a = commands.IndexOf((CommandPictogram)arg1.myObject), b = commands.IndexOf((CommandPictogram)arg2.myObject);
+		commands[a] = (CommandPictogram)arg2.myObject;
+		commands[b] = (CommandPictogram)arg1.myObject;
+		SaveTables();
+	}
+
+	public void RemoveCommand(PCommand element)
+	{
+		CommandPictogram command = (CommandPictogram)element.myObject;
+		current.commands.Remove(command);
+		selected.Remove(command);
+		SaveTables();
 	}
 }

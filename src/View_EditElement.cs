@@ -1,7 +1,9 @@
 /*
- * Stand-in for the app's View_EditElement (missing from src): the pictogram editor screen.
+ * The pictogram editor screen: the pictogram's image and name; Accept stores the typed name and saves,
+ * both Accept and Close run the caller's onClose.
  */
 using UnityEngine;
+using UnityEngine.UI;
 using PELVIREX;
 
 public class View_EditElement : View
@@ -20,9 +22,34 @@ public class View_EditElement : View
 	}
 
 	public GameObject listVerticalPrefab;
+	public InputField nameField;
+	public Image image;
+
+	Pictogram pictogram;
+	VoidMethod onClose;
+	ulong? imageID;
 
 	public void EnableFromView(Pictogram pictogram, VoidMethod onClose)
 	{
-		throw new System.NotImplementedException();
+		this.pictogram = pictogram;
+		this.onClose = onClose;
+		Enable();
+		nameField.text = pictogram.GetName();
+		imageID = ImageUtility.AddImage(pictogram, image, null, ImageUtility.ImageSize._400);
+	}
+
+	public void Accept()
+	{
+		pictogram.SetName(nameField.text);
+		Data.Save();
+		Close();
+	}
+
+	public void Close()
+	{
+		ImageUtility.RemoveImage(imageID, true);
+		Disable();
+		if (onClose != null)
+			onClose();
 	}
 }

@@ -1,7 +1,9 @@
 /*
- * Stand-in for the app's View_Entertaiment (missing from src): the entertainment (mini-games) screen.
+ * The entertainment screen: lists the games (puzzle, ninja) as buttons and shows the last ninja score.
  */
 using UnityEngine;
+using UnityEngine.UI;
+using PELVIREX;
 
 public class View_Entertaiment : View
 {
@@ -16,5 +18,32 @@ public class View_Entertaiment : View
 			}
 			return instance;
 		}
+	}
+
+	public Text result;
+	public NinjaGameInterface ninja;
+	public int ninjaTime = 30;
+
+	public void Puzzle()
+	{
+		PuzzleOnlyComponent.Instance.Enable();
+	}
+
+	public void Ninja()
+	{
+		result.text = "";
+		ninja.StartGame(ninjaTime, NinjaDone);
+	}
+
+	void NinjaDone(params object[] p)
+	{
+		if ((bool)p[1])
+			result.text = string.Format(TextTranslationModule.GetWord("Wynik: {0}"), p[0]);
+	}
+
+	public void Back()
+	{
+		Disable();
+		View_Menu.Instance.Enable();
 	}
 }

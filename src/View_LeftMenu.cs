@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's View_LeftMenu (missing from src): the side menu with the back button
+ * View_LeftMenu: the side menu with the back button
  * (SetReturnMethod) and the new-version button; GetCurrentView is the view shown beside it.
  */
 using UnityEngine;
@@ -21,6 +21,7 @@ public class View_LeftMenu : View
 	}
 
 	public GameObject newVersionButton;
+	public GameObject wideMenu;
 
 	VoidMethod returnMethod;
 
@@ -43,6 +44,6 @@ public class View_LeftMenu : View
 
 	public void DisableWideMenu()
 	{
-		throw new System.NotImplementedException();
+		wideMenu.SetActive(false);
 	}
 }

@@ -1,5 +1,6 @@
 /*
- * Stand-in for the app's View_Settings (missing from src): the settings screen.
+ * The settings screen: the category buttons and panels that Settings builds into it, with OK (keep the
+ * changes) and Cancel (put every row back); both return to the menu.
  */
 using UnityEngine;
 
@@ -16,5 +17,23 @@ public class View_Settings : View
 			}
 			return instance;
 		}
+	}
+
+	public void OK()
+	{
+		Settings.self.OK();
+		Back();
+	}
+
+	public void Cancel()
+	{
+		Settings.self.Cancel();
+		Back();
+	}
+
+	void Back()
+	{
+		Disable();
+		View_Menu.Instance.Enable();
 	}
 }

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's View_TaskManager (missing from src): the task (schedule) screen.
+ * View_TaskManager: the task (schedule) screen.
  */
 using UnityEngine;
 
@@ -18,8 +18,9 @@ public class View_TaskManager : View
 		}
 	}
 
+	/// <summary>The number of tasks for today: the app's data holds no task list, so none.</summary>
 	public int GetTodaysTasks()
 	{
-		throw new System.NotImplementedException();
+		return 0;
 	}
 }

@@ -12,7 +12,8 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    /// <summary>Starts the app: the demo flag, the backend, the Preload scene, then frames until Main runs.</summary>
+    /// <summary>Starts the app: the demo flag, the backend, the Preload scene, then frames until the start's
+    /// loading bar is done (the menu, the registration or a question shows).</summary>
     public static void Start(bool demo)
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("APP_SERVER")))
@@ -22,6 +23,8 @@ public static class Host
         Scenes.demo = demo;
         Scenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadNow("Preload");
+        Engine.RunFrames(30);
+        Engine.RunUntil(() => !LoadBar.IsActive(), 900);
         Engine.RunFrames(60);
     }
 
@@ -35,9 +38,21 @@ public static class Host
             case "frames": Engine.RunFrames(int.Parse(parts[1])); return "";
             case "wait": Engine.RunFrames((int)Math.Ceiling(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / Time.deltaTime)); return "";
             case "show": return Show();
-            case "click": { var r = Click(line.Trim().Substring(6).Trim()); Engine.RunFrames(30); return r; }
-            case "type": { var r = Type(parts[1], parts.Length > 2 ? parts[2] : ""); Engine.RunFrames(30); return r; }
+            case "click": { var r = AsEngine(() => Click(line.Trim().Substring(6).Trim())); Engine.RunFrames(30); return r; }
+            case "type": { var r = AsEngine(() => Type(parts[1], parts.Length > 2 ? parts[2] : "")); Engine.RunFrames(30); return r; }
             default: return "unknown command: " + parts[0];
+        }
+    }
+
+    /// <summary>Runs an input's handlers as the engine does: an exception is logged (Debug.exceptions), not thrown.</summary>
+    static string AsEngine(Func<string> input)
+    {
+        try { return input(); }
+        catch (Exception e)
+        {
+            if (e is TargetInvocationException) e = e.InnerException;
+            Debug.LogException(e);
+            return "exception: " + e.Message;
         }
     }
 
@@ -45,9 +60,15 @@ public static class Host
     /// active objects first.</summary>
     public static GameObject Find(string path)
     {
-        var all = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().ToList();
+        var all = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().Where(OnScene).ToList();
         Func<GameObject, bool> match = g => path.Contains("/") ? PathOf(g).EndsWith(path) : g.name == path;
         return all.Where(match).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+    }
+
+    /// <summary>Whether g is in the loaded scene (a prefab asset is not): what a pointer can reach.</summary>
+    public static bool OnScene(GameObject g)
+    {
+        return Array.IndexOf(UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects(), g.transform.root.gameObject) >= 0;
     }
 
     public static string PathOf(GameObject g)
@@ -68,7 +89,7 @@ public static class Host
             var typeName = target.Substring(0, dot);
             var rest = target.Substring(dot + 1).Split(new[] { ' ' }, 2);
             var comp = Resources.FindObjectsOfTypeAll(typeof(Component)).Cast<Component>()
-                .Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy).FirstOrDefault();
+                .Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy && OnScene(c.gameObject)).FirstOrDefault();
             if (comp == null) return "no active " + typeName;
             var args = rest.Length > 1 ? rest[1].Split(' ') : new string[0];
             var m = comp.GetType().GetMethods().FirstOrDefault(x => x.Name == rest[0] && x.GetParameters().Length == args.Length);
@@ -93,19 +114,24 @@ public static class Host
         return "";
     }
 
-    /// <summary>What is on screen: the active views, open dialogs, and the texts of active Text and
-    /// InputField components.</summary>
+    /// <summary>What is on screen: the active views, the open dialogs (oldest first), the texts of active Text and
+    /// InputField components, and the buttons that a click reaches.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
         var views = Resources.FindObjectsOfTypeAll(typeof(View)).Cast<View>().Where(v => v.gameObject.activeInHierarchy);
         sb.AppendLine("views: " + string.Join(", ", views.Select(v => v.GetType().Name)));
+        var dialogs = Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
+            .Where(c => c.gameObject.activeInHierarchy && OnScene(c.gameObject) && (c.GetType().Namespace == "PELVIREX.UI.Dialogs" || c is PELVIREX.UI.ListController));
+        sb.AppendLine("dialogs: " + string.Join(", ", dialogs.Select(d => d.GetType().Name)));
         foreach (var t in Resources.FindObjectsOfTypeAll(typeof(Text)).Cast<Text>())
-            if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)) sb.AppendLine(PathOf(t.gameObject) + ": " + t.text);
+            if (t.gameObject.activeInHierarchy && OnScene(t.gameObject) && !string.IsNullOrEmpty(t.text)) sb.AppendLine(PathOf(t.gameObject) + ": " + t.text);
         foreach (var f in Resources.FindObjectsOfTypeAll(typeof(InputField)).Cast<InputField>())
-            if (f.gameObject.activeInHierarchy) sb.AppendLine(PathOf(f.gameObject) + " [" + f.text + "]");
+            if (f.gameObject.activeInHierarchy && OnScene(f.gameObject)) sb.AppendLine(PathOf(f.gameObject) + " [" + f.text + "]");
+        foreach (var t in Resources.FindObjectsOfTypeAll(typeof(Toggle)).Cast<Toggle>())
+            if (t.gameObject.activeInHierarchy && OnScene(t.gameObject)) sb.AppendLine(PathOf(t.gameObject) + " (toggle " + (t.isOn ? "on)" : "off)"));
         foreach (var b in Resources.FindObjectsOfTypeAll(typeof(Button)).Cast<Button>())
-            if (b.gameObject.activeInHierarchy && b.interactable) sb.AppendLine(PathOf(b.gameObject) + " (button)");
+            if (b.gameObject.activeInHierarchy && OnScene(b.gameObject) && b.interactable) sb.AppendLine(PathOf(b.gameObject) + " (button)");
         return sb.ToString();
     }
 }

@@ -25,7 +25,7 @@ public static partial class Scenes
     static void BuildPreload()
     {
         Begin();
-        Add<PermissionsAN>("PermissionsAN", canvas);
+        BuildPreloadCore(Add<PermissionsAN>("PermissionsAN", canvas));
         End();
     }
 

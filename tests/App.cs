@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using PELVIREX;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,18 @@ public static class App
         Backend.BackendServer.Stop();
         Environment.SetEnvironmentVariable("APP_SERVER", null);
         Host.Start(demo);
+    }
+
+    /// <summary>Lays down a registered install's files in the data folder d: the settings file with the hidden
+    /// "serial" (encrypted unless serialType says otherwise) and "name", and PlayerPrefs USER_ID (none when null).
+    /// The seed's users: 1 jan, 2 anna.</summary>
+    public static void Registered(string d, string key = "PL-1234-5678-9ABC", string userId = "1",
+        InputFieldObj.InputFieldType serialType = InputFieldObj.InputFieldType.Password)
+    {
+        Directory.CreateDirectory(Path.Combine(d, "Config"));
+        File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"InputFields\":[" + new InputFieldObj("serial", key, serialType).GetJson()
+            + "," + new InputFieldObj("name", "Jan", InputFieldObj.InputFieldType.Name).GetJson() + "]}");
+        if (userId != null) File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"" + userId + "\"}");
     }
 
     /// <summary>Runs typed commands; returns what they print.</summary>

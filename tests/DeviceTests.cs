@@ -36,8 +36,6 @@ public class DeviceTests
         var printed = Printed(() => App.Do("click PermissionsAN.GoToSettings"));
         Assert.Contains("APPLICATION_DETAILS_SETTINGS", printed);
         Assert.Contains("startActivity", printed);
-        Assert.Equal("Preload", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        App.Do("frames 60");
         Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 

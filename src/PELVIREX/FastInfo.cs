@@ -1,14 +1,31 @@
-// Stands in for the app's own dialog PELVIREX.UI.Dialogs.FastInfo (missing from the first commit): a coloured notice shown
-// for some seconds, running onClick when clicked. The dialog's UI is filled in by a later issue.
+// The dialog PELVIREX.UI.Dialogs.FastInfo: a coloured notice that closes by itself after some seconds
+// (0: stays until clicked); a click closes it and runs onClick.
+using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace PELVIREX.UI.Dialogs
 {
-    public class FastInfo
+    public class FastInfo : MonoBehaviour
     {
         public static void Create(string text, Color color, float seconds, VoidMethod onClick = null)
         {
-            throw new System.NotImplementedException();
+            FastInfo f = Information.Open<FastInfo>("FastInfo");
+            Information.Label(f.transform, "text", text).color = color;
+            f.gameObject.AddComponent<Button>().onClick.AddListener(() =>
+            {
+                Information.Close(f.gameObject);
+                if (onClick != null)
+                    onClick();
+            });
+            if (seconds > 0)
+                f.StartCoroutine(f.CloseAfter(seconds));
+        }
+
+        IEnumerator CloseAfter(float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
+            Information.Close(gameObject);
         }
     }
 }

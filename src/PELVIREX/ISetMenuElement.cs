@@ -1,7 +1,10 @@
-// Stands in for the app's own marker interface PELVIREX.ISetMenuElement (missing from the first commit); no member is called through it.
+// A row of the settings screen: Settings' OK and Cancel go over every row.
 namespace PELVIREX
 {
     public interface ISetMenuElement
     {
+        void Cancel();
+        void Accept();
+        void SetActive(bool active);
     }
 }

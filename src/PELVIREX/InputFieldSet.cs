@@ -19,7 +19,7 @@ namespace PELVIREX
             key = inputFieldObj.name;
 
             nameText.gameObject.AddComponent<LanguageTextUnit>().parameters.Add(new LanguageTextUnitParam(inputFieldObj.name, Lang.CaseType.original));
-            entryValue = inputFieldObj.value;
+            entryValue = inputFieldObj.GetValue();
 
 
             placeholderText.gameObject.AddComponent<LanguageTextUnit>().parameters.Add(new LanguageTextUnitParam(inputFieldObj.placeholder, Lang.CaseType.original));

@@ -1,6 +1,6 @@
-// Stands in for the app's own component PELVIREX.UI.ListController (missing from the first commit): a titled list of
-// element GameObjects (ListVerticalTextElement / ListVerticalImage rows, which get a link back to the list).
-// Clear and Disable close the list; Close (the list's close button) also runs onClose. Look and layout: a later issue.
+// The component PELVIREX.UI.ListController: a titled list of element GameObjects (ListVerticalTextElement /
+// ListVerticalImage rows, which get a link back to the list), built on top of the scene's main canvas.
+// Clear and Disable close the list; Close (the list's "close" button) also runs onClose.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,11 +15,10 @@ namespace PELVIREX.UI
 
         public static GameObject Create(string title, List<object> elements, object arg3 = null, bool arg4 = false, bool arg5 = false, VoidMethod onClose = null, bool arg7 = false, float arg8 = 0)
         {
-            GameObject go = new GameObject("ListController");
-            ListController list = go.AddComponent<ListController>();
-            list.title = new GameObject("Title").AddComponent<Text>();
-            list.title.transform.SetParent(go.transform, false);
-            list.title.text = title;
+            ListController list = Dialogs.Information.Open<ListController>("ListController");
+            GameObject go = list.gameObject;
+            list.title = Dialogs.Information.Label(go.transform, "title", title);
+            Dialogs.Information.AddButton(go.transform, "close", "X", list.Close);
             list.elements = elements;
             list.onClose = onClose;
             foreach (object o in elements)
@@ -45,7 +44,7 @@ namespace PELVIREX.UI
 
         public void Clear()
         {
-            Destroy(gameObject);
+            Dialogs.Information.Close(gameObject);
         }
 
         public void Disable()

@@ -1,6 +1,9 @@
-// Stands in for the app's own base class PELVIREX.MonoBehaviourPELVIREX (missing from the first commit).
-// The app's start calls OnAppStart once on every instance (inactive ones too), then OnLateAppStart.
+// The base class PELVIREX.MonoBehaviourPELVIREX: components that take part in the app's start. When the Main
+// scene starts, AppStart calls OnAppStart on every instance in the scene (inactive ones too), then
+// OnLateAppStart on every instance.
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace PELVIREX
 {
@@ -12,6 +15,17 @@ namespace PELVIREX
 
         public virtual void OnLateAppStart()
         {
+        }
+
+        public static void AppStart()
+        {
+            List<MonoBehaviourPELVIREX> all = new List<MonoBehaviourPELVIREX>();
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+                all.AddRange(root.GetComponentsInChildren<MonoBehaviourPELVIREX>(true));
+            foreach (MonoBehaviourPELVIREX m in all)
+                m.OnAppStart();
+            foreach (MonoBehaviourPELVIREX m in all)
+                m.OnLateAppStart();
         }
     }
 }

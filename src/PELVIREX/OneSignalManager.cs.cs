@@ -120,6 +120,16 @@ namespace PELVIREX{
                 Picture bigPicture = Picture.NotSet,
                 Sound sound = Sound.NotSet,
                 string ledColor = "00FF00FF"){
+            JSONObject ids = new JSONObject();
+            toUsers.ForEach(ids.Add);
+            JSONObject data = new JSONObject();
+            data.AddField("type", type.ToString());
+            foreach (KeyValuePair<string, object> p in parameters) data.AddField(p.Key, p.Value.ToString());
+            JSONObject notification = new JSONObject();
+            notification.AddField("include_player_ids", ids);
+            notification.AddField("contents", new JSONObject(content));
+            notification.AddField("data", data);
+            OneSignal.Send(notification.ToString());
 		}
 	}
 }

@@ -1,20 +1,39 @@
-// Stands in for the app's own component PELVIREX.PSR (missing from the first commit): moves/scales/rotates a painter layer
-// with the mouse button mouseBtnId while enabled, raising OnPSRStart/OnPSRStop. The dragging itself is filled in by a later issue.
+// Move, scale and rotate of a pending painter layer: PS's gestures plus rotation by a two-finger twist. It raises
+// OnPSRStart when two fingers touch while it is off, and OnPSRStop when the gesture ends.
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 
 namespace PELVIREX
 {
-    public class PSR : MonoBehaviour
+    public class PSR : PS
     {
-        public int mouseBtnId;
-        public Transform element;
         public UnityEvent OnPSRStart;
         public UnityEvent OnPSRStop;
 
-        public void SetElement(Transform element, bool arg2)
+        void Awake()
         {
-            this.element = element;
+            StartCoroutine(Watch());
+        }
+
+        IEnumerator Watch()
+        {
+            while (true)
+            {
+                if (!enabled && element != null && Input.touchCount == 2) OnPSRStart.Invoke();
+                yield return null;
+            }
+        }
+
+        protected override void Rotate(float angle)
+        {
+            element.localEulerAngles += new Vector3(0, 0, angle);
+        }
+
+        protected override void Stop()
+        {
+            enabled = false;
+            OnPSRStop.Invoke();
         }
     }
 }

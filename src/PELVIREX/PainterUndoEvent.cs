@@ -1,4 +1,4 @@
-// Stands in for the app's own class PELVIREX.PainterUndoEvent (missing from the first commit): one undo step of the painter (pixels and size).
+// One undo step of the painter: the texture's pixels and size.
 using UnityEngine;
 
 namespace PELVIREX

@@ -1,12 +1,24 @@
-// Stands in for the app's own dialog PELVIREX.UI.Dialogs.PopUpYesNo (missing from the first commit): a question with
-// "no" (2nd argument) and "yes" (3rd argument) callbacks. The dialog's UI is filled in by a later issue.
+// The dialog PELVIREX.UI.Dialogs.PopUpYesNo: a question with "no" (2nd argument) and "yes" (3rd argument)
+// buttons; either closes the dialog, then runs its callback.
+using UnityEngine;
+
 namespace PELVIREX.UI.Dialogs
 {
-    public class PopUpYesNo
+    public class PopUpYesNo : MonoBehaviour
     {
         public static void Create(string question, VoidMethod onNo, VoidMethod onYes, int arg4 = 0)
         {
-            throw new System.NotImplementedException();
+            PopUpYesNo p = Information.Open<PopUpYesNo>("PopUpYesNo");
+            Information.Label(p.transform, "question", question);
+            Information.AddButton(p.transform, "yes", "Tak", () => p.Answer(onYes));
+            Information.AddButton(p.transform, "no", "Nie", () => p.Answer(onNo));
+        }
+
+        void Answer(VoidMethod callback)
+        {
+            Information.Close(gameObject);
+            if (callback != null)
+                callback();
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stands in for the app's own class PELVIREX.RenderCanvasOption (missing from the first commit): what RenderCanvas does
-// to a child (by name) of the duplicated content before rendering.
+// What RenderCanvas does to a child (by name) of the duplicated content before rendering.
 namespace PELVIREX
 {
     public class RenderCanvasOption

@@ -1,12 +1,23 @@
-// Stands in for the app's own dialog PELVIREX.UI.Dialogs.Toast (missing from the first commit): a short notice
-// (notifications). The dialog's UI is filled in by a later issue.
+// The dialog PELVIREX.UI.Dialogs.Toast: a short notice (e.g. a push notification) that closes by itself,
+// after 2 seconds, or 4 when longer is set.
+using System.Collections;
+using UnityEngine;
+
 namespace PELVIREX.UI.Dialogs
 {
-    public class Toast
+    public class Toast : MonoBehaviour
     {
-        public static void Create(string text, bool arg2)
+        public static void Create(string text, bool longer)
         {
-            throw new System.NotImplementedException();
+            Toast t = Information.Open<Toast>("Toast");
+            Information.Label(t.transform, "text", text);
+            t.StartCoroutine(t.CloseAfter(longer ? 4 : 2));
+        }
+
+        IEnumerator CloseAfter(float seconds)
+        {
+            yield return new WaitForSeconds(seconds);
+            Information.Close(gameObject);
         }
     }
 }

@@ -1,21 +1,32 @@
-// Stands in for the app's own component PELVIREX.VariantsSwitch_View (missing from the first commit): a switch that shows
-// one of several named values; GridContainerSettings sets and reads the current one.
+// A switch that shows one of several named values; Next moves to the following one (its button), the label
+// shows the current one. GridContainerSettings sets and reads it.
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace PELVIREX
 {
     public class VariantsSwitch_View : MonoBehaviour
     {
+        public List<string> values = new List<string>();
         public string currentValue;
+        public Text valueTxt;
 
         public void SetByValue(string value)
         {
             currentValue = value;
+            if (valueTxt != null)
+                valueTxt.text = Lang.Get(value);
         }
 
         public string GetCurrentValue()
         {
             return currentValue;
+        }
+
+        public void Next()
+        {
+            SetByValue(values[(values.IndexOf(currentValue) + 1) % values.Count]);
         }
     }
 }

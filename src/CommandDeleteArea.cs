@@ -1,0 +1,13 @@
+// The delete area of the communicator: shown while a command is dragged (PCommand); a command dropped on it is
+// removed from the open table.
+using UnityEngine;
+
+public class CommandDeleteArea : DropArea
+{
+    public override void OnDrop(GameObject target)
+    {
+        PCommand command = target.GetComponent<PCommand>();
+        if (command != null)
+            View_Communicate.Instance.RemoveCommand(command);
+    }
+}

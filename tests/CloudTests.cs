@@ -1,0 +1,244 @@
+// Cloud resources, library, friends, chat and pushes (J30-J38), through the scene that start/ builds, on the
+// backend stand-in; the full build begins behind the licence check from a registered install's files.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+public class CloudTests
+{
+    static string data;
+
+    /// <summary>Starts the full build as user (1 jan, 2 anna); patch edits the server's seeded state first.</summary>
+    static void Full(string user = "1", Func<string, string> patch = null)
+    {
+        App.Start(false, d =>
+        {
+            data = d;
+            Directory.CreateDirectory(Path.Combine(d, "Config"));
+            File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"InputFields\":[{\"name\":\"serial\",\"type\":0,\"version\":0,\"inputFieldType\":5,\"value\":\""
+                + Cryptography.Encrypt("PL-1234-5678-9ABC") + "\",\"placeholder\":\"\"},{\"name\":\"name\",\"type\":0,\"version\":0,\"inputFieldType\":1,\"value\":\"Jan\",\"placeholder\":\"\"}]}");
+            File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"" + user + "\",\"USER_FK\":\"KEY-" + user + "\"}");
+            if (patch == null) return;
+            string srv = Server();
+            foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"), "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(srv, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "data"), f));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(f, to);
+            }
+            File.WriteAllText(Path.Combine(srv, "state.json"), patch(File.ReadAllText(Path.Combine(srv, "state.json"))));
+        });
+        App.Do("frames 60");
+    }
+
+    static string Server()
+    {
+        return Path.Combine(data, "..", Path.GetFileName(data) + "_server");
+    }
+
+    static JsonNode State()
+    {
+        return JsonNode.Parse(File.ReadAllText(Path.Combine(Server(), "state.json")));
+    }
+
+    static string Open(string tab = "View_Resources.EnableLocal")
+    {
+        App.Do("click View_Menu.GoToResources", "click " + tab);
+        return App.Do("show");
+    }
+
+    /// <summary>Presses the row (a resource row or a list choice) whose text starts with text, or its child button,
+    /// as a pointer would; under picks the list ("localContainer", "cloudContainer").</summary>
+    static void Press(string text, string child = null, string under = "")
+    {
+        var t = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.UI.Text)).Cast<UnityEngine.UI.Text>()
+            .First(x => x.gameObject.activeInHierarchy && x.text.StartsWith(text) && Host.PathOf(x.gameObject).Contains(under));
+        var p = t.transform;
+        while (p.GetComponent<UniversalResource>() == null && p.GetComponent<ListVerticalTextElement>() == null) p = p.parent;
+        var l = p.GetComponent<ListVerticalTextElement>();
+        var g = l != null ? l.button.gameObject : child != null ? p.Find(child).gameObject : p.gameObject;
+        Assert.True(g.GetComponent<UnityEngine.UI.Button>().Press());
+        App.Do("frames 30");
+    }
+
+    /// <summary>Presses a resource row, then the action of that name in its menu.</summary>
+    static void Menu(string row, string action, string under = "")
+    {
+        Press(row, null, under);
+        Press(action);
+    }
+
+    [Fact]
+    public void J30_MyResourcesShowStatusLocalCloudAndShared()
+    {
+        Full();
+        string s = Open();
+        Assert.Contains("Wykorzystano", s);
+        Assert.Contains("Klucz: <b>KEY-1</b>", s);
+        Assert.Contains("Pies", s); // pending share from anna
+        App.Do("type searchIF xyz");
+        Assert.DoesNotContain("Pies", App.Do("show"));
+        App.Do("type searchIF Pi", "click Resources_Mine.ChangeDisplayType False");
+        Assert.Contains("Pies", App.Do("show"));
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void J31_J32_UploadDownloadShareDelete()
+    {
+        Full();
+        Open();
+        View_Resources.Instance.SendResourceToServer("Moja tablica", "opis", 4, new System.Collections.Generic.List<ResourceFileServer>
+        {
+            new ResourceFileServer(Pictogram().GetJson(true, true).ToString().ToBytesSerialize(), "Struktura piktogramu", "2"),
+            new ResourceFileServer(Backend.Store.Png(4, 4), "Pełny rozmiar", "1")
+        }, b => { View_Resources.Instance.Clear(); View_Resources.Instance.EnableLocal(); }, 100);
+        App.Do("frames 30");
+        var mine = State()["resources"].AsArray().Last();
+        Assert.Equal("Moja tablica", (string)mine["name"]);
+        int before = Data.customData.customPictograms.Count;
+        Menu("Moja tablica", "Pobierz");
+        Assert.Equal(before + 1, Data.customData.customPictograms.Count);
+        Menu("Moja tablica", "Udostępnij");
+        App.Do("click ContactUnit(Clone)", "click shareBtn");
+        Assert.Contains(State()["shares"].AsArray(), o => (string)o["resource"] == (string)mine["id"] && (string)o["user"] == "2");
+        Menu("Moja tablica", "Usuń");
+        App.Do("click PopUpYesNo/yes");
+        Assert.DoesNotContain(State()["resources"].AsArray(), o => (string)o["id"] == (string)mine["id"]);
+        Assert.Empty(Debug.exceptions);
+    }
+
+    static Pictogram Pictogram()
+    {
+        return new Pictogram(new JSONObject("{\"id\":5000,\"type\":0,\"name\":\"kot\",\"image\":\"\"}"));
+    }
+
+    [Fact]
+    public void J32_AcceptAndDeclineShares_OverSpaceRefused()
+    {
+        Full("1", s => s.Replace("\"maxSpace\": \"10485760\", \"modules\": [\"1\", \"2\"]", "\"maxSpace\": \"1000\", \"modules\": [\"1\", \"2\"]"));
+        Open();
+        Press("Pies", "acceptBtn");
+        App.Do("click PopUpYesNo/yes");
+        Assert.Contains("Brak wolnego miejsca w chmurze.", App.Do("show"));
+        Assert.False((bool)State()["shares"][0]["accepted"]);
+        App.Do("click Information/ok");
+        Press("Pies", "declineBtn");
+        App.Do("click PopUpYesNo/yes");
+        Assert.Empty(State()["shares"].AsArray());
+    }
+
+    [Fact]
+    public void ShareIsVisibleOnlyToItsReceiverUntilAccepted()
+    {
+        Full("2"); // anna owns "Pies", shared with jan and not accepted yet
+        Assert.Contains("Pies", Open());
+        Full("3");
+        Assert.DoesNotContain("Pies", Open());
+        Full("1");
+        Open();
+        Press("Pies", "acceptBtn");
+        App.Do("click PopUpYesNo/yes", "frames 30");
+        Assert.True((bool)State()["shares"][0]["accepted"]);
+        Assert.Contains("Pies", App.Do("show"));
+        Assert.DoesNotContain("acceptBtn", App.Do("show"));
+    }
+
+    [Fact]
+    public void J33_FriendsAddByKeyUnknownKeyAndDelete()
+    {
+        Full("3");
+        Open();
+        App.Do("click Resources_Mine.AddFriend", "type PopUpText/input NO-SUCH-KEY", "click PopUpText/ok");
+        Assert.Contains("Brak użytkownika z podanym kluczem.", App.Do("show"));
+        App.Do("click Information/ok", "click Resources_Mine.AddFriend", "type PopUpText/input JAN-1111-AAAA", "click PopUpText/ok");
+        Assert.Contains("Dodano przyjaciela Jan Kowalski", App.Do("show"));
+        Assert.Contains("1", State()["users"][2]["friends"].AsArray().Select(n => (string)n));
+        App.Do("click Resources_Mine.EnableFriends False", "click ContactUnit(Clone)/deleteBtn", "click PopUpYesNo/yes");
+        Assert.Empty(State()["users"][2]["friends"].AsArray());
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void J34_LibraryDetailRateAndAdd()
+    {
+        Full();
+        string s = Open("View_Resources.EnableGlobal");
+        Assert.Contains("Piktogramy", s);
+        Press("Piłka");
+        Assert.Contains("[1 osób]", App.Do("show")); // anna's grade
+        App.Do("click ResourceDetail/star3");
+        Assert.Equal("3", (string)State()["grades"].AsArray().Last()["grade"]);
+        Assert.Equal(Color.yellow, ResourceDetail.Instance.stars[2].color);
+        App.Do("click Information/ok", "click ResourceDetail/getBtn", "click PopUpYesNo/yes");
+        Assert.Contains("1", State()["users"][0]["mine"].AsArray().Select(n => (string)n));
+    }
+
+    [Fact]
+    public void J35_J37_ChatSendPageReplyReadDelete()
+    {
+        Full();
+        App.Do("click View_Menu.GoToResources", "click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)");
+        Assert.Contains("Cześć Jan!", App.Do("show"));
+        App.Do("type fastResponseIF Dzień dobry", "click Mailer/sendBtn");
+        Assert.Contains("Dzień dobry", App.Do("show"));
+        App.Do("click " + "ChatUnitExpendable(Clone)/readBtn");
+        Assert.Contains(TextToSpeech.LastSpoken, new[] { "Cześć Jan!", "Dzień dobry" });
+        App.Do("click ChatUnitExpendable(Clone)/responseBtn", "type MailComposer/textIF Odpowiedź", "click MailComposer/sendBtn");
+        Assert.Equal(3, State()["messages"].AsArray().Count);
+        App.Do("click Mailer/nextBtn", "click Mailer/backBtn");
+        var own = Resources.FindObjectsOfTypeAll(typeof(ChatUnitExpendable)).Cast<ChatUnitExpendable>().First(c => c.gameObject.activeInHierarchy && c.deleteButton.activeSelf);
+        App.Do("click " + Host.PathOf(own.deleteButton));
+        Assert.Equal(2, State()["messages"].AsArray().Count);
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
+    public void J36_PollingShowsButtonAndReadStateIsKeptPerFriend()
+    {
+        Full();
+        App.Do("wait 25");
+        Assert.True(MessangerService.Instance.newMessageButton.activeSelf);
+        App.Do("click newMessageButton", "click MailerContact(Clone)");
+        Assert.Contains("\"client\":\"2\",\"value\":\"1\"", File.ReadAllText(UserConfig.receivedMessagesPath));
+        MessangerService.Instance.AddState("3", "7");
+        MessangerService.Instance.AddState("2", "0");
+        MessangerService.Instance.LoadReceivedState();
+        Assert.Equal("1", MessangerService.receivedMessages["2"]);
+        Assert.Equal("7", MessangerService.receivedMessages["3"]);
+    }
+
+    [Fact]
+    public void J38_PushesReachTheirHandlers()
+    {
+        Full("1", s => s.Replace("os-anna", OneSignal.DeviceId));
+        Open();
+        App.Do("click Resources_Mine.AddFriend", "type PopUpText/input ANNA-2222-BBBB", "click PopUpText/ok");
+        Assert.Contains("Masz nowego znajomego", App.Do("show"));
+        Press("Pies", "acceptBtn");
+        App.Do("click PopUpYesNo/yes", "frames 30");
+        Menu("Pies", "Udostępnij");
+        App.Do("click ContactUnit(Clone)", "click shareBtn");
+        Assert.Contains("Masz nowe udostępnienie", App.Do("show"));
+        App.Do("click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)", "type fastResponseIF Hej", "click Mailer/sendBtn");
+        Assert.Contains("Nowa wiadomość od: 1", App.Do("show"));
+        View_Resources.Instance.Disable();
+        OneSignal.Deliver(new System.Collections.Generic.Dictionary<string, object> { { "type", "Message" }, { "from", "2" } }, true);
+        App.Do("frames 60");
+        Assert.True(View_Resources.Instance.mailer.IsActive());
+        Assert.Contains("Hej", App.Do("show"));
+    }
+
+    [Fact]
+    public void J37_MySentenceFullScreen()
+    {
+        Full();
+        ((P_MessageDisplay)Resources.FindObjectsOfTypeAll(typeof(P_MessageDisplay))[0]).Enable();
+        Assert.True(Host.Find("P_MessageDisplay").activeInHierarchy);
+        App.Do("click P_MessageDisplay/closeBtn");
+        Assert.False(Host.Find("P_MessageDisplay").activeInHierarchy);
+    }
+}

@@ -1,5 +1,5 @@
 // The base of a grid cell that shows one object (a pictogram, a reference, a command or a table) with its label
-// and image; a click hands the object to the grid's onClick. `loaded` is raised once per Initialize, when the
+// and image; its button (OnClick) hands the object to the grid's onClick. `loaded` is raised once per Initialize, when the
 // image is in place or at once when there is none.
 using PELVIREX;
 using UnityEngine;
@@ -40,9 +40,6 @@ public class GridElement : MonoBehaviour
         if (pictogram == null)
             Data.pictograms.TryGetValue(pictogramID, out pictogram);
 
-        Button button = GetComponent<Button>() ?? gameObject.AddComponent<Button>();
-        button.onClick.RemoveAllListeners();
-        button.onClick.AddListener(OnClick);
 
         if (!avoidComponentsInitialization && pictogram != null)
         {
@@ -55,7 +52,10 @@ public class GridElement : MonoBehaviour
             loaded.Invoke();
     }
 
-    void OnClick()
+    /// <summary>
+    /// The tile's button: hands the object to the grid's onClick.
+    /// </summary>
+    public void OnClick()
     {
         if (onClick != null)
             onClick(myObject);

@@ -127,6 +127,7 @@ public class Keyboard : MonoBehaviour
 			string letter = a;
 			list.Add(Key(letter, 1f, null, true, additional.container, () =>
 			{
+				longPressed = false;
 				GetComponentInParent<KeyboardCyrorix>().ClickAny();
 				additional.Close();
 				listener(letter);

@@ -1,4 +1,4 @@
-// Stands in for the app's own static class LoadBar (missing from the first commit): the modal "loading" bar.
+// LoadBar: the modal "loading" bar.
 // Each Run adds a message; Stop(message) ends that one, Stop() ends them all.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
-// SubView: the base of a panel shown
-// inside a view.
+// SubView: the base of a panel shown inside a view.
 using UnityEngine;
 
 public class SubView : MonoBehaviour

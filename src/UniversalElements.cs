@@ -1,5 +1,5 @@
-// UniversalElements: the Main scene's object holding shared
-// prefabs and the parent of the modules (keyboard). Callers: MyKeyboard.cs, PELVIREX/PainterToolSizeSlider.cs,
+// UniversalElements: the Main scene's object holding shared prefabs and the parent of the modules (keyboard).
+// Callers: MyKeyboard.cs, PELVIREX/PainterToolSizeSlider.cs,
 // PuzzleOnlyComponent.cs, Tutorial.cs, Tutorial_PopUp.cs.
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-// View: the base of a full-screen view
-// that is shown and hidden as a whole.
+// View: the base of a full-screen view that is shown and hidden as a whole.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -38,10 +38,23 @@ public static class Host
             case "frames": Engine.RunFrames(int.Parse(parts[1])); return "";
             case "wait": Engine.RunFrames((int)Math.Ceiling(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture) / Time.deltaTime)); return "";
             case "show": return Show();
+            case "key": return PressKey(parts[1]);
             case "click": { var r = AsEngine(() => Click(line.Trim().Substring(6).Trim())); Engine.RunFrames(30); return r; }
             case "type": { var r = AsEngine(() => Type(parts[1], parts.Length > 2 ? parts[2] : "")); Engine.RunFrames(30); return r; }
             default: return "unknown command: " + parts[0];
         }
+    }
+
+    /// <summary>Holds a key (a KeyCode name, e.g. RightArrow) down for one frame.</summary>
+    static string PressKey(string name)
+    {
+        KeyCode key;
+        if (!Enum.TryParse(name, out key)) return "no key " + name;
+        Input.SetKey(key, true);
+        Engine.RunFrame();
+        Input.SetKey(key, false);
+        Engine.RunFrames(29);
+        return "";
     }
 
     /// <summary>Runs an input's handlers as the engine does: an exception is logged (Debug.exceptions), not thrown.</summary>

@@ -1,5 +1,5 @@
 // The start: runs the app the way its users run it. Arguments: --demo for the demo build.
-// Reads one command a line from standard input (click, type, frames, wait, show, quit).
+// Reads one command a line from standard input (click, type, key, frames, wait, show, quit).
 using System;
 using System.Linq;
 

@@ -21,6 +21,8 @@ public static partial class Scenes
         renderer.cam = CoreChild(renderer.transform, "cam", true).AddComponent<Camera>();
         renderer.cam.backgroundColor = Color.white;
         renderer.canvasTransform = CoreChild(renderer.transform, "canvas", true).AddComponent<Canvas>().transform;
+        var rowPrefab = GrGet<StaticElements>("StaticElements").listVerticalPrefab;
+        if (rowPrefab != null && rowPrefab.GetComponent<Image>() == null) rowPrefab.AddComponent<Image>();
         var ue = GrGet<UniversalElements>("UniversalElements");
         if (ue.rectRenderPrefab == null) ue.rectRenderPrefab = renderer.gameObject;
 
@@ -164,7 +166,7 @@ public static partial class Scenes
         return found.Length > 0 ? (T)found[0] : Add<T>(name, null, active);
     }
 
-    /// <summary>A tile prefab: image, label, checkmark place with its mark.</summary>
+    /// <summary>A tile prefab: image, label, checkmark place with its mark, a button calling OnClick.</summary>
     static T GrTile<T>(string name) where T : GridElement
     {
         var e = Prefab<T>(name);
@@ -172,6 +174,7 @@ public static partial class Scenes
         e.text = CoreText(e.transform, "text", "");
         e.checkPlace = CoreChild(e.transform, "checkPlace", false).AddComponent<Image>();
         e.mark = CoreChild(e.checkPlace.transform, "mark", false);
+        e.gameObject.AddComponent<Button>().onClick.AddListener(e.OnClick);
         return e;
     }
 

@@ -87,33 +87,30 @@ public class CloudTests
     }
 
     [Fact]
-    public void J31_J32_UploadDownloadShareDelete()
+    public void J31_J32_DownloadUploadShareDelete()
     {
         Full();
         Open();
-        View_Resources.Instance.SendResourceToServer("Moja tablica", "opis", 4, new System.Collections.Generic.List<ResourceFileServer>
-        {
-            new ResourceFileServer(Pictogram().GetJson(true, true).ToString().ToBytesSerialize(), "Struktura piktogramu", "2"),
-            new ResourceFileServer(Backend.Store.Png(4, 4), "Pełny rozmiar", "1")
-        }, b => { View_Resources.Instance.Clear(); View_Resources.Instance.EnableLocal(); }, 100);
-        App.Do("frames 30");
-        var mine = State()["resources"].AsArray().Last();
-        Assert.Equal("Moja tablica", (string)mine["name"]);
+        Press("Pies", "acceptBtn");
+        App.Do("click PopUpYesNo/yes");
         int before = Data.customData.customPictograms.Count;
-        Menu("Moja tablica", "Pobierz");
+        Menu("Pies", "Pobierz");
+        App.Do("click PopUpYesNo/yes", "frames 30", "click Information/ok");
         Assert.Equal(before + 1, Data.customData.customPictograms.Count);
-        Menu("Moja tablica", "Udostępnij");
+        Press("pies", null, "localContainer");
+        App.Do("click PopUpYesNo/yes", "frames 30");
+        var mine = State()["resources"].AsArray().Last();
+        Assert.Equal("pies", (string)mine["name"]);
+        Assert.Equal("1", (string)mine["owner"]);
+        Assert.Equal(3, mine["files"].AsArray().Count);
+        Menu("pies", "Udostępnij", "cloudContainer");
         App.Do("click ContactUnit(Clone)", "click shareBtn");
         Assert.Contains(State()["shares"].AsArray(), o => (string)o["resource"] == (string)mine["id"] && (string)o["user"] == "2");
-        Menu("Moja tablica", "Usuń");
+        App.Do("click Information/ok");
+        Menu("pies", "Usuń", "cloudContainer");
         App.Do("click PopUpYesNo/yes");
         Assert.DoesNotContain(State()["resources"].AsArray(), o => (string)o["id"] == (string)mine["id"]);
         Assert.Empty(Debug.exceptions);
-    }
-
-    static Pictogram Pictogram()
-    {
-        return new Pictogram(new JSONObject("{\"id\":5000,\"type\":0,\"name\":\"kot\",\"image\":\"\"}"));
     }
 
     [Fact]
@@ -188,11 +185,15 @@ public class CloudTests
         App.Do("click " + "ChatUnitExpendable(Clone)/readBtn");
         Assert.Contains(TextToSpeech.LastSpoken, new[] { "Cześć Jan!", "Dzień dobry" });
         App.Do("click ChatUnitExpendable(Clone)/responseBtn", "type MailComposer/textIF Odpowiedź", "click MailComposer/sendBtn");
-        Assert.Equal(3, State()["messages"].AsArray().Count);
+        App.Do("click Mailer/sendPecsBtn", "click PickElement(Clone)", "click View_PickElements/acceptBtn");
+        var pecs = State()["messages"].AsArray().Last();
+        Assert.Contains("Start", (string)pecs["content"]);
+        Assert.True(File.Exists(Path.Combine(Server(), (string)pecs["file"])));
+        Assert.Equal(4, State()["messages"].AsArray().Count);
         App.Do("click Mailer/nextBtn", "click Mailer/backBtn");
         var own = Resources.FindObjectsOfTypeAll(typeof(ChatUnitExpendable)).Cast<ChatUnitExpendable>().First(c => c.gameObject.activeInHierarchy && c.deleteButton.activeSelf);
         App.Do("click " + Host.PathOf(own.deleteButton));
-        Assert.Equal(2, State()["messages"].AsArray().Count);
+        Assert.Equal(3, State()["messages"].AsArray().Count);
         Assert.Empty(Debug.exceptions);
     }
 
@@ -225,20 +226,32 @@ public class CloudTests
         Assert.Contains("Masz nowe udostępnienie", App.Do("show"));
         App.Do("click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)", "type fastResponseIF Hej", "click Mailer/sendBtn");
         Assert.Contains("Nowa wiadomość od: 1", App.Do("show"));
-        View_Resources.Instance.Disable();
-        OneSignal.Deliver(new System.Collections.Generic.Dictionary<string, object> { { "type", "Message" }, { "from", "2" } }, true);
-        App.Do("frames 60");
-        Assert.True(View_Resources.Instance.mailer.IsActive());
-        Assert.Contains("Hej", App.Do("show"));
+        foreach (var type in new[] { "Message", "NewFriend", "SharedResource" })
+        {
+            View_Resources.Instance.Disable();
+            View_Menu.Instance.Enable();
+            OneSignal.Deliver(new System.Collections.Generic.Dictionary<string, object> { { "type", type }, { "from", "2" } }, true);
+            App.Do("frames 60");
+            Assert.True(View_Resources.Instance.gameObject.activeSelf);
+            Assert.Equal(type != "SharedResource", View_Resources.Instance.mailer.IsActive());
+        }
+        Assert.Contains("Hej", App.Do("click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)", "show"));
+        Assert.Empty(Debug.exceptions);
     }
 
     [Fact]
     public void J37_MySentenceFullScreen()
     {
         Full();
-        ((P_MessageDisplay)Resources.FindObjectsOfTypeAll(typeof(P_MessageDisplay))[0]).Enable();
-        Assert.True(Host.Find("P_MessageDisplay").activeInHierarchy);
+        var bar = View_Main.Instance.sentenceBar;
+        var p = new GameObject("picked");
+        p.transform.SetParent(bar.container, false);
+        bar.content.Add(p);
+        var md = (P_MessageDisplay)Resources.FindObjectsOfTypeAll(typeof(P_MessageDisplay))[0];
+        md.Enable();
+        Assert.Equal(md.parentContainer, p.transform.parent);
         App.Do("click P_MessageDisplay/closeBtn");
-        Assert.False(Host.Find("P_MessageDisplay").activeInHierarchy);
+        Assert.Equal(bar.container, p.transform.parent);
+        Assert.False(md.gameObject.activeSelf);
     }
 }

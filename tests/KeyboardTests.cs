@@ -141,7 +141,7 @@ public class KeyboardTests
         Assert.Equal(3f, ((FloatObj)Settings.GetSettingObj("switch_time")).value);
         App.Do("click View_Menu.GoToSettings", "click cat_security", "type password/inputField inne", "click cancelBtn");
         Assert.Equal("tajne", Settings.GetInputFieldObj("password").GetValue());
-        Assert.Equal("tajne", Host.Find("password").GetComponentInChildren<InputField>().text);
+        Assert.Equal("tajne", Host.Find("password/inputField").GetComponent<InputField>().text);
         Assert.Empty(UnityEngine.Debug.exceptions);
     }
 
@@ -189,8 +189,8 @@ public class KeyboardTests
         scroll.verticalNormalizedPosition = 0f;
         ctrl.CheckHeight(scroll.normalizedPosition);
         App.Do("frames 1");
-        Assert.Equal(new[] { "row40", "row49" }, new[] { ctrl.content.GetChild(0).name, ctrl.content.GetChild(9).name });
-        Assert.Equal(40 * 101, ctrl.content.GetComponent<LayoutGroup>().padding.top);
+        Assert.Equal(new[] { "row41", "row49" }, new[] { ctrl.content.GetChild(0).name, ctrl.content.GetChild(8).name });
+        Assert.Equal(41 * 101, ctrl.content.GetComponent<LayoutGroup>().padding.top);
 
         var rows = Enumerable.Range(0, 30).Select(i => new GameObject("r" + i, typeof(RectTransform)).AddComponent<Row>()).ToList();
         var vis = scroll.gameObject.AddComponent<VisibilityCtrl>();

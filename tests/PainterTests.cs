@@ -239,6 +239,7 @@ public class PainterTests
     {
         App.Start(true);
         App.Do("click ok", "click ok", "click View_Menu.GoToEnterteinment");
+        Data.pictograms[3].Children.AddRange(new[] { 4, 5 }); // the seed's allowed pictograms have no children
         View_Entertaiment.Instance.ninjaTime = 3;
         App.Do("click View_Entertaiment/ninja");
         Active<PickElement>().GetComponent<UnityEngine.UI.Button>().Press();

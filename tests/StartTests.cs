@@ -15,13 +15,6 @@ public class StartTests
         return JsonNode.Parse(File.ReadAllText(Path.Combine(d, "..", Path.GetFileName(d) + "_server", "statistics.json"))).AsArray();
     }
 
-    static void NextPage()
-    {
-        Input.SetKey(KeyCode.RightArrow, true);
-        App.Do("frames 1");
-        Input.SetKey(KeyCode.RightArrow, false);
-    }
-
     [Fact]
     public void J1_StartRoutesTheDemoAndARegisteredInstallThroughTheSyncToTheMenu()
     {
@@ -61,6 +54,7 @@ public class StartTests
     {
         // The login screen stays up while the start asks about the demo data found in the backups folder.
         Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("pict-cwd").FullName);
+        View_Login.demoLoadAsked = false; // asked once a session: a new session
         App.Start(false, d =>
         {
             App.Registered(d);
@@ -122,7 +116,7 @@ public class StartTests
             View_Passport.Instance, View_Resources.Instance, View_Entertaiment.Instance, View_Settings.Instance };
         for (int i = 0; i < tiles.Length; i++)
         {
-            if (i >= 5) NextPage();
+            if (i >= 5) App.Do("key RightArrow");
             App.Do("click " + (i < 5 ? "mainPanel/" : "secondPanel/") + tiles[i]);
             Assert.True(views[i].gameObject.activeSelf, tiles[i]);
             Assert.False(View_Menu.Instance.gameObject.activeSelf);
@@ -130,8 +124,7 @@ public class StartTests
             View_Menu.Instance.Enable();
         }
 
-        NextPage();
-        App.Do("click secondPanel/modules");
+        App.Do("key RightArrow", "click secondPanel/modules");
         Assert.DoesNotContain("ModulesChooser", App.Do("show")); // not in the demo
         App.Do("click secondPanel/help");
         Assert.Contains("ListController/title: Wybierz poradnik", App.Do("show"));
@@ -148,8 +141,7 @@ public class StartTests
     {
         App.Start(false, d => App.Registered(d));
         Assert.Equal("1,2", PlayerPrefs.GetString("myModules"));
-        NextPage();
-        App.Do("click secondPanel/modules", "click ModulesChooser/add", "type PopUpText/input MOD-1234");
+        App.Do("key RightArrow", "click secondPanel/modules", "click ModulesChooser/add", "type PopUpText/input MOD-1234");
         Assert.Contains("Information/message: Nieprawidłowy klucz modułu", App.Do("click PopUpText/ok", "show"));
         Assert.Empty(Debug.exceptions);
     }
@@ -163,5 +155,18 @@ public class StartTests
         Assert.Equal(InputFieldObj.InputFieldType.Password, serial.inputFieldType);
         Assert.Equal("PL-1234-5678-9ABC", serial.GetValue());
         Assert.DoesNotContain("PL-1234", File.ReadAllText(Settings.self.SettingsPath));
+    }
+
+    [Fact]
+    public void WithoutANameTheUserFormAsksForItAndTheStartGoesOn()
+    {
+        App.Start(false, d => App.Registered(d, name: null));
+        Assert.Contains("RegisterSerial/accept (button)", App.Do("show"));
+        RegisterSerial.Instance.Disable();
+        UserForm.Instance.Open(false); // as a code-200 registration does
+        App.Do("type UserForm/userName Ola", "click UserForm/accept", "wait 5");
+        Assert.Contains("View_Menu/loginAs: Ola", App.Do("show"));
+        Assert.Equal("Ola", Settings.GetInputFieldObj("name").value);
+        Assert.Empty(Debug.exceptions);
     }
 }

@@ -275,6 +275,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             if (!(c is Transform)) SerializerDefaults(c);
+            if (c is UnityEngine.UI.Graphic && !(m_Transform is RectTransform)) AddComponent(typeof(RectTransform));
             c.m_GameObject = this;
             m_Components.Add(c);
             if (c is Behaviour) Engine.behaviours.Add((Behaviour)c);

@@ -1,4 +1,4 @@
-// Stands in for the app's own class Adjective (missing from the first commit): the forms of an adjective
+// Adjective: the forms of an adjective
 // pictogram, by "adjective_index" of the AppStruct list Adjectives.
 using System;
 

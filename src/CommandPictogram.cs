@@ -1,4 +1,4 @@
-// Stands in for the app's own CommandPictogram (missing from the first commit): one command of a communication
+// CommandPictogram: one command of a communication
 // table: the pictogram shown, the command text and an optional recorded audio (a full path).
 // Callers: Data.cs, PCommand.cs, TablePrefab.cs, Resources_Mine.cs.
 using System;

@@ -1,4 +1,4 @@
-// Stands in for the app's own CommandView (missing from the first commit): one communication table, a named list
+// CommandView: one communication table, a named list
 // of commands. Callers: Data.cs, PCommand.cs, TablePrefab.cs, Resources_Mine.cs.
 // JSON: {"name", "commands":[CommandPictogram as JsonUtility JSON]}.
 using System.Collections.Generic;

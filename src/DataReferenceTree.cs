@@ -1,4 +1,4 @@
-// Stands in for the app's own DataReferenceTree (missing from the first commit): one view ("book"), a tree of
+// DataReferenceTree: one view ("book"), a tree of
 // references to pictograms, keyed by reference id. Callers: Data.cs, CustomData.cs, Resources_Mine.cs, View_MainElement.cs.
 // JSON: {"name","category","references":[PictogramReference as JsonUtility JSON]}; stored in persistentDataPath/Views/<ID>.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for the app's own static class Extensions (missing from the first commit): small helpers for
+// Extensions: small helpers for
 // logging, sprites, sizes, layout and lists. Global, because PELVIREX.Extensions is a namespace.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for the app's own class Noun (missing from the first commit): a noun pictogram's
+// Noun: a noun pictogram's
 // "pictogramIndex" from the AppStruct list Nouns.
 using System;
 

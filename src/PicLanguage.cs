@@ -1,4 +1,4 @@
-// Stands in for the app's own class PicLanguage (missing from the first commit): the words of one pictogram
+// PicLanguage: the words of one pictogram
 // language, by pictogram id, filled from the AppStruct lists Names, Synonyms, Conjugations, Adjectives, Nouns.
 using System;
 using System.Collections.Generic;

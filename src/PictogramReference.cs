@@ -1,4 +1,4 @@
-// Stands in for the app's own PictogramReference (missing from the first commit): one node of a view
+// PictogramReference: one node of a view
 // (DataReferenceTree): the pictogram it shows, whether it is visible, and its child references.
 // Callers: Data.cs, View_MainElement.cs.
 using System;

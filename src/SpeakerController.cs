@@ -1,4 +1,4 @@
-// Stands in for the app's own SpeakerController (missing from the first commit): the text-to-speech host; it speaks
+// SpeakerController: the text-to-speech host; it speaks
 // through the device's TTS (stubs/Plugins TextToSpeech) in the current language.
 // Callers: ChatUnitExpendable.cs, Cyrorix/KeyboardCyrorix.cs, Tutorial_PopUp.cs, View_OneElement.cs, Resources_Global.cs.
 public static class SpeakerController

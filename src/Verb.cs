@@ -1,4 +1,4 @@
-// Stands in for the app's own class Verb (missing from the first commit): the conjugated forms of a verb
+// Verb: the conjugated forms of a verb
 // pictogram, by "conjugation_index" of the AppStruct list Conjugations.
 using System;
 

@@ -198,7 +198,7 @@ public class GridTests
         Assert.Contains("GridToPDF/elementsTxt: 5", App.Do("show"));
         App.Do("click GridToPDF/generateBtn", "frames 10");
         Assert.Equal(1, Pages(pdf));
-        Assert.Contains("filePathInputField [" + string.Format(Lang.Get("fileSaved"), pdf) + "]", App.Do("show"));
+        Assert.Contains("filePathInputField [Plik został zapisany: " + pdf + "]", App.Do("show"));
 
         File.WriteAllBytes("PIMG_2.png", new Texture2D(8, 8).EncodeToPNG());
         var simple = Object.Instantiate(Resources.Load<GameObject>("Prefabs/SimplePDF"));

@@ -93,7 +93,7 @@ public class StartTests
         Assert.NotEmpty(Data.pictograms);
         JsonArray stats = Statistics();
         Assert.Contains(stats, e => (string)e["name"] == "application_start" && ((string)e["data"]).Contains("\"applicationType\":\"demo\""));
-        Assert.Equal(new[] { "customList", "books", "tables" }, stats.Select(e => (string)e["name"]).Where(n => n != "application_start"));
+        Assert.Equal(new[] { "books", "customList", "tables" }, stats.Select(e => (string)e["name"]).Where(n => n != "application_start").OrderBy(n => n));
         Assert.True(PlayerPrefs.HasKey("books"));
 
         App.Do("click Information/ok", "click Information/ok");

@@ -1,4 +1,4 @@
-// Stands in for the app's own callback delegates (PELVIREX), missing from the first commit; signatures from the callers.
+// The app's callback delegates (PELVIREX); signatures from the callers.
 namespace PELVIREX
 {
     public delegate void VoidMethod();

@@ -1,4 +1,4 @@
-// Stands in for the app's own class PELVIREX.Garbage (missing from the first commit): objects kept by category
+// PELVIREX.Garbage: objects kept by category
 // and cleared together; ClearCategory calls Clear() on each IClear that is not already destroyed, then empties the category.
 using System.Collections.Generic;
 

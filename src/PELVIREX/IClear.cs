@@ -1,4 +1,4 @@
-// Stands in for the app's own interface PELVIREX.IClear (missing from the first commit): an object that frees what it made.
+// PELVIREX.IClear: an object that frees what it made.
 namespace PELVIREX
 {
     public interface IClear

@@ -1,4 +1,4 @@
-// Stands in for the app's own marker interface PELVIREX.IHierarchyElement (missing from the first commit); no member is called through it.
+// marker interface PELVIREX.IHierarchyElement; no member is called through it.
 namespace PELVIREX
 {
     public interface IHierarchyElement

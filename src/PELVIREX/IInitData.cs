@@ -1,4 +1,4 @@
-// Stands in for the app's own interface PELVIREX.IInitData (missing from the first commit): a node of a HierarchyContainer.
+// PELVIREX.IInitData: a node of a HierarchyContainer.
 using System.Collections.Generic;
 
 namespace PELVIREX

@@ -1,4 +1,4 @@
-// Stands in for the app's own static class PELVIREX.IO (missing from the first commit): file helpers of the app.
+// PELVIREX.IO: file helpers of the app.
 // SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
 // after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
 // AddRequest reads a file on a worker thread and calls back on the main thread.

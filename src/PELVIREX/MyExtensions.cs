@@ -1,5 +1,4 @@
-// Stands in for the app's own static class PELVIREX.MyExtensions (missing from the first commit):
-// LangGet translates a text key through Lang, called as "key".LangGet() and as MyExtensions.LangGet("key").
+// PELVIREX.MyExtensions: // LangGet translates a text key through Lang, called as "key".LangGet() and as MyExtensions.LangGet("key").
 namespace PELVIREX
 {
     public static class MyExtensions

@@ -2,8 +2,7 @@
 // SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
 // after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
 // AddRequest reads a file on a worker thread and calls back on the main thread.
-// FileBrowser stands in for the device's save dialog: it returns the path written in APP_DATA/device/save_path.txt,
-// or APP_DATA/<defaultName> when that file is absent.
+// FileBrowser asks the file browser plugin's save dialog for a path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,10 +85,7 @@ namespace PELVIREX
         {
             public static string SaveSingleFile(Crosstales.FB.ExtensionFilter[] extensions, string defaultName)
             {
-                string answer = Path.Combine(Path.Combine(Application.persistentDataPath, "device"), "save_path.txt");
-                if (File.Exists(answer))
-                    return File.ReadAllText(answer).Trim();
-                return Path.Combine(Application.persistentDataPath, defaultName);
+                return Crosstales.FB.FileBrowser.SaveFile("", "", defaultName, extensions);
             }
         }
     }

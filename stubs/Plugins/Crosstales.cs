@@ -1,5 +1,8 @@
-// Stands in for the Crosstales "File Browser" plugin: only its file-type filter (the app's own
-// PELVIREX.IO.FileBrowser takes an array of them).
+// Stands in for the Crosstales "File Browser" plugin: its file-type filter and the save dialog, which is a device
+// part here: it returns the path written in APP_DATA/device/save_path.txt, or APP_DATA/<defaultName> without it.
+using System.IO;
+using UnityEngine;
+
 namespace Crosstales.FB
 {
     public struct ExtensionFilter
@@ -11,6 +14,15 @@ namespace Crosstales.FB
         {
             Name = filterName;
             Extensions = filterExtensions;
+        }
+    }
+
+    public static class FileBrowser
+    {
+        public static string SaveFile(string title, string directory, string defaultName, params ExtensionFilter[] extensions)
+        {
+            string answer = Path.Combine(Application.persistentDataPath, "device", "save_path.txt");
+            return File.Exists(answer) ? File.ReadAllText(answer).Trim() : Path.Combine(Application.persistentDataPath, defaultName);
         }
     }
 }

@@ -1,5 +1,6 @@
 // ImageEditor: makes a pictogram's own image in every size folder under ImageUtility.CustomImagesPath (a new
-// unique name, PNG, fitted into the folder's size), from a texture, the gallery or the camera.
+// unique name, PNG, fitted into the folder's size), from a texture, or from the gallery or the camera through
+// the app's native image helpers.
 // Callers: Data.cs (package import), View_NewPictogramType.cs.
 using System;
 using System.IO;
@@ -36,29 +37,27 @@ public static class ImageEditor
         return t;
     }
 
-    static void SetImageFromFile(Pictogram pictogram, BoolMethod done, string path)
+    static void SetImageFromTexture(Pictogram pictogram, BoolMethod done, Texture2D tex)
     {
-        if (path == null)
+        if (tex == null)
         {
             done(false);
             return;
         }
-        Texture2D tex = new Texture2D(1, 1, TextureFormat.RGBA32, false);
-        tex.LoadImage(File.ReadAllBytes(path));
         SetImage(pictogram, tex, delegate ()
         {
             Data.Save();
             done(true);
-        }, path);
+        }, null);
     }
 
     public static void SetImageFromGallery(Pictogram pictogram, BoolMethod done)
     {
-        NativeGallery.GetImageFromGallery(path => SetImageFromFile(pictogram, done, path));
+        Native.LoadImage.FromGallery(tex => SetImageFromTexture(pictogram, done, tex));
     }
 
     public static void SetImageFromCamera(Pictogram pictogram, BoolMethod done)
     {
-        NativeCamera.TakePicture(path => SetImageFromFile(pictogram, done, path));
+        Native.LoadImage.FromCamera(tex => SetImageFromTexture(pictogram, done, tex));
     }
 }

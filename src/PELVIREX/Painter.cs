@@ -45,25 +45,18 @@ namespace PELVIREX
 
         public void Open()
         {
-            NativeGallery.GetImageFromGallery(Open);
+            Native.LoadImage.FromGallery(Open);
         }
 
-        void Open(string path)
+        void Open(Texture2D picture)
         {
-            if (path == null) return;
-            tex = Load(path);
+            if (picture == null) return;
+            tex = picture;
             panel.SetActive(true);
             events.Clear();
             events.Set(tex, this);
             Adjust();
             painterSheet.running = true;
-        }
-
-        static Texture2D Load(string path)
-        {
-            Texture2D t = new Texture2D(2, 2);
-            t.LoadImage(File.ReadAllBytes(path));
-            return t;
         }
 
         public void SetTool(int t)
@@ -179,13 +172,12 @@ namespace PELVIREX
 
         public void AddLayer()
         {
-            NativeGallery.GetImageFromGallery(AddLayer);
+            Native.LoadImage.FromGallery(AddLayer);
         }
 
-        void AddLayer(string path)
+        void AddLayer(Texture2D t)
         {
-            if (path == null) return;
-            Texture2D t = Load(path);
+            if (t == null) return;
             current = layer.Create(this);
             current.gameObject.SetActive(true);
             current.GetComponent<Image>().CreateSprite(t);

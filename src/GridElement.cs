@@ -1,5 +1,5 @@
 // The base of a grid cell that shows one object (a pictogram, a reference, a command or a table) with its label
-// and image; its button (OnClick) hands the object to the grid's onClick. `loaded` is raised once per Initialize, when the
+// and image, on its word type's colour; its button (OnClick) hands the object to the grid's onClick. `loaded` is raised once per Initialize, when the
 // image is in place or at once when there is none.
 using PELVIREX;
 using UnityEngine;
@@ -43,6 +43,9 @@ public class GridElement : MonoBehaviour
 
         if (!avoidComponentsInitialization && pictogram != null)
         {
+            Image background = GetComponent<Image>();
+            if (background != null)
+                background.color = ColorsController.Instance.GetMyColor(pictogram);
             if (text != null)
                 text.text = GetStringWithDisplayType(pictogram.GetName());
             if (image != null)

@@ -42,6 +42,21 @@ public class View_LeftMenu : View
 		returnMethod = method;
 	}
 
+	/// <summary>The back button: runs the return method set by the open part, else closes the current view for the menu.</summary>
+	public void Back()
+	{
+		VoidMethod m = returnMethod;
+		returnMethod = null;
+		View v = GetCurrentView();
+		if (m != null)
+			m();
+		else if (v != null && v != View_Menu.Instance && v != View_Login.Instance)
+		{
+			v.Disable();
+			View_Menu.Instance.Enable();
+		}
+	}
+
 	public void DisableWideMenu()
 	{
 		wideMenu.SetActive(false);

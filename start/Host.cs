@@ -41,6 +41,7 @@ public static class Host
             case "key": return PressKey(parts[1]);
             case "click": { var r = AsEngine(() => Click(line.Trim().Substring(6).Trim())); Engine.RunFrames(30); return r; }
             case "type": { var r = AsEngine(() => Type(parts[1], parts.Length > 2 ? parts[2] : "")); Engine.RunFrames(30); return r; }
+            case "hold": case "drag": { var r = AsEngine(() => Press(parts[0] == "hold", parts[1], parts.Length > 2 ? parts[2] : "1")); Engine.RunFrames(30); return r; }
             default: return "unknown command: " + parts[0];
         }
     }
@@ -116,10 +117,33 @@ public static class Host
         return PointerInput.Click(go) != null ? "" : "nothing to click: " + target;
     }
 
+    /// <summary>hold: pointer down on path for arg seconds, then up; drag: down on path, enter the object at arg,
+    /// up. A path's "#n" suffix names the n-th child of the found object's parent (one tile of a grid).</summary>
+    static string Press(bool hold, string path, string arg)
+    {
+        var go = Nth(path);
+        if (go == null || !go.activeInHierarchy) return "not on screen: " + path;
+        var to = hold ? go : Nth(arg);
+        PointerInput.Down(go);
+        var ok = to != null && to.activeInHierarchy;
+        if (ok) { if (hold) Exec("wait " + arg); else PointerInput.Enter(to); }
+        PointerInput.Up(go);
+        return ok ? "" : "not on screen: " + arg;
+    }
+
+    static GameObject Nth(string path)
+    {
+        var i = path.LastIndexOf('#');
+        var go = Find(i < 0 ? path : path.Substring(0, i));
+        return i < 0 || go == null ? go : go.transform.parent.GetChild(int.Parse(path.Substring(i + 1))).gameObject;
+    }
+
     public static string Type(string path, string text)
     {
         var go = Find(path);
         var f = go != null && go.activeInHierarchy ? go.GetComponent<InputField>() : null;
+        var slider = go != null && go.activeInHierarchy ? go.GetComponent<Slider>() : null;
+        if (slider != null) { slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); return ""; }
         if (f == null) return "no input field on screen: " + path;
         f.ActivateInputField();
         f.text = text;

@@ -92,6 +92,7 @@ public static partial class Scenes
         md.parentContainer = ClPart<GridLayoutGroup>(md, "parentContainer").transform;
         md.parentContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 100);
         ClBtn(md, "closeBtn", md.Disable);
+        ClBtn(ClFind<View_Main>(), "showSentenceBtn", md.Enable);
 
         var ee = ClFind<View_EditElement>() ?? Add<View_EditElement>("View_EditElement", null, false);
         if (ee.listVerticalPrefab == null) ee.listVerticalPrefab = ClFind<StaticElements>().listVerticalPrefab;

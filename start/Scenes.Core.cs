@@ -66,6 +66,7 @@ public static partial class Scenes
         var left = Add<View_LeftMenu>("View_LeftMenu");
         left.newVersionButton = CoreButton(left.transform, "newVersionButton", () => Data.self.DownloadActualization()).gameObject;
         left.newVersionButton.SetActive(false);
+        CoreButton(left.transform, "backBtn", left.Back);
 
         var menu = Add<View_Menu>("View_Menu", null, false);
         menu.mainPanel = Add<RectTransform>("mainPanel", menu.transform);

@@ -174,6 +174,7 @@ public static partial class Scenes
         e.text = CoreText(e.transform, "text", "");
         e.checkPlace = CoreChild(e.transform, "checkPlace", false).AddComponent<Image>();
         e.mark = CoreChild(e.checkPlace.transform, "mark", false);
+        e.gameObject.AddComponent<Image>();
         e.gameObject.AddComponent<Button>().onClick.AddListener(e.OnClick);
         return e;
     }

@@ -90,7 +90,21 @@ public class CloudTests
     public void J31_J32_DownloadUploadShareDelete()
     {
         Full();
+        View_Communicate.Instance.AddView(new CommandView(new JSONObject("{\"name\":\"Tabela\",\"commands\":[{\"pictogramID\":2,\"command\":\"Pić\"}]}")));
+        var book = Data.AddView("Książka");
+        book.references[1] = new PictogramReference { id = 1, pictogramID = 2 };
+        book.Save();
         Open();
+        foreach (string n in new[] { "Tabela", "Książka" })
+        {
+            Press(n, null, "localContainer");
+            App.Do("click PopUpYesNo/yes", "frames 30");
+            Menu(n, "Pobierz", "cloudContainer");
+            App.Do("click Information/ok");
+        }
+        Assert.Equal(new[] { "1", "2" }, State()["resources"].AsArray().Where(o => (string)o["owner"] == "1").Select(o => (string)o["type"]));
+        Assert.Equal(2, View_Communicate.Instance.Tables.Count(t => t.name == "Tabela" && t.commands[0].command == "Pić"));
+        Assert.Equal(2, Data.GetViewsIDs().Count(id => Data.GetView(id).Name == "Książka" && Data.GetView(id).references.Count == 1));
         Press("Pies", "acceptBtn");
         App.Do("click PopUpYesNo/yes");
         int before = Data.customData.customPictograms.Count;
@@ -242,16 +256,12 @@ public class CloudTests
     [Fact]
     public void J37_MySentenceFullScreen()
     {
-        Full();
-        var bar = View_Main.Instance.sentenceBar;
-        var p = new GameObject("picked");
-        p.transform.SetParent(bar.container, false);
-        bar.content.Add(p);
-        var md = (P_MessageDisplay)Resources.FindObjectsOfTypeAll(typeof(P_MessageDisplay))[0];
-        md.Enable();
-        Assert.Equal(md.parentContainer, p.transform.parent);
+        App.Start(true);
+        App.Do("click ok", "click ok", "click sentenceMaker", "click View_Main/grid/content/View_MainElement(Clone)", "click showSentenceBtn");
+        Assert.Contains("P_MessageDisplay/parentContainer/BarElement(Clone)/text: dom", App.Do("show"));
         App.Do("click P_MessageDisplay/closeBtn");
-        Assert.Equal(bar.container, p.transform.parent);
-        Assert.False(md.gameObject.activeSelf);
+        Assert.Contains("View_Main/sentenceBar/BarElement(Clone)/text: dom", App.Do("show"));
+        Assert.False(Host.Find("P_MessageDisplay").activeSelf);
+        Assert.Empty(Debug.exceptions);
     }
 }

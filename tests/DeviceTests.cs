@@ -80,8 +80,11 @@ public class DeviceTests
     {
         App.Start(true);
         Assert.Equal(Application.version, OneSignal.Tags["app_version"]);
-        OneSignal.Deliver(new Dictionary<string, object> { { "type", "NewFriend" }, { "fromName", "Ala" } }, false);
-        App.Do("frames 5");
-        Assert.Contains("Ala", App.Do("show"));
+        var text = new Dictionary<string, string> { { "pl", "x" } };
+        var from = new Dictionary<string, object> { { "fromName", "Ala" } };
+        OneSignalManager.SendNotification(text, Config_CYRORIX.NotifyType.NewFriend, new List<string> { "other-device" }, from);
+        Assert.DoesNotContain("Ala", App.Do("frames 5", "show"));
+        OneSignalManager.SendNotification(text, Config_CYRORIX.NotifyType.NewFriend, new List<string> { OneSignal.DeviceId }, from);
+        Assert.Contains("Masz nowego znajomego [Ala]", App.Do("frames 5", "show"));
     }
 }

@@ -51,7 +51,7 @@ public class GridTests
         Assert.False(com.deleteDropArea.activeSelf);
         Assert.Equal(new[] { "pić", "jeść", "dom" }, Commands());
 
-        Drag(com.container.elements[1], com.deleteDropArea);
+        Assert.Equal("", App.Do("drag PCommand(Clone)#1 deleteDropArea"));
         Assert.Equal(new[] { "pić", "dom" }, Commands());
         Assert.Empty(Debug.exceptions);
     }
@@ -89,8 +89,7 @@ public class GridTests
         Assert.True(main.container.elements[1].GetComponent<View_MainElement>().invisible_image.gameObject.activeSelf);
         App.Do("click View_Main/editBtn");
 
-        PointerInput.Down(main.container.elements[0]);
-        App.Do("wait 1");
+        App.Do("hold View_MainElement(Clone)#0 1");
         Assert.Equal(Data.pictograms[1].GetName(), TextToSpeech.LastSpoken);
         App.Do("click View_OneElement/addBtn");
         Assert.Equal(Data.pictograms[1], main.sentenceBar.content.Single().GetComponent<GridElement>().pictogram);
@@ -143,10 +142,7 @@ public class GridTests
     {
         App.Start(true);
         App.Do("click View_Menu/mainPanel/sentenceMaker", "click View_Main/grid/settingsBtn");
-        var gs = GridContainerSettings.self;
-        gs.colsSlider.value = 6;
-        gs.rowsSlider.value = 2;
-        App.Do("click GridContainerSettings/spacingSwitch/next", "click GridContainerSettings/scroll", "click GridContainerSettings/sorting");
+        App.Do("type colsSlider 6", "type rowsSlider 2", "click GridContainerSettings/spacingSwitch/next", "click GridContainerSettings/scroll", "click GridContainerSettings/sorting");
         Resources.FindObjectsOfTypeAll<ListVerticalTextElement>().Single(e => "alphabetical".Equals(e.data)).button.Press();
         App.Do("click GridContainerSettings/accept");
         var saved = new JSONObject(File.ReadAllText(Path.Combine(Application.persistentDataPath, "GridsConfig", "main")));

@@ -133,6 +133,9 @@ public class PainterTests
             File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"Variants\":[{\"name\":\"colorCode\",\"type\":1,\"version\":0,\"variants\":[\"simpleColors\",\"extendedColors\"],\"current\":1}]}");
         });
         var cc = ColorsController.Instance;
+        App.Do("click mainPanel/sentenceMaker");
+        var eat = Resources.FindObjectsOfTypeAll<View_MainElement>().First(t => t.gameObject.activeInHierarchy && t.pictogram.id == 3);
+        Assert.Equal(cc.extendedColors[cc.GetMyTypeColorID(2)], eat.GetComponent<UnityEngine.UI.Image>().color);
         Assert.Equal(cc.extendedColors[2], cc.GetMyColor(4));
         Assert.Equal("pronouns", cc.GetMyTypeNamePlural(4));
         Settings.GetVariantsObj("colorCode").current = 0;

@@ -78,9 +78,9 @@ public class StartTests
     [Fact]
     public void J5_TheLanguageFollowsTheStoredKeysPrefix()
     {
-        App.Start(false, d => App.Registered(d, "PL-1234-5678-9ABC"));
-        Assert.Equal("Polish", PlayerPrefs.GetString("Lang"));
-        Assert.Equal(1, Data.CurrentLang);
+        App.Start(false, d => App.Registered(d, "EN-1234-5678-9ABC"));
+        Assert.Equal("English", PlayerPrefs.GetString("Lang"));
+        Assert.Equal("house", Data.GetPictogramName(2));
         Assert.Empty(Debug.exceptions);
     }
 
@@ -120,8 +120,9 @@ public class StartTests
             App.Do("click " + (i < 5 ? "mainPanel/" : "secondPanel/") + tiles[i]);
             Assert.True(views[i].gameObject.activeSelf, tiles[i]);
             Assert.False(View_Menu.Instance.gameObject.activeSelf);
-            views[i].Disable();
-            View_Menu.Instance.Enable();
+            App.Do("click View_LeftMenu/backBtn");
+            Assert.False(views[i].gameObject.activeSelf, tiles[i]);
+            Assert.True(View_Menu.Instance.gameObject.activeSelf);
         }
 
         App.Do("key RightArrow", "click secondPanel/modules");

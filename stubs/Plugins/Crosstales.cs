@@ -1,5 +1,6 @@
 // Stands in for the Crosstales "File Browser" plugin: its file-type filter and the save dialog, which is a device
-// part here: it returns the path written in APP_DATA/device/save_path.txt, or APP_DATA/<defaultName> without it.
+// part here: it returns the path written in APP_DATA/device/save_path.txt, or APP_DATA/<defaultName> (with the first
+// filter's extension) without it.
 using System.IO;
 using UnityEngine;
 
@@ -22,7 +23,9 @@ namespace Crosstales.FB
         public static string SaveFile(string title, string directory, string defaultName, params ExtensionFilter[] extensions)
         {
             string answer = Path.Combine(Application.persistentDataPath, "device", "save_path.txt");
-            return File.Exists(answer) ? File.ReadAllText(answer).Trim() : Path.Combine(Application.persistentDataPath, defaultName);
+            if (File.Exists(answer)) return File.ReadAllText(answer).Trim();
+            bool typed = Path.HasExtension(defaultName) || extensions.Length == 0 || extensions[0].Extensions.Length == 0;
+            return Path.Combine(Application.persistentDataPath, typed ? defaultName : defaultName + "." + extensions[0].Extensions[0]);
         }
     }
 }

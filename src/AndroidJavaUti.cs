@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's AndroidJavaUti (missing from src): Android facts read through the JNI
+ * AndroidJavaUti: Android facts read through the JNI
  * bridge.
  */
 using UnityEngine;

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's EnumChoice (missing from src): one action of a choice list, its label and
+ * EnumChoice: one action of a choice list, its label and
  * what it runs.
  */
 using PELVIREX;

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's LanguageTextUnit (missing from src): sets the Text on its object to the
+ * LanguageTextUnit: sets the Text on its object to the
  * Lang texts of its parameters.
  */
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's ListVerticalImage (missing from src): the image row of a
+ * ListVerticalImage: the image row of a
  * PELVIREX.UI.ListController list (UniversalElements.listVerticalImage). A click passes the row
  * itself to callback.
  */

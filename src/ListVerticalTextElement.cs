@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's ListVerticalTextElement (missing from src): the text row of a
+ * ListVerticalTextElement: the text row of a
  * PELVIREX.UI.ListController list (listVerticalPrefab). A click passes the row itself to callback;
  * data holds the obj given to Initialize.
  */

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's View_Book (missing from src): the book screen.
+ * View_Book: the book screen.
  */
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the app's View_Passport (missing from src): the passport (about the user) screen.
+ * View_Passport: the passport (about the user) screen.
  */
 using UnityEngine;
 

@@ -33,12 +33,8 @@ public class ListVerticalTextElement : MonoBehaviour
     public void Click()
     {
         // The list that holds this row: callbacks close it through listController.
-        Transform t = transform;
-        while (listController == null && t != null)
-        {
-            listController = t.GetComponent<ListController>();
-            t = t.parent;
-        }
+        if (listController == null)
+            listController = ListController.Holding(transform);
         if (callback != null)
         {
             callback.Invoke(this);

@@ -13,6 +13,15 @@ namespace PELVIREX.UI
         public List<object> elements;
         public VoidMethod onClose;
 
+        /// <summary>The list that holds a row (the row or its nearest parent with a ListController).</summary>
+        public static ListController Holding(Transform row)
+        {
+            for (Transform t = row; t != null; t = t.parent)
+                if (t.GetComponent<ListController>() != null)
+                    return t.GetComponent<ListController>();
+            return null;
+        }
+
         public static GameObject Create(string title, List<object> elements, object arg3 = null, bool arg4 = false, bool arg5 = false, VoidMethod onClose = null, bool arg7 = false, float arg8 = 0)
         {
             ListController list = Dialogs.Information.Open<ListController>("ListController");

@@ -1,7 +1,7 @@
 // Archivizer: packs a header (string values) and files or whole folders (paths relative to basePath kept) into
 // one archive, and unpacks it with an optional header check. Callers: Data.cs (packages), View_Backups.cs (backups).
-// Layout: GZip of ZipTool's records [int32 name length][name, 2-byte chars][int32 length][bytes]; the first record
-// has an empty name and holds the header as JSON. A scuffled archive has every byte XOR-ed with a running key, so
+// Layout: GZip of ZipTool's records, written and read by ZipTool; the first record has an empty name and holds
+// the header as JSON. A scuffled archive has every byte XOR-ed with a running key, so
 // it is no plain gzip; UnpackArchive tells the kinds apart by the gzip magic. The work runs off the main thread
 // through Async, one part (pack) or record (unpack) at a time, so progress and callbacks run on the main thread.
 using System;
@@ -29,15 +29,15 @@ public static class Archivizer
         Async.OperationToDo(o =>
         {
             if (i < 0)
-                Write(zip, "", header);
+                ZipTool.WriteRecord("", header, zip);
             else
             {
                 string full = Path.Combine(basePath, files[i]);
                 if (Directory.Exists(full))
                     foreach (string f in Directory.GetFiles(full, "*", SearchOption.AllDirectories))
-                        Write(zip, Path.GetRelativePath(basePath, f).Replace('\\', '/'), File.ReadAllBytes(f));
+                        ZipTool.CompressFile(basePath, Path.GetRelativePath(basePath, f).Replace('\\', '/'), zip);
                 else if (File.Exists(full))
-                    Write(zip, files[i].Replace('\\', '/'), File.ReadAllBytes(full));
+                    ZipTool.CompressFile(basePath, files[i].Replace('\\', '/'), zip);
             }
             if (i + 1 == files.Length)
             {
@@ -69,7 +69,7 @@ public static class Archivizer
     /// <summary>callback(ArchiveHeader) when unpacked; callback(null) on failure or when headerCheck returns true.</summary>
     public static void UnpackArchive(string archivePath, string destinationPath, StringMethod progress, ObjectMethod callback, Func<Dictionary<string, object>, bool> headerCheck = null)
     {
-        Stream zip = null;
+        GZipStream zip = null;
         Async.OperationToDo(o =>
         {
             byte[] bytes = File.ReadAllBytes(archivePath);
@@ -77,7 +77,7 @@ public static class Archivizer
                 Scuffle(bytes);
             zip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress);
             string name;
-            byte[] content = Read(zip, out name);
+            byte[] content = ZipTool.ReadRecord(zip, out name);
             if (name != "")
                 throw new InvalidDataException(archivePath);
             ArchiveHeader header = new ArchiveHeader();
@@ -99,19 +99,12 @@ public static class Archivizer
         });
     }
 
-    static void UnpackRecord(Stream zip, string destination, ArchiveHeader header, StringMethod progress, ObjectMethod callback)
+    static void UnpackRecord(GZipStream zip, string destination, ArchiveHeader header, StringMethod progress, ObjectMethod callback)
     {
         Async.OperationToDo(o =>
         {
-            string name;
-            byte[] content = Read(zip, out name);
-            if (content == null)
-                return "";
-            string path = Path.GetFullPath(Path.Combine(destination, name));
-            if (!path.StartsWith(destination.TrimEnd('/', '\\') + Path.DirectorySeparatorChar))
-                throw new InvalidDataException(name);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, content);
+            string name = "";
+            ZipTool.DecompressFile(destination, zip, n => name = n);
             return name;
         }, null, r =>
         {
@@ -126,31 +119,6 @@ public static class Archivizer
             zip.Dispose();
             callback(name == null ? null : header);
         });
-    }
-
-    static void Write(Stream zip, string name, byte[] content)
-    {
-        zip.Write(BitConverter.GetBytes(name.Length), 0, 4);
-        foreach (char c in name)
-            zip.Write(BitConverter.GetBytes(c), 0, 2);
-        zip.Write(BitConverter.GetBytes(content.Length), 0, 4);
-        zip.Write(content, 0, content.Length);
-    }
-
-    /// <summary>The next record's content and name; null at the end of the stream.</summary>
-    static byte[] Read(Stream zip, out string name)
-    {
-        name = null;
-        byte[] length = new byte[4];
-        if (zip.ReadAtLeast(length, 4, false) < 4)
-            return null;
-        byte[] chars = new byte[BitConverter.ToInt32(length, 0) * 2];
-        zip.ReadExactly(chars, 0, chars.Length);
-        name = Encoding.Unicode.GetString(chars);
-        zip.ReadExactly(length, 0, 4);
-        byte[] content = new byte[BitConverter.ToInt32(length, 0)];
-        zip.ReadExactly(content, 0, content.Length);
-        return content;
     }
 
     static void Scuffle(byte[] bytes)

@@ -23,6 +23,7 @@ public class FloatRange
     // 2 - lies inside this range
     // 3 - start inside this range
     // 4 - end inside this range
+    // 5 - encloses this range
     // 0 - otherwise
     public int Compare(FloatRange fr)
     {
@@ -39,6 +40,7 @@ public class FloatRange
         if (startInside && endInside) return 2;
         if (startInside) return 3;
         if (endInside) return 4;
+        if (fr.start <= this.start && fr.end >= this.end) return 5;
 
         // Reached only when neither end of fr lies inside, so -1 means fr lies wholly before this
         // range.

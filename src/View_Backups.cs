@@ -144,28 +144,26 @@ public class View_Backups : MonoBehaviourPELVIREX
         LoadCallback = callback;
         if (File.Exists(filePath))
         {
-            for (int i = 0; i < Data.customData.AllParts.Length; i++)
-            {
-                string destPath = Path.Combine(Application.persistentDataPath, Data.customData.AllParts[i]);
-
-                if (Directory.Exists(destPath))
-                {
-                    Directory.Delete(destPath, true);
-                }
-                else if (File.Exists(destPath))
-                {
-                    File.Delete(destPath);
-                }
-            }
-
-
-
             LoadBar.Run(Lang.Get("loading") + ": " + Lang.Get("bckpFile"));
             string userID = PlayerPrefs.GetString("USER_ID");
             Archivizer.UnpackArchive(filePath, Application.persistentDataPath, LoadProgress, Loaded, delegate (Dictionary<string, object> parameters)
             {
                 bool iAmThis = parameters.ContainsKey("USER_ID") && parameters["USER_ID"].ToString() != userID;
                 Debug.Log("Am I this package owner? : " + iAmThis);
+                // The current data parts are deleted only once the archive's header has passed the check.
+                for (int i = 0; !iAmThis && i < Data.customData.AllParts.Length; i++)
+                {
+                    string destPath = Path.Combine(Application.persistentDataPath, Data.customData.AllParts[i]);
+
+                    if (Directory.Exists(destPath))
+                    {
+                        Directory.Delete(destPath, true);
+                    }
+                    else if (File.Exists(destPath))
+                    {
+                        File.Delete(destPath);
+                    }
+                }
                 return iAmThis;
             });
         }

@@ -63,8 +63,13 @@ public class BackupTests
         Assert.Empty(Directory.GetFiles(dir));
         Assert.Empty(Debug.exceptions);
         Wait(cb => Archivizer.PackArchive(new Dictionary<string, object> { { "USER_ID", "2" } }, D, new[] { "Views" }, Path.Combine(dir, "obcy.gzip"), null, cb, true));
-        App.Do("click View_Backups/closeBtn", "click backupsBtn", "click BackupElement(Clone)/loadBtn", "click PopUpYesNo/yes");
-        Assert.Contains("message: " + Lang.Get("fileLoad_failed"), App.Do("show"));
+        foreach (var unreadable in new[] { false, true }) // refused or unreadable: the data stays
+        {
+            if (unreadable) File.WriteAllBytes(Path.Combine(dir, "obcy.gzip"), new byte[] { 1, 2, 3 });
+            App.Do("click View_Backups/closeBtn", "click backupsBtn", "click BackupElement(Clone)/loadBtn", "click PopUpYesNo/yes");
+            Assert.Contains("message: " + Lang.Get("fileLoad_failed"), App.Do("show"));
+            Assert.True(File.Exists(Path.Combine(D, "Config", "settings.json")));
+        }
     }
 
     [Fact]

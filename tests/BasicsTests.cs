@@ -69,5 +69,7 @@ public class BasicsTests
         Assert.Equal(3f, Ranges(r)[0].end);
         r.AddRange(new FloatRange(6, false, 7, true));
         Assert.Equal(4, Ranges(r).Count);
+        r.AddRange(new FloatRange(-1, true, 10, true));
+        Assert.Equal(new float[] { -1 }, Ranges(r).ConvertAll(x => x.start));
     }
 }

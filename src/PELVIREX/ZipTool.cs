@@ -52,18 +52,19 @@ namespace PELVIREX
         }
 
         /// <summary>
-        /// Reads exactly one record, so it is meant to be called in a loop until it returns false.
+        /// Reads exactly one record, so it is meant to be called in a loop until it returns null.
         /// Numbers are read with BitConverter, so their byte order is the machine's, matching
         /// CompressFile on the same kind of machine.
         /// </summary>
-        static bool DecompressFile(string sourceDirectory, GZipStream zipStream, StringMethod progress)
+        public static byte[] ReadRecord(GZipStream zipStream, out string s)
         {
+            s = null;
             byte[] bytes = new byte[sizeof(Int32)];
             int Readed = zipStream.Read(bytes, 0, sizeof(Int32));
 
             // A short read of the first length marks the end of the stream.
             if (Readed < sizeof(Int32))
-                return false;
+                return null;
 
             int FileNameLength = BitConverter.ToInt32(bytes, 0);
 
@@ -76,9 +77,7 @@ namespace PELVIREX
                 char Letter = BitConverter.ToChar(bytes, 0);
                 FileName.Append(Letter);
             }
-            string s = FileName.ToString();
-            if (progress != null)
-                progress(s);
+            s = FileName.ToString();
 
             bytes = new byte[sizeof(Int32)];
             zipStream.Read(bytes, 0, sizeof(Int32));
@@ -88,6 +87,18 @@ namespace PELVIREX
             // 1024 bytes. A read may return fewer bytes than asked, so it is repeated until all are in.
             bytes = new byte[FileLength];
             for (int r = 0, n; r < FileLength && (n = zipStream.Read(bytes, r, FileLength - r)) > 0; r += n) ;
+            return bytes;
+        }
+
+        /// <summary>Reads one record and writes it under sourceDirectory; false at the end of the stream.</summary>
+        public static bool DecompressFile(string sourceDirectory, GZipStream zipStream, StringMethod progress)
+        {
+            string s;
+            byte[] bytes = ReadRecord(zipStream, out s);
+            if (bytes == null)
+                return false;
+            if (progress != null)
+                progress(s);
 
             // A stored name may include subfolders, which are created before the file is written.
             string outpath = Path.Combine(sourceDirectory, s);
@@ -96,7 +107,7 @@ namespace PELVIREX
                 Directory.CreateDirectory(dir);
             using (FileStream file = new FileStream(outpath, FileMode.Create, FileAccess.Write, FileShare.None))
             {
-                file.Write(bytes, 0, FileLength);
+                file.Write(bytes, 0, bytes.Length);
             }
             return true;
         }
@@ -167,7 +178,12 @@ namespace PELVIREX
         /// Writes one record. For "a.txt" with n bytes of content, that is 4 + 10 + 4 + n bytes
         /// before compression.
         /// </summary>
-        static void CompressFile(string sourceDirectory, string fileName, GZipStream zipStream)
+        public static void CompressFile(string sourceDirectory, string fileName, GZipStream zipStream)
+        {
+            WriteRecord(fileName, File.ReadAllBytes(Path.Combine(sourceDirectory, fileName)), zipStream);
+        }
+
+        public static void WriteRecord(string fileName, byte[] bytes, GZipStream zipStream)
         {
             //Write file name
             char[] filenameChars = fileName.ToCharArray();
@@ -176,7 +192,6 @@ namespace PELVIREX
                 zipStream.Write(BitConverter.GetBytes(chr), 0, sizeof(Char));
 
             //Write file length and content
-            byte[] bytes = File.ReadAllBytes(Path.Combine(sourceDirectory, fileName));
             zipStream.Write(BitConverter.GetBytes(bytes.Length), 0, sizeof(Int32));
             zipStream.Write(bytes, 0, bytes.Length);
         }

@@ -151,6 +151,14 @@ public class GridTests
         Assert.Equal(6, grid.content.GetComponent<GridLayoutGroup>().constraintCount);
         var names = grid.elements.Select(e => e.GetComponent<GridElement>().pictogram.GetName()).ToList();
         Assert.Equal(names.OrderBy(n => n).ToList(), names);
+
+        App.Do("click View_Main/grid/settingsBtn");
+        Assert.Contains("GridContainerSettings/rowsValueTxt: 2", App.Do("show"));
+        App.Do("type colsSlider 5", "type rowsSlider 2", "click GridContainerSettings/connect", "type colsSlider 8");
+        Assert.Equal(3, GridContainerSettings.self.rowsSlider.value);
+        App.Do("type rowsSlider 2");
+        Assert.Contains("GridContainerSettings/rowsValueTxt: 2", App.Do("show"));
+        Assert.Equal(5, GridContainerSettings.self.colsSlider.value);
         Assert.Empty(Debug.exceptions);
     }
 

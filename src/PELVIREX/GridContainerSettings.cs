@@ -71,7 +71,9 @@ namespace PELVIREX
             self.gridName = gridName;
             self.savePath = Path.Combine(Path.Combine(Application.persistentDataPath, "GridsConfig"), gridName);
 
+            self.proportion = float.Parse(parameters["colsNumber"]) / float.Parse(parameters["rowsNumber"]);
             self.colsSlider.value = int.Parse(parameters["colsNumber"]);
+            self.PrepareRowsForCols();
             self.rowsSlider.value = int.Parse(parameters["rowsNumber"]);
 
             int spacing = int.Parse(parameters["spacing"]);
@@ -88,10 +90,7 @@ namespace PELVIREX
             self.colsValueTxt.text = parameters["colsNumber"];
             self.rowsValueTxt.text = parameters["rowsNumber"];
 
-            self.PrepareRowsForCols();
             self.ChooseStyle(int.Parse(parameters["style"]));
-
-            self.proportion = self.colsSlider.value / self.rowsSlider.value;
 
             self.pageStylePanel.SetActive(!container.paginStyleNoEditable);
             self.pageStyleBlocked.SetActive(container.paginStyleNoEditable);
@@ -204,7 +203,6 @@ namespace PELVIREX
             Vector2int minMaxRowsForCols = container.GetRowsForColsMinMax((int)colsSlider.value);
             rowsSlider.minValue = Mathf.Clamp(minMaxRowsForCols.x, 1, container.maxRows);
             rowsSlider.maxValue = Mathf.Clamp(minMaxRowsForCols.y, 1, container.maxRows);
-            rowsSlider.value = (rowsSlider.minValue + rowsSlider.maxValue) / 2f;
             rowsSlider.interactable = rowsSlider.minValue == rowsSlider.maxValue ? false : true;
             rowsSlider.handleRect.gameObject.SetActive(rowsSlider.minValue == rowsSlider.maxValue ? false : true);
             rowsSlider.fillRect.gameObject.SetActive(rowsSlider.minValue == rowsSlider.maxValue ? false : true);
@@ -229,18 +227,23 @@ namespace PELVIREX
         // Change Cols by slider and also set maximum value for slider of rows.
         public void OnColsChange()
         {
+            colsValueTxt.text = colsSlider.value.ToString();
+            PrepareRowsForCols();
+
             if (connected)
             {
                 rowsSlider.value = colsSlider.value / proportion;
             }
-
-            colsValueTxt.text = colsSlider.value.ToString();
-            PrepareRowsForCols();
         }
 
+        // Rows set by OnColsChange from the proportion do not move the columns back.
         public void OnRowsChange()
         {
-
+            rowsValueTxt.text = rowsSlider.value.ToString();
+            if (connected && rowsSlider.value != Mathf.Round(colsSlider.value / proportion))
+            {
+                colsSlider.value = rowsSlider.value * proportion;
+            }
         }
 
         public void Accept()

@@ -60,4 +60,17 @@ public static class ImageEditor
     {
         Native.LoadImage.FromCamera(tex => SetImageFromTexture(pictogram, done, tex));
     }
+
+    /// <summary>The picture from an image file the user picks in the file browser; none picked: done(false).</summary>
+    public static void SetImageFromPC(Pictogram pictogram, BoolMethod done)
+    {
+        string path = IO.FileBrowser.OpenSingleFile(new Crosstales.FB.ExtensionFilter[] { new Crosstales.FB.ExtensionFilter("Image Files", "png", "jpg", "jpeg") });
+        Texture2D tex = null;
+        if (!string.IsNullOrEmpty(path))
+        {
+            tex = new Texture2D(2, 2);
+            tex.LoadImage(IO.BytesFromFile(path));
+        }
+        SetImageFromTexture(pictogram, done, tex);
+    }
 }

@@ -93,6 +93,16 @@ public class View_NewPictogramType : SubView
 		{
 			CyrorixDemo.Instance.Open("Liczba własnych piktogramów jest ograniczona w tej wersji.");
 		}
+		else
+		{
+			PopUpText.Create("Dodaj nowy piktogram", "Podaj nazwę...", null, delegate (string text)
+			{
+				lastInsertedID = Data.AddPictogram(containerID);
+				Data.pictograms[lastInsertedID].name = text;
+
+				ImageEditor.SetImageFromPC(Data.pictograms[lastInsertedID], AddPictogramCallback);
+			}, "", 0, 200, InputField.ContentType.Standard);
+		}
 	}
 
 	public void AddFromGallery()

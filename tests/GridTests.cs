@@ -138,6 +138,25 @@ public class GridTests
     }
 
     [Fact]
+    public void J41_NewPictogramFromPC()
+    {
+        App.Start(false, d =>
+        {
+            App.Registered(d);
+            Directory.CreateDirectory(Path.Combine(d, "device"));
+            File.WriteAllBytes(Path.Combine(d, "picture.png"), new Texture2D(4, 4).EncodeToPNG());
+            File.WriteAllText(Path.Combine(d, "device", "open_path.txt"), Path.Combine(d, "picture.png"));
+        });
+        App.Do("click View_Menu/mainPanel/sentenceMaker", "click View_Main/newPictogramBtn", "click View_NewPictogramType/fromPC", "type PopUpText/input dysk", "click PopUpText/ok");
+        Assert.NotNull(Data.pictograms.Values.Single(p => p.name == "dysk").image);
+        File.Delete(Path.Combine(Application.persistentDataPath, "device", "open_path.txt"));
+        var count = Data.pictograms.Count;
+        App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/fromPC", "type PopUpText/input brak", "click PopUpText/ok");
+        Assert.Equal(count, Data.pictograms.Count);
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
     public void J42_GridSettings()
     {
         App.Start(true);

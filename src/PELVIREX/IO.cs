@@ -87,6 +87,12 @@ namespace PELVIREX
             {
                 return Crosstales.FB.FileBrowser.SaveFile("", "", defaultName, extensions);
             }
+
+            /// <summary>The path of the file picked in the plugin's open dialog; empty when cancelled.</summary>
+            public static string OpenSingleFile(Crosstales.FB.ExtensionFilter[] extensions)
+            {
+                return Crosstales.FB.FileBrowser.OpenSingleFile("", "", extensions);
+            }
         }
     }
 }

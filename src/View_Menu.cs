@@ -162,6 +162,7 @@ public class View_Menu : View
 		base.Disable();
 		ClearAvatar();
 		keyboardButton.SetActive(false);
+		View_LeftMenu.Instance.SetReturnMethod(null); // the keyboard's return to the menu ends with the menu
 	}
 
 	/// <summary>

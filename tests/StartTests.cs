@@ -135,6 +135,8 @@ public class StartTests
         Assert.True(MyKeyboard.currentKeyboard != null);
         App.Do("click keyboardButton");
         Assert.True(MyKeyboard.currentKeyboard == null);
+        App.Do("click secondPanel/settings", "click View_LeftMenu/backBtn");
+        Assert.False(View_Settings.Instance.gameObject.activeSelf);
     }
 
     [Fact]

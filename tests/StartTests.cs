@@ -81,6 +81,9 @@ public class StartTests
         App.Start(false, d => App.Registered(d, "EN-1234-5678-9ABC"));
         Assert.Equal("English", PlayerPrefs.GetString("Lang"));
         Assert.Equal("house", Data.GetPictogramName(2));
+        string s = App.Do("show");
+        Assert.Contains("Information/title: Version 1.0", s);
+        Assert.Contains("Information/message: New version of the app.", s);
         Assert.Empty(Debug.exceptions);
     }
 

@@ -797,7 +797,7 @@ public class Data : MonoBehaviour
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count>0)
                     {
                         //wyodrębnmy piktogram pod którym będziemy tworzyć piktogramy
-                        int importPictoID = AddPictogram(self.rootID);
+                        int importPictoID = AddPictogram(0);
                         pictograms[importPictoID].SetName(importPictoName);
 
                         int imgsImported = 0;
@@ -1020,7 +1020,7 @@ public class Data : MonoBehaviour
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count > 0)
                     {
                         //wyodrębnmy piktogram pod którym będziemy tworzyć piktogramy
-                        int importPictoID = AddPictogram(self.rootID);
+                        int importPictoID = AddPictogram(0);
                         pictograms[importPictoID].SetName(importPictoName);
 
                         int imgsImported = 0;

@@ -1,6 +1,6 @@
 // The backups' part of the Main scene: the View_Backups panel (hidden until opened) with its row prefab
 // (BackupElement: title, date, load and delete buttons), a "backupsBtn" in the settings view that opens it, and
-// Data.rootID: the catalogue's root (the seed's pictogram 1), under which package imports put their pictograms.
+// Data.rootID: the catalogue's root (the seed's pictogram 0), under which downloaded pictograms go.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,7 +22,7 @@ public static partial class Scenes
         }
         v.backupPrefab = backupPrefab;
         foreach (var data in Resources.FindObjectsOfTypeAll<Data>())
-            data.rootID = 1;
+            data.rootID = 0;
         var settings = Resources.FindObjectsOfTypeAll<View_Settings>();
         MakeButton(settings.Length > 0 ? settings[0].transform : canvas, "backupsBtn").onClick.AddListener(v.OpenSelf);
         MakeButton(v.transform, "closeBtn").onClick.AddListener(v.Close);

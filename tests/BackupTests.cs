@@ -22,7 +22,7 @@ public class BackupTests
     // An own pictogram 1000000 under the root with an image, a recorded audio, a table and a book using it.
     static void OwnData(string d)
     {
-        File.WriteAllText(Path.Combine(d, "CustomAppStruct"), "{\"Pictograms\":[{\"id\":1000000,\"type\":1,\"name\":\"mój\",\"image\":\"img1\",\"parents\":[1],\"children\":[]}]}");
+        File.WriteAllText(Path.Combine(d, "CustomAppStruct"), "{\"Pictograms\":[{\"id\":1000000,\"type\":1,\"name\":\"mój\",\"image\":\"img1\",\"parents\":[0],\"children\":[]}]}");
         Directory.CreateDirectory(Path.Combine(d, "CustomImages", "1000"));
         File.WriteAllBytes(Path.Combine(d, "CustomImages", "1000", "img1"), new Texture2D(4, 4).EncodeToPNG());
         Directory.CreateDirectory(Path.Combine(d, "Audios"));
@@ -97,7 +97,7 @@ public class BackupTests
         Assert.True(p.id != 1000000 && p.IsCustom());
         Assert.Equal("mój", p.GetName());
         Assert.Equal("Tabela", Data.pictograms[p.Parents[0]].GetName());
-        Assert.Contains(p.Parents[0], Data.pictograms[1].Children);
+        Assert.Contains(p.Parents[0], Data.pictograms[0].Children);
         Assert.True(File.Exists(Path.Combine(ImageUtility.CustomImagesPath, "50", p.image)));
         Assert.True(File.Exists(t.commands[0].audioPath) && t.commands[0].audioPath != Path.Combine(D, "Audios", "a.wav"));
         Assert.Equal(2, t.commands[1].pictogramID);
@@ -127,9 +127,9 @@ public class BackupTests
     public void FacadeAddsRemovesPictogramsAndBooksAndSaves() // J18
     {
         App.Start(true);
-        int id = Data.AddPictogram(1);
+        int id = Data.AddPictogram(0);
         Data.pictograms[id].SetName("mój");
-        Assert.True(Data.IsCustom(id) && Data.pictograms[1].Children.Contains(id));
+        Assert.True(Data.IsCustom(id) && Data.pictograms[0].Children.Contains(id));
         Assert.Equal("mój", Data.GetPictogramName(id));
         var v = Data.AddView("Książka");
         Data.MoveViewToCategory(v.ID, "Inne");
@@ -140,7 +140,7 @@ public class BackupTests
         App.Do("frames 5");
         Assert.Contains("mój", File.ReadAllText(Path.Combine(D, "CustomAppStruct")));
         Data.RemovePictogram(id);
-        Assert.False(Data.pictograms.ContainsKey(id) || Data.pictograms[1].Children.Contains(id));
+        Assert.False(Data.pictograms.ContainsKey(id) || Data.pictograms[0].Children.Contains(id));
         Assert.True(Data.RemoveView(v.ID));
         Assert.False(File.Exists(Path.Combine(D, "Views", v.ID)));
         Data.self.ClearCustomFiles();

@@ -69,7 +69,7 @@ public class DataTests
         string oldHash = PlayerPrefs.GetString("hash");
         string catalogue = Path.Combine(ServerDir, "catalogue.json");
         File.WriteAllText(catalogue, File.ReadAllText(catalogue)
-            .Replace("\"children\": [2, 3, 4, 5, 6] }", "\"children\": [2, 3, 4, 5, 6, 7] },\n{ \"id\": 7, \"type\": 1, \"image\": \"img_pilka.png\", \"parents\": [1], \"children\": [] }")
+            .Replace("\"children\": [2, 3, 4, 5, 6] }", "\"children\": [2, 3, 4, 5, 6, 7] },\n{ \"id\": 7, \"type\": 1, \"image\": \"img_pilka.png\", \"parents\": [0], \"children\": [] }")
             .Replace("\"Names\": [", "\"Names\": [ { \"pictogramID\": \"7\", \"languageID\": \"1\", \"name\": \"piłka\" },"));
         foreach (string size in new[] { "50", "150" })
             File.Copy(Path.Combine(ServerDir, "images", size, "img_dom.png"), Path.Combine(ServerDir, "images", size, "img_pilka.png"));
@@ -81,7 +81,7 @@ public class DataTests
 
         App.Do("click FastInfo", "wait 5");
         Assert.Equal("piłka", Data.GetPictogramName(7));
-        Assert.Contains(7, Data.pictograms[1].Children);
+        Assert.Contains(7, Data.pictograms[0].Children);
         Assert.True(File.Exists(Path.Combine(AppData, "Images", "50", "img_pilka")));
         Assert.NotEqual(oldHash, PlayerPrefs.GetString("hash"));
         Assert.Empty(UnityEngine.Debug.exceptions);
@@ -110,12 +110,12 @@ public class DataTests
     {
         App.Start(true, d =>
         {
-            File.WriteAllText(Path.Combine(d, "CustomAppStruct"), "{\"Pictograms\":[{\"id\":1000000,\"type\":1,\"name\":\"mój\",\"image\":\"\",\"parents\":[1,99],\"children\":[]}]," +
-                "\"Changes\":[{\"id\":1,\"children\":[6,1000000,2]},{\"id\":2,\"name\":\"chata\"},{\"id\":99,\"name\":\"x\"}],\"ViewCategories\":[\"Widoki\"],\"CurrentView\":\"\"}");
+            File.WriteAllText(Path.Combine(d, "CustomAppStruct"), "{\"Pictograms\":[{\"id\":1000000,\"type\":1,\"name\":\"mój\",\"image\":\"\",\"parents\":[0,99],\"children\":[]}]," +
+                "\"Changes\":[{\"id\":0,\"children\":[6,1000000,2]},{\"id\":2,\"name\":\"chata\"},{\"id\":99,\"name\":\"x\"}],\"ViewCategories\":[\"Widoki\"],\"CurrentView\":\"\"}");
             File.WriteAllText(Path.Combine(d, "UserConfig"), "{\"Suggestions\":[{\"pictogramID\":2,\"suggestion\":6}],\"Hidden\":[5]}");
         });
-        Assert.Equal(new[] { 6, 1000000, 2, 3, 4, 5 }, Data.pictograms[1].Children);
-        Assert.Equal(new[] { 1 }, Data.pictograms[1000000].Parents);
+        Assert.Equal(new[] { 6, 1000000, 2, 3, 4, 5 }, Data.pictograms[0].Children);
+        Assert.Equal(new[] { 0 }, Data.pictograms[1000000].Parents);
         Assert.True(Data.IsCustom(1000000));
         Assert.Equal("chata", Data.GetPictogramName(2));
         Assert.Equal("kot", Data.GetPictogramName(6));
@@ -129,7 +129,7 @@ public class DataTests
         JSONObject saved = new JSONObject(File.ReadAllText(Path.Combine(AppData, "CustomAppStruct")));
         Assert.Equal("mój", saved["Pictograms"][0]["name"].str);
         Assert.Contains(saved["Changes"].list, c => c["id"].n == 3 && c["name"].str == "jemy");
-        Assert.Contains(saved["Changes"].list, c => c["id"].n == 1 && c["children"].list.Count == 6);
+        Assert.Contains(saved["Changes"].list, c => c["id"].n == 0 && c["children"].list.Count == 6);
         Assert.Empty(UnityEngine.Debug.exceptions);
     }
 

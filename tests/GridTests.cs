@@ -76,7 +76,7 @@ public class GridTests
     {
         App.Start(true);
         var book = Data.AddView("Książka");
-        book.references[1] = new PictogramReference { id = 1, pictogramID = 1, Children = new List<int> { 2 } };
+        book.references[1] = new PictogramReference { id = 1, pictogramID = 0, Children = new List<int> { 2 } };
         book.references[2] = new PictogramReference { id = 2, pictogramID = 2 };
         book.references[3] = new PictogramReference { id = 3, pictogramID = 3, visible = false };
         Data.SetView(book.ID);
@@ -90,9 +90,9 @@ public class GridTests
         App.Do("click View_Main/editBtn");
 
         App.Do("hold View_MainElement(Clone)#0 1");
-        Assert.Equal(Data.pictograms[1].GetName(), TextToSpeech.LastSpoken);
+        Assert.Equal(Data.pictograms[0].GetName(), TextToSpeech.LastSpoken);
         App.Do("click View_OneElement/addBtn");
-        Assert.Equal(Data.pictograms[1], main.sentenceBar.content.Single().GetComponent<GridElement>().pictogram);
+        Assert.Equal(Data.pictograms[0], main.sentenceBar.content.Single().GetComponent<GridElement>().pictogram);
         App.Do("click View_Main/grid/content/View_MainElement(Clone)");
         Assert.Single(main.container.elements);
         Assert.Empty(Debug.exceptions);
@@ -114,11 +114,11 @@ public class GridTests
         App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
             "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/no");
         var plain = Data.pictograms.Values.Single(p => !before.Contains(p.id));
-        Assert.Equal(Data.pictograms[1].GetName(), plain.GetName());
+        Assert.Equal(Data.pictograms[0].GetName(), plain.GetName());
         Assert.Empty(plain.Children);
         App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
             "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/yes");
-        Assert.Equal(6, Data.pictograms[1].Children.Select(c => Data.pictograms[c]).Last().Children.Count);
+        Assert.Equal(6, Data.pictograms[0].Children.Select(c => Data.pictograms[c]).Last().Children.Count);
 
         foreach (var way in new[] { "fromGallery", "fromCamera" })
         {

@@ -76,7 +76,7 @@ public class GridTests
     {
         App.Start(true);
         var book = Data.AddView("Książka");
-        book.references[1] = new PictogramReference { id = 1, pictogramID = 1, Children = new List<int> { 2 } };
+        book.references[1] = new PictogramReference { id = 1, pictogramID = 0, Children = new List<int> { 2 } };
         book.references[2] = new PictogramReference { id = 2, pictogramID = 2 };
         book.references[3] = new PictogramReference { id = 3, pictogramID = 3, visible = false };
         Data.SetView(book.ID);
@@ -90,9 +90,9 @@ public class GridTests
         App.Do("click View_Main/editBtn");
 
         App.Do("hold View_MainElement(Clone)#0 1");
-        Assert.Equal(Data.pictograms[1].GetName(), TextToSpeech.LastSpoken);
+        Assert.Equal(Data.pictograms[0].GetName(), TextToSpeech.LastSpoken);
         App.Do("click View_OneElement/addBtn");
-        Assert.Equal(Data.pictograms[1], main.sentenceBar.content.Single().GetComponent<GridElement>().pictogram);
+        Assert.Equal(Data.pictograms[0], main.sentenceBar.content.Single().GetComponent<GridElement>().pictogram);
         App.Do("click View_Main/grid/content/View_MainElement(Clone)");
         Assert.Single(main.container.elements);
         Assert.Empty(Debug.exceptions);
@@ -114,11 +114,11 @@ public class GridTests
         App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
             "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/no");
         var plain = Data.pictograms.Values.Single(p => !before.Contains(p.id));
-        Assert.Equal(Data.pictograms[1].GetName(), plain.GetName());
+        Assert.Equal(Data.pictograms[0].GetName(), plain.GetName());
         Assert.Empty(plain.Children);
         App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
             "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/yes");
-        Assert.Equal(6, Data.pictograms[1].Children.Select(c => Data.pictograms[c]).Last().Children.Count);
+        Assert.Equal(6, Data.pictograms[0].Children.Select(c => Data.pictograms[c]).Last().Children.Count);
 
         foreach (var way in new[] { "fromGallery", "fromCamera" })
         {
@@ -138,6 +138,25 @@ public class GridTests
     }
 
     [Fact]
+    public void J41_NewPictogramFromPC()
+    {
+        App.Start(false, d =>
+        {
+            App.Registered(d);
+            Directory.CreateDirectory(Path.Combine(d, "device"));
+            File.WriteAllBytes(Path.Combine(d, "picture.png"), new Texture2D(4, 4).EncodeToPNG());
+            File.WriteAllText(Path.Combine(d, "device", "open_path.txt"), Path.Combine(d, "picture.png"));
+        });
+        App.Do("click View_Menu/mainPanel/sentenceMaker", "click View_Main/newPictogramBtn", "click View_NewPictogramType/fromPC", "type PopUpText/input dysk", "click PopUpText/ok");
+        Assert.NotNull(Data.pictograms.Values.Single(p => p.name == "dysk").image);
+        File.Delete(Path.Combine(Application.persistentDataPath, "device", "open_path.txt"));
+        var count = Data.pictograms.Count;
+        App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/fromPC", "type PopUpText/input brak", "click PopUpText/ok");
+        Assert.Equal(count, Data.pictograms.Count);
+        Assert.Empty(Debug.exceptions);
+    }
+
+    [Fact]
     public void J42_GridSettings()
     {
         App.Start(true);
@@ -151,6 +170,14 @@ public class GridTests
         Assert.Equal(6, grid.content.GetComponent<GridLayoutGroup>().constraintCount);
         var names = grid.elements.Select(e => e.GetComponent<GridElement>().pictogram.GetName()).ToList();
         Assert.Equal(names.OrderBy(n => n).ToList(), names);
+
+        App.Do("click View_Main/grid/settingsBtn");
+        Assert.Contains("GridContainerSettings/rowsValueTxt: 2", App.Do("show"));
+        App.Do("type colsSlider 5", "type rowsSlider 2", "click GridContainerSettings/connect", "type colsSlider 8");
+        Assert.Equal(3, GridContainerSettings.self.rowsSlider.value);
+        App.Do("type rowsSlider 2");
+        Assert.Contains("GridContainerSettings/rowsValueTxt: 2", App.Do("show"));
+        Assert.Equal(5, GridContainerSettings.self.colsSlider.value);
         Assert.Empty(Debug.exceptions);
     }
 

@@ -1,5 +1,5 @@
 // PELVIREX.IO: file helpers of the app.
-// SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
+// SaveToFile(path, object) writes the object's runtime type name on the first line and its XML (XmlSerializer)
 // after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
 // AddRequest reads a file on a worker thread and calls back on the main thread.
 // FileBrowser asks the file browser plugin's save dialog for a path.
@@ -7,7 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
+using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -35,7 +35,9 @@ namespace PELVIREX
         public static void SaveToFile(string path, object obj)
         {
             Type type = obj.GetType();
-            File.WriteAllText(path, type.AssemblyQualifiedName + "\n" + System.Text.Json.JsonSerializer.Serialize(obj, type));
+            StringWriter xml = new StringWriter();
+            new XmlSerializer(type).Serialize(xml, obj);
+            File.WriteAllText(path, type.AssemblyQualifiedName + "\n" + xml);
         }
 
         public static object LoadFromFile(string path)
@@ -43,7 +45,7 @@ namespace PELVIREX
             string text = File.ReadAllText(path);
             int nl = text.IndexOf('\n');
             Type type = Type.GetType(text.Substring(0, nl));
-            return System.Text.Json.JsonSerializer.Deserialize(text.Substring(nl + 1), type);
+            return new XmlSerializer(type).Deserialize(new StringReader(text.Substring(nl + 1)));
         }
 
         public static byte[] BytesFromFile(string path)
@@ -70,15 +72,11 @@ namespace PELVIREX
 
         public static void AddRequest(string path, UnityAction<byte[], object> callback, object arg3 = null, bool arg4 = true)
         {
-            Engine.Track(Task.Run(() =>
+            Async.OperationToDo(o => File.ReadAllBytes(path), null, o =>
             {
-                try
-                {
-                    byte[] bytes = File.ReadAllBytes(path);
-                    Engine.Post(() => callback(bytes, arg3));
-                }
-                catch (Exception e) { Engine.Post(() => Debug.LogException(e)); }
-            }));
+                if (o != null)
+                    callback((byte[])o, arg3);
+            });
         }
 
         public static class FileBrowser

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop, scene loading and Resources, driven by the host (start/, tests).
 //
 // Host API (UnityEngine.Engine):
-//   Engine.RunFrame()                              one frame: posted actions, Start, Update, coroutines, LateUpdate,
+//   Engine.RunFrame()                              one frame: pending WaitUntil, posted actions, Start, Update, coroutines, LateUpdate,
 //                                                  end-of-frame coroutines, pending Destroy calls, pending scene load
 //   Engine.RunFrames(int n)                        n frames
 //   Engine.RunUntil(Func<bool> cond, int maxFrames) frames until cond() is true (checked before each frame); returns cond()
@@ -32,9 +32,6 @@ namespace UnityEngine
 
         public static void Post(Action action) { posted.Enqueue(action); }
 
-        /// <summary>Background work that the next frame waits for (as it waits for HTTP requests), so runs repeat.</summary>
-        public static void Track(System.Threading.Tasks.Task task) { WWW.Track(task); }
-
         public static GameObject MakeAsset(GameObject go) { go.m_Asset = true; Sync(go, true); return go; }
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }
@@ -48,6 +45,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             WWW.AwaitPending();
+            foreach (var c in coroutines.ToArray()) if (!c.done && c.waiting is WaitUntil) ((WaitUntil)c.waiting).Await();
             Action a;
             while (posted.TryDequeue(out a)) Guard(a);
             Time.frameCount++;
@@ -453,7 +451,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             var l = new List<GameObject>();
-            foreach (var go in Engine.SceneObjects()) if (go.m_Transform.m_Parent == null) l.Add(go);
+            foreach (var go in Engine.SceneObjects()) if (go.m_Transform.m_Parent == null && !go.m_Kept) l.Add(go);
             return l.ToArray();
         }
     }
@@ -496,7 +494,7 @@ namespace UnityEngine.SceneManagement
             var e = pending; var op = pendingOp;
             pending = null; pendingOp = null;
             Engine.DestroyPending();
-            foreach (var go in Engine.SceneObjects()) if (go.m_Transform.m_Parent == null) Engine.DestroyNow(go);
+            foreach (var go in Engine.SceneObjects()) if (go.m_Transform.m_Parent == null && !go.m_Kept) Engine.DestroyNow(go);
             active = new Scene { name = e.name, buildIndex = e.index };
             e.build();
             op.isDone = true;

@@ -45,6 +45,12 @@ namespace UnityEngine
 
         /// <summary>Destroys the object at the end of the current frame (at once when no frame runs later: see Engine).</summary>
         public static void Destroy(Object obj) { if (!IsNull(obj)) Engine.QueueDestroy(obj); }
+        /// <summary>Keeps a root GameObject (and what it holds) through scene loads, out of the scene's root objects.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            var go = target as GameObject ?? ((Component)target).m_GameObject;
+            go.m_Kept = true;
+        }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false); }
@@ -162,6 +168,7 @@ namespace UnityEngine
             if (w is Coroutine) return ((Coroutine)w).done;
             if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
             if (w is WWW) return ((WWW)w).isDone;
+            if (w is WaitUntil) return yieldFrame < Time.frameCount && !((WaitUntil)w).keepWaiting;
             if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
             return yieldFrame < Time.frameCount;
         }
@@ -205,12 +212,22 @@ namespace UnityEngine
         public void Reset() { }
     }
 
+    /// <summary>Waits until the predicate is true, from the next frame on. Each frame first waits (up to 60 s) for the
+    /// pending ones to come true, as for HTTP requests, since the app waits with it on background work; so runs repeat.</summary>
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_Predicate;
+        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+        internal void Await() { System.Threading.SpinWait.SpinUntil(m_Predicate, TimeSpan.FromSeconds(60)); }
+    }
+
     public sealed class GameObject : Object
     {
         internal Transform m_Transform;
         internal List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
-        internal bool m_Asset, m_Building;
+        internal bool m_Asset, m_Building, m_Kept;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }

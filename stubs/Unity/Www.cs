@@ -116,8 +116,6 @@ namespace UnityEngine
         }
 
         /// <summary>Engine: waits (up to 60 s) for the requests in flight, whose results are then posted to the frame.</summary>
-        internal static void Track(Task task) { lock (pending) pending.Add(task); }
-
         internal static void AwaitPending()
         {
             Task[] tasks;

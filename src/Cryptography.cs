@@ -8,7 +8,7 @@ using System.Text;
 
 public static class Cryptography
 {
-    static readonly byte[] key = SHA256.HashData(Encoding.UTF8.GetBytes("PictogramsApp.Settings.Cipher"));
+    static readonly byte[] key = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("PictogramsApp.Settings.Cipher"));
 
     public static string Encrypt(string text)
     {
@@ -25,24 +25,16 @@ public static class Cryptography
         }
     }
 
-    /// <summary>Text that is not this cipher's output comes back as it is.</summary>
     public static string Decrypt(string text)
     {
-        try
+        byte[] all = Convert.FromBase64String(text);
+        using (Aes aes = Aes.Create())
         {
-            byte[] all = Convert.FromBase64String(text);
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = key;
-                byte[] iv = new byte[16];
-                Buffer.BlockCopy(all, 0, iv, 0, 16);
-                aes.IV = iv;
-                return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(all, 16, all.Length - 16));
-            }
-        }
-        catch (Exception)
-        {
-            return text;
+            aes.Key = key;
+            byte[] iv = new byte[16];
+            Buffer.BlockCopy(all, 0, iv, 0, 16);
+            aes.IV = iv;
+            return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(all, 16, all.Length - 16));
         }
     }
 }

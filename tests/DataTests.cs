@@ -155,7 +155,7 @@ public class DataTests
     }
 
     [Fact]
-    public void CryptographyRoundTripsJsonSafeTextAndLeavesOtherTextAlone()
+    public void CryptographyRoundTripsJsonSafeText()
     {
         string secret = "PL-1234-5678-9ABC \"ł\"";
         string a = Cryptography.Encrypt(secret), b = Cryptography.Encrypt(secret);
@@ -164,7 +164,6 @@ public class DataTests
         Assert.DoesNotContain("\\", a);
         Assert.Equal(secret, Cryptography.Decrypt(a));
         Assert.Equal(secret, Cryptography.Decrypt(b));
-        Assert.Equal("jawny tekst", Cryptography.Decrypt("jawny tekst"));
     }
 
     [Fact]

@@ -78,7 +78,8 @@ namespace PELVIREX
                 if (File.Exists(f.Key))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(f.Value));
-                    File.Move(f.Key, f.Value, true);
+                    File.Delete(f.Value);
+                    File.Move(f.Key, f.Value);
                 }
             staged.Clear();
         }

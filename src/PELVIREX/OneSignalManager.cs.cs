@@ -120,16 +120,16 @@ namespace PELVIREX{
                 Picture bigPicture = Picture.NotSet,
                 Sound sound = Sound.NotSet,
                 string ledColor = "00FF00FF"){
-            JSONObject ids = new JSONObject();
-            toUsers.ForEach(ids.Add);
-            JSONObject data = new JSONObject();
-            data.AddField("type", type.ToString());
-            foreach (KeyValuePair<string, object> p in parameters) data.AddField(p.Key, p.Value.ToString());
-            JSONObject notification = new JSONObject();
-            notification.AddField("include_player_ids", ids);
-            notification.AddField("contents", new JSONObject(content));
-            notification.AddField("data", data);
-            OneSignal.Send(notification.ToString());
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data.Add("type", type.ToString());
+            foreach (KeyValuePair<string, object> p in parameters) data.Add(p.Key, p.Value.ToString());
+            Dictionary<string, object> notification = new Dictionary<string, object>();
+            notification.Add("include_player_ids", toUsers);
+            notification.Add("contents", content);
+            notification.Add("data", data);
+            OneSignal.PostNotification(notification,
+                response => { if (Log != null) Log(OneSignalPush.MiniJSON.Json.Serialize(response)); },
+                response => { if (Log != null) Log(OneSignalPush.MiniJSON.Json.Serialize(response)); });
 		}
 	}
 }

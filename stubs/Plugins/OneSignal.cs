@@ -1,7 +1,8 @@
 // Stands in for the OneSignal Unity SDK 2.x (StartInit builder API) and its bundled MiniJSON, as a device
 // stand-in: it prints what it does, keeps the handlers the app registers, and hands a notification to them
-// when one is addressed to this device's player id (DeviceId). Send(json) takes a body of the REST call
-// that creates a notification ({"include_player_ids":[..],"headings":{..},"contents":{..},"data":{..}});
+// when one is addressed to this device's player id (DeviceId). PostNotification(data, ..) takes the fields of
+// the REST call that creates a notification ({"include_player_ids":[..],"headings":{..},"contents":{..},"data":{..}})
+// and answers {"recipients": n}, or {"errors": [..]} without player ids;
 // Deliver(additionalData, opened) hands one to the handlers directly.
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,8 @@ public class OneSignal
 
     public delegate void NotificationReceived(OSNotification notification);
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
+    public delegate void OnPostNotificationSuccess(Dictionary<string, object> response);
+    public delegate void OnPostNotificationFailure(Dictionary<string, object> response);
 
     public class UnityBuilder
     {
@@ -74,14 +77,21 @@ public class OneSignal
         Debug.Log("OneSignal: SendTags " + string.Join(", ", tags.Select(t => t.Key + "=" + t.Value)));
     }
 
-    /// <summary>Hands on a notification (REST body); it is delivered here when include_player_ids names DeviceId.</summary>
-    public static void Send(string json)
+    /// <summary>Hands on a notification (REST fields, sent as JSON); it is delivered here when include_player_ids
+    /// names DeviceId.</summary>
+    public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess onSuccess, OnPostNotificationFailure onFailure)
     {
+        string json = Json.Serialize(data);
         Debug.Log("OneSignal: notification " + json);
         Dictionary<string, object> msg = Json.Deserialize(json) as Dictionary<string, object>;
-        if (msg == null || !msg.ContainsKey("include_player_ids")) return;
-        List<object> ids = msg["include_player_ids"] as List<object>;
-        if (ids == null || !ids.Contains(DeviceId)) return;
+        List<object> ids = msg.ContainsKey("include_player_ids") ? msg["include_player_ids"] as List<object> : null;
+        if (ids == null || ids.Count == 0)
+        {
+            if (onFailure != null) onFailure(new Dictionary<string, object> { { "errors", new List<object> { "No player ids" } } });
+            return;
+        }
+        if (onSuccess != null) onSuccess(new Dictionary<string, object> { { "recipients", (long)ids.Count } });
+        if (!ids.Contains(DeviceId)) return;
         Deliver(msg.ContainsKey("data") ? msg["data"] as Dictionary<string, object> : null, false, Text(msg, "headings"), Text(msg, "contents"));
     }
 
@@ -133,6 +143,8 @@ namespace OneSignalPush.MiniJSON
     /// <summary>MiniJSON's shape: objects are Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, numbers long or double.</summary>
     public static class Json
     {
+        public static string Serialize(object obj) { return JsonSerializer.Serialize(obj); }
+
         public static object Deserialize(string json)
         {
             if (json == null) return null;

@@ -71,12 +71,20 @@ public static class Host
     }
 
     /// <summary>A scene object by path ("Canvas/View_Menu/exitBtn"), or by name where the path has no slash;
-    /// active objects first.</summary>
+    /// active objects first, then the one drawn on top (a dialog opened later lies above an earlier one).</summary>
     public static GameObject Find(string path)
     {
         var all = Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().Where(OnScene).ToList();
         Func<GameObject, bool> match = g => path.Contains("/") ? PathOf(g).EndsWith(path) : g.name == path;
-        return all.Where(match).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        return all.Where(match).OrderBy(g => g.activeInHierarchy ? 0 : 1).ThenByDescending(Layer).FirstOrDefault();
+    }
+
+    /// <summary>The sibling index of g's ancestor right under its root (the canvas): later ones are drawn on top.</summary>
+    static int Layer(GameObject g)
+    {
+        var t = g.transform;
+        while (t.parent != null && t.parent.parent != null) t = t.parent;
+        return t.GetSiblingIndex();
     }
 
     /// <summary>Whether g is in the loaded scene (a prefab asset is not): what a pointer can reach.</summary>
@@ -92,25 +100,10 @@ public static class Host
         return s;
     }
 
-    /// <summary>Clicks a button (only when active and interactable, as a pointer would), or calls
-    /// Component.Method(args) on the scene's active component of that type, as a persistent listener would.</summary>
+    /// <summary>Clicks a button (only when active and interactable, as a pointer would), or sends a pointer click.</summary>
     public static string Click(string target)
     {
-        var dot = target.IndexOf('.');
-        var go = Find(target);
-        if (go == null && dot > 0 && !target.Contains("/"))
-        {
-            var typeName = target.Substring(0, dot);
-            var rest = target.Substring(dot + 1).Split(new[] { ' ' }, 2);
-            var comp = Resources.FindObjectsOfTypeAll(typeof(Component)).Cast<Component>()
-                .Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy && OnScene(c.gameObject)).FirstOrDefault();
-            if (comp == null) return "no active " + typeName;
-            var args = rest.Length > 1 ? rest[1].Split(' ') : new string[0];
-            var m = comp.GetType().GetMethods().FirstOrDefault(x => x.Name == rest[0] && x.GetParameters().Length == args.Length);
-            if (m == null) return "no method " + target;
-            m.Invoke(comp, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
-            return "";
-        }
+        var go = Nth(target);
         if (go == null || !go.activeInHierarchy) return "not on screen: " + target;
         var b = go.GetComponent<Button>();
         if (b != null) return b.Press() ? "" : "not interactable: " + target;
@@ -118,7 +111,7 @@ public static class Host
     }
 
     /// <summary>hold: pointer down on path for arg seconds, then up; drag: down on path, enter the object at arg,
-    /// up. A path's "#n" suffix names the n-th child of the found object's parent (one tile of a grid).</summary>
+    /// up.</summary>
     static string Press(bool hold, string path, string arg)
     {
         var go = Nth(path);
@@ -131,11 +124,17 @@ public static class Host
         return ok ? "" : "not on screen: " + arg;
     }
 
+    /// <summary>Find, where "path#n[/child]" names the n-th of the found object's same-named siblings (one tile
+    /// of a grid, one row of a list), or that one's child.</summary>
     static GameObject Nth(string path)
     {
         var i = path.LastIndexOf('#');
         var go = Find(i < 0 ? path : path.Substring(0, i));
-        return i < 0 || go == null ? go : go.transform.parent.GetChild(int.Parse(path.Substring(i + 1))).gameObject;
+        if (i < 0 || go == null) return go;
+        var rest = path.Substring(i + 1).Split(new[] { '/' }, 2);
+        var t = go.transform.parent.Cast<Transform>().Where(c => c.name == go.name).ElementAtOrDefault(int.Parse(rest[0]));
+        if (t != null && rest.Length > 1) t = t.Find(rest[1]);
+        return t == null ? null : t.gameObject;
     }
 
     public static string Type(string path, string text)

@@ -1,6 +1,7 @@
 // The backups' part of the Main scene: the View_Backups panel (hidden until opened) with its row prefab
-// (BackupElement: title, date, load and delete buttons), a "backupsBtn" in the settings view that opens it, and
-// Data.rootID: the catalogue's root (the seed's pictogram 1), under which package imports put their pictograms.
+// (BackupElement: title, date, load and delete buttons), a "backupsBtn" in the settings view that opens it (and
+// its "clearCustomBtn", which clears the own pictograms), and Data.rootID: the catalogue's root (the seed's
+// pictogram 1), under which package imports put their pictograms.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,6 +26,7 @@ public static partial class Scenes
             data.rootID = 1;
         var settings = Resources.FindObjectsOfTypeAll<View_Settings>();
         MakeButton(settings.Length > 0 ? settings[0].transform : canvas, "backupsBtn").onClick.AddListener(v.OpenSelf);
+        MakeButton(settings.Length > 0 ? settings[0].transform : canvas, "clearCustomBtn").onClick.AddListener(Resources.FindObjectsOfTypeAll<Data>()[0].ClearCustomFiles);
         MakeButton(v.transform, "closeBtn").onClick.AddListener(v.Close);
         MakeButton(v.transform, "createBtn").onClick.AddListener(v.CreateNew);
     }

@@ -31,6 +31,8 @@ public static partial class Scenes
         rm.searchIF = ClPart<InputField>(rm, "searchIF");
         rm.searchIF.onValueChanged.AddListener(s => rm.OnSearchChange());
         ClBtn(rm, "addFriendBtn", rm.AddFriend);
+        ClBtn(rm, "friendsBtn", () => rm.EnableFriends(false));
+        ClBtn(rm, "displayTypeBtn", () => rm.ChangeDisplayType(false));
 
         var rg = Add<Resources_Global>("Resources_Global", vr.transform, false);
         rg.scrollrect = ClPart<ScrollRect>(rg, "scrollrect");

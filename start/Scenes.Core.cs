@@ -15,6 +15,7 @@ public static partial class Scenes
         p.LoadBarObject = CoreChild(p.transform, "LoadBar", false);
         CoreText(p.LoadBarObject.transform, "text", "Ładowanie...");
         p.popup = CoreChild(p.transform, "popup", false);
+        CoreButton(p.popup.transform, "settingsBtn", p.GoToSettings);
     }
 
     static partial void BuildCore()

@@ -1,6 +1,6 @@
 // The Main scene's painter and games part (issue 8): the painter with its sheet, tools, shapes, layer template and
 // resize pin; the word-type colours; the tutorials with their clips and the help pop-up with the views' chapters;
-// the entertainment screen, the puzzle and the ninja game (on a canvas of its own, as the main canvas is hidden
+// the entertainment screen (with the painter's button), the puzzle and the ninja game (on a canvas of its own, as the main canvas is hidden
 // while it runs); the "Dialogs/TimePicker" prefab.
 using System.Collections.Generic;
 using PELVIREX;
@@ -234,6 +234,7 @@ public static partial class Scenes
         CoreButton(v.transform, "puzzle", v.Puzzle);
         CoreButton(v.transform, "ninja", v.Ninja);
         CoreButton(v.transform, "back", v.Back);
+        CoreButton(v.transform, "painter", PFind<Painter>("Painter", true).Open);
 
         var poc = Add<PuzzleOnlyComponent>("PuzzleOnlyComponent");
         poc.textures = new Texture2D[3];

@@ -48,7 +48,7 @@ public class BackupTests
     {
         OwnDir();
         App.Start(false, Registered);
-        App.Do("click View_Menu.GoToSettings", "click backupsBtn", "click View_Backups/createBtn");
+        App.Do("key RightArrow", "click secondPanel/settings", "click backupsBtn", "click View_Backups/createBtn");
         var dir = Path.GetFullPath("C:/CYRORIX_Backups/1");
         Assert.Single(Directory.GetFiles(dir));
         Assert.Contains("titleTxt: User_backu", App.Do("show"));
@@ -59,7 +59,7 @@ public class BackupTests
         Assert.True(Engine.RunUntil(() => View_Backups.self != before && !LoadBar.IsActive(), 900));
         Assert.False(File.Exists(Path.Combine(D, "Views", later.ID)));
         Assert.True(File.Exists(Path.Combine(D, "Config", "settings.json")));
-        App.Do("click View_Menu.GoToSettings", "click backupsBtn", "click BackupElement(Clone)/deleteBtn", "click PopUpYesNo/yes");
+        App.Do("key RightArrow", "click secondPanel/settings", "click backupsBtn", "click BackupElement(Clone)/deleteBtn", "click PopUpYesNo/yes");
         Assert.Empty(Directory.GetFiles(dir));
         Assert.Empty(Debug.exceptions);
         Wait(cb => Archivizer.PackArchive(new Dictionary<string, object> { { "USER_ID", "2" } }, D, new[] { "Views" }, Path.Combine(dir, "obcy.gzip"), null, cb, true));
@@ -143,7 +143,7 @@ public class BackupTests
         Assert.False(Data.pictograms.ContainsKey(id) || Data.pictograms[1].Children.Contains(id));
         Assert.True(Data.RemoveView(v.ID));
         Assert.False(File.Exists(Path.Combine(D, "Views", v.ID)));
-        Data.self.ClearCustomFiles();
+        App.Do("key RightArrow", "click secondPanel/settings", "click clearCustomBtn");
         Assert.False(File.Exists(Path.Combine(D, "CustomAppStruct")));
         Assert.Empty(Debug.exceptions);
     }

@@ -44,31 +44,30 @@ public class CloudTests
         return JsonNode.Parse(File.ReadAllText(Path.Combine(Server(), "state.json")));
     }
 
-    static string Open(string tab = "View_Resources.EnableLocal")
+    static string Open(string tab = "localTab")
     {
-        App.Do("click View_Menu.GoToResources", "click " + tab);
+        App.Do("key RightArrow", "click secondPanel/resources", "click " + tab);
         return App.Do("show");
     }
 
-    /// <summary>Presses the row (a resource row or a list choice) whose text starts with text, or its child button,
-    /// as a pointer would; under picks the list ("localContainer", "cloudContainer").</summary>
+    /// <summary>Presses the resource row whose text starts with text, or its child button, as a pointer would;
+    /// under picks the list ("localContainer", "cloudContainer").</summary>
     static void Press(string text, string child = null, string under = "")
     {
         var t = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.UI.Text)).Cast<UnityEngine.UI.Text>()
             .First(x => x.gameObject.activeInHierarchy && x.text.StartsWith(text) && Host.PathOf(x.gameObject).Contains(under));
         var p = t.transform;
-        while (p.GetComponent<UniversalResource>() == null && p.GetComponent<ListVerticalTextElement>() == null) p = p.parent;
-        var l = p.GetComponent<ListVerticalTextElement>();
-        var g = l != null ? l.button.gameObject : child != null ? p.Find(child).gameObject : p.gameObject;
+        while (p.GetComponent<UniversalResource>() == null) p = p.parent;
+        var g = child != null ? p.Find(child).gameObject : p.gameObject;
         Assert.True(g.GetComponent<UnityEngine.UI.Button>().Press());
         App.Do("frames 30");
     }
 
-    /// <summary>Presses a resource row, then the action of that name in its menu.</summary>
-    static void Menu(string row, string action, string under = "")
+    /// <summary>Presses a resource row, then the n-th action of its menu (0 Pobierz, 1 Udostępnij, 2 Usuń) as typed.</summary>
+    static void Menu(string row, int n, string under = "")
     {
         Press(row, null, under);
-        Press(action);
+        App.Do("click ListVerticalTextElement(Clone)#" + n + "/button");
     }
 
     [Fact]
@@ -81,7 +80,7 @@ public class CloudTests
         Assert.Contains("Pies", s); // pending share from anna
         App.Do("type searchIF xyz");
         Assert.DoesNotContain("Pies", App.Do("show"));
-        App.Do("type searchIF Pi", "click Resources_Mine.ChangeDisplayType False");
+        App.Do("type searchIF Pi", "click displayTypeBtn");
         Assert.Contains("Pies", App.Do("show"));
         Assert.Empty(Debug.exceptions);
     }
@@ -99,7 +98,7 @@ public class CloudTests
         {
             Press(n, null, "localContainer");
             App.Do("click PopUpYesNo/yes", "frames 30");
-            Menu(n, "Pobierz", "cloudContainer");
+            Menu(n, 0, "cloudContainer");
             App.Do("click Information/ok");
         }
         Assert.Equal(new[] { "1", "2" }, State()["resources"].AsArray().Where(o => (string)o["owner"] == "1").Select(o => (string)o["type"]));
@@ -108,7 +107,7 @@ public class CloudTests
         Press("Pies", "acceptBtn");
         App.Do("click PopUpYesNo/yes");
         int before = Data.customData.customPictograms.Count;
-        Menu("Pies", "Pobierz");
+        Menu("Pies", 0);
         App.Do("click PopUpYesNo/yes", "frames 30", "click Information/ok");
         Assert.Equal(before + 1, Data.customData.customPictograms.Count);
         Press("pies", null, "localContainer");
@@ -117,11 +116,11 @@ public class CloudTests
         Assert.Equal("pies", (string)mine["name"]);
         Assert.Equal("1", (string)mine["owner"]);
         Assert.Equal(3, mine["files"].AsArray().Count);
-        Menu("pies", "Udostępnij", "cloudContainer");
+        Menu("pies", 1, "cloudContainer");
         App.Do("click ContactUnit(Clone)", "click shareBtn");
         Assert.Contains(State()["shares"].AsArray(), o => (string)o["resource"] == (string)mine["id"] && (string)o["user"] == "2");
         App.Do("click Information/ok");
-        Menu("pies", "Usuń", "cloudContainer");
+        Menu("pies", 2, "cloudContainer");
         App.Do("click PopUpYesNo/yes");
         Assert.DoesNotContain(State()["resources"].AsArray(), o => (string)o["id"] == (string)mine["id"]);
         Assert.Empty(Debug.exceptions);
@@ -163,12 +162,12 @@ public class CloudTests
     {
         Full("3");
         Open();
-        App.Do("click Resources_Mine.AddFriend", "type PopUpText/input NO-SUCH-KEY", "click PopUpText/ok");
+        App.Do("click addFriendBtn", "type PopUpText/input NO-SUCH-KEY", "click PopUpText/ok");
         Assert.Contains("Brak użytkownika z podanym kluczem.", App.Do("show"));
-        App.Do("click Information/ok", "click Resources_Mine.AddFriend", "type PopUpText/input JAN-1111-AAAA", "click PopUpText/ok");
+        App.Do("click Information/ok", "click addFriendBtn", "type PopUpText/input JAN-1111-AAAA", "click PopUpText/ok");
         Assert.Contains("Dodano przyjaciela Jan Kowalski", App.Do("show"));
         Assert.Contains("1", State()["users"][2]["friends"].AsArray().Select(n => (string)n));
-        App.Do("click Resources_Mine.EnableFriends False", "click ContactUnit(Clone)/deleteBtn", "click PopUpYesNo/yes");
+        App.Do("click friendsBtn", "click ContactUnit(Clone)/deleteBtn", "click PopUpYesNo/yes");
         Assert.Empty(State()["users"][2]["friends"].AsArray());
         Assert.Empty(Debug.exceptions);
     }
@@ -177,7 +176,7 @@ public class CloudTests
     public void J34_LibraryDetailRateAndAdd()
     {
         Full();
-        string s = Open("View_Resources.EnableGlobal");
+        string s = Open("globalTab");
         Assert.Contains("Piktogramy", s);
         Press("Piłka");
         Assert.Contains("[1 osób]", App.Do("show")); // anna's grade
@@ -192,7 +191,7 @@ public class CloudTests
     public void J35_J37_ChatSendPageReplyReadDelete()
     {
         Full();
-        App.Do("click View_Menu.GoToResources", "click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)");
+        App.Do("key RightArrow", "click secondPanel/resources", "click mailerTab", "click MailerContact(Clone)");
         Assert.Contains("Cześć Jan!", App.Do("show"));
         App.Do("type fastResponseIF Dzień dobry", "click Mailer/sendBtn");
         Assert.Contains("Dzień dobry", App.Do("show"));
@@ -231,14 +230,14 @@ public class CloudTests
     {
         Full("1", s => s.Replace("os-anna", OneSignal.DeviceId));
         Open();
-        App.Do("click Resources_Mine.AddFriend", "type PopUpText/input ANNA-2222-BBBB", "click PopUpText/ok");
+        App.Do("click addFriendBtn", "type PopUpText/input ANNA-2222-BBBB", "click PopUpText/ok");
         Assert.Contains("Masz nowego znajomego", App.Do("show"));
         Press("Pies", "acceptBtn");
         App.Do("click PopUpYesNo/yes", "frames 30");
-        Menu("Pies", "Udostępnij");
+        Menu("Pies", 1);
         App.Do("click ContactUnit(Clone)", "click shareBtn");
         Assert.Contains("Masz nowe udostępnienie", App.Do("show"));
-        App.Do("click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)", "type fastResponseIF Hej", "click Mailer/sendBtn");
+        App.Do("click mailerTab", "click MailerContact(Clone)", "type fastResponseIF Hej", "click Mailer/sendBtn");
         Assert.Contains("Nowa wiadomość od: 1", App.Do("show"));
         foreach (var type in new[] { "Message", "NewFriend", "SharedResource" })
         {
@@ -249,7 +248,7 @@ public class CloudTests
             Assert.True(View_Resources.Instance.gameObject.activeSelf);
             Assert.Equal(type != "SharedResource", View_Resources.Instance.mailer.IsActive());
         }
-        Assert.Contains("Hej", App.Do("click View_Resources.EnableMailerImmidiately", "click MailerContact(Clone)", "show"));
+        Assert.Contains("Hej", App.Do("click mailerTab", "click MailerContact(Clone)", "show"));
         Assert.Empty(Debug.exceptions);
     }
 

@@ -33,7 +33,7 @@ public class DeviceTests
         asked.Remove(AN_Permission.CAMERA);
         Assert.True(Native.Permissions.CheckPermissions(asked));
         UnityEngine.SceneManagement.SceneManager.LoadNow("Preload");
-        var printed = Printed(() => App.Do("click PermissionsAN.GoToSettings"));
+        var printed = Printed(() => { Host.Find("PermissionsAN/popup").SetActive(true); App.Do("click popup/settingsBtn"); });
         Assert.Contains("APPLICATION_DETAILS_SETTINGS", printed);
         Assert.Contains("startActivity", printed);
         Assert.Equal("Main", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -69,7 +69,7 @@ public class DeviceTests
     public void AccessibilitySettingsOpenAfterTheQuestion() // J12
     {
         App.Start(true);
-        App.Do("click AndroidSettings.OpenAccessibilitySettings");
+        App.Do("key RightArrow", "click secondPanel/settings", "click accessibilityBtn");
         Assert.Contains("lektorów", App.Do("show"));
         var printed = Printed(() => App.Do("click PopUpYesNo/yes"));
         Assert.Contains("android.settings.ACCESSIBILITY_SETTINGS", printed);

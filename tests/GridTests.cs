@@ -308,7 +308,8 @@ public class GridTests
 
         var module = Object.FindObjectOfType<ModuleSwitch>();
         module.sceneID = 0;
-        App.Do("click ModuleSwitch.OnClick");
+        module.OnClick();
+        App.Do("frames 30");
         Assert.True(module == null);
     }
 }

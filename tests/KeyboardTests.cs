@@ -108,8 +108,8 @@ public class KeyboardTests
 
     static void ChangeAll(string password)
     {
-        App.Do("click View_Menu.GoToSettings", "click cat_sound", "click clickSound/switch", "click cat_appearance",
-            "click DropdownSet.OnValueChange 1", "click cat_security", "type password/inputField " + password,
+        App.Do("key RightArrow", "click secondPanel/settings", "click cat_sound", "click clickSound/switch", "click cat_appearance",
+            "click colorCode", "click ListVerticalTextElement(Clone)#1/button", "click cat_security", "type password/inputField " + password,
             "click cat_switch", "click switch_mode/switch");
         var slider = Host.Find("switch_time").GetComponentInChildren<Slider>();
         Assert.True(slider.gameObject.activeInHierarchy);
@@ -139,7 +139,7 @@ public class KeyboardTests
         Assert.Equal("yes", Settings.GetVariantsObj("clickSound").GetCurrentVariant());
         Assert.Equal(1, Settings.GetVariantsObj("colorCode").current);
         Assert.Equal(3f, ((FloatObj)Settings.GetSettingObj("switch_time")).value);
-        App.Do("click View_Menu.GoToSettings", "click cat_security", "type password/inputField inne", "click cancelBtn");
+        App.Do("key RightArrow", "click secondPanel/settings", "click cat_security", "type password/inputField inne", "click cancelBtn");
         Assert.Equal("tajne", Settings.GetInputFieldObj("password").GetValue());
         Assert.Equal("tajne", Host.Find("password/inputField").GetComponent<InputField>().text);
         Assert.Empty(UnityEngine.Debug.exceptions);
@@ -152,12 +152,12 @@ public class KeyboardTests
             + "{\"name\":\"b\",\"type\":1,\"version\":0,\"variants\":[\"x\",\"y\"],\"current\":0,\"parents\":[{\"parentName\":\"a\",\"parentExpectedValues\":[\"yes\"]}]},"
             + "{\"name\":\"c\",\"type\":1,\"version\":0,\"variants\":[\"x\",\"y\"],\"current\":0,\"parents\":[{\"parentName\":\"b\",\"parentExpectedValues\":[\"x\"]}]}],"
             + "\"Categories\":[{\"categoryName\":\"test\",\"list\":[{\"name\":\"a\",\"type\":1},{\"name\":\"b\",\"type\":1},{\"name\":\"c\",\"type\":1}]}]}"));
-        App.Do("click View_Menu.GoToSettings", "click cat_test");
+        App.Do("key RightArrow", "click secondPanel/settings", "click cat_test");
         Func<string> shown = () => string.Concat(new[] { "a", "b", "c" }.Where(n => Host.Find(n).activeSelf));
         Assert.Equal("a", shown());
         App.Do("click a/switch");
         Assert.Equal("abc", shown());
-        App.Do("click DropdownSet.OnValueChange 1");
+        App.Do("click b", "click ListVerticalTextElement(Clone)#1/button");
         Assert.Equal("ab", shown());
         App.Do("click a/switch");
         Assert.Equal("a", shown());
@@ -174,7 +174,7 @@ public class KeyboardTests
     public void VirtualLists_BuildOnlyTheShownRowsAndMoveThemWhileScrolling()
     {
         App.Start(true);
-        App.Do("click View_Menu.GoToResources");
+        App.Do("key RightArrow", "click secondPanel/resources");
         var scroll = Host.Find("localScroll").GetComponent<ScrollRect>();
         var ctrl = scroll.GetComponent<InstancesCtrl>();
         var made = new List<InstancesCtrl.InstObject>();
@@ -213,7 +213,7 @@ public class KeyboardTests
             App.Start(true);
             Open();
             Keys("a", "space");
-            App.Do("click CloseGo", "click View_Menu.GoToSettings", "click cat_sound", "click clickSound/switch", "click okBtn");
+            App.Do("click CloseGo", "key RightArrow", "click secondPanel/settings", "click cat_sound", "click clickSound/switch", "click okBtn");
             Assert.DoesNotContain("AudioSource.Play", output.ToString());
             Open();
             Keys("a");
@@ -246,7 +246,7 @@ public class KeyboardTests
         App.Do("frames 1");
         Assert.Equal("w", kb.input.text);
 
-        App.Do("click CloseGo", "click View_Menu.GoToSettings");
+        App.Do("click CloseGo", "key RightArrow", "click secondPanel/settings");
         var scroll = Host.Find("switchPanel").GetComponent<ScrollRect>();
         Input.mousePosition = new Vector3(900, 0, 0);
         try { App.Do("wait 3"); }

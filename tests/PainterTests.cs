@@ -40,7 +40,7 @@ public class PainterTests
     static void OpenPainter()
     {
         App.Start(true, d => Gallery(Color.white, 64));
-        App.Do("click Painter.Open");
+        App.Do("key RightArrow", "click secondPanel/entertainment", "click View_Entertaiment/painter");
     }
 
     [Fact]
@@ -50,14 +50,14 @@ public class PainterTests
         Draw(10, 10, 20, 10);
         Assert.Equal(Color.black, Px(15, 10));
         Assert.Equal(Color.white, Px(15, 14));
-        App.Do("click Painter.SetTool 1");
+        App.Do("click eraser");
         Draw(12, 10, 18, 10);
         Assert.Equal(Color.white, Px(15, 10));
         Assert.Equal(Color.black, Px(20, 10));
-        App.Do("click Painter.SetTool 2");
+        App.Do("click lineTool");
         Draw(10, 30, 30, 50);
         Assert.Equal(Color.black, Px(20, 40));
-        App.Do("click Painter.SetTool 3");
+        App.Do("click rectTool");
         Draw(40, 40, 50, 50);
         Assert.Equal(Color.black, Px(45, 40));
         Assert.Equal(Color.white, Px(45, 45));
@@ -159,7 +159,7 @@ public class PainterTests
     public void TutorialListPlaysTheChosenClip() // J49
     {
         App.Start(true);
-        Assert.Contains("Wybierz poradnik", App.Do("click ok", "click ok", "click View_Menu.Help", "show"));
+        Assert.Contains("Wybierz poradnik", App.Do("click ok", "click ok", "key RightArrow", "click secondPanel/help", "show"));
         Active<ListVerticalTextElement>(e => e.label.text == "Układanie zdań").Click();
         App.Do("wait 2.5");
         var player = Tutorial.Instance.player;
@@ -205,7 +205,7 @@ public class PainterTests
     public void PuzzleIsSolvedBySwapsAndShowsTheTime() // J51
     {
         App.Start(true);
-        App.Do("click ok", "click ok", "click View_Menu.GoToEnterteinment", "click View_Entertaiment/puzzle", "click ok");
+        App.Do("click ok", "click ok", "key RightArrow", "click secondPanel/entertainment", "click View_Entertaiment/puzzle", "click ok");
         Active<ListVerticalImage>().Click();
         Active<ListVerticalTextElement>(e => e.label.text == "Łatwy (2x2)").Click();
         Assert.Equal(4, PuzzleGame.Instance.order.Length);
@@ -241,7 +241,7 @@ public class PainterTests
     public void NinjaScoresACutAndReportsBack() // J52
     {
         App.Start(true);
-        App.Do("click ok", "click ok", "click View_Menu.GoToEnterteinment");
+        App.Do("click ok", "click ok", "key RightArrow", "click secondPanel/entertainment");
         Data.pictograms[3].Children.AddRange(new[] { 4, 5 }); // the seed's allowed pictograms have no children
         View_Entertaiment.Instance.ninjaTime = 3;
         App.Do("click View_Entertaiment/ninja");

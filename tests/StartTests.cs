@@ -96,7 +96,10 @@ public class StartTests
         Assert.Equal(new[] { "books", "customList", "tables" }, stats.Select(e => (string)e["name"]).Where(n => n != "application_start").OrderBy(n => n));
         Assert.True(PlayerPrefs.HasKey("books"));
 
-        App.Do("click Information/ok", "click Information/ok");
+        s = App.Do("click Information/ok", "show"); // the newer of the two notes closes first
+        Assert.DoesNotContain("Wersja 1.0", s);
+        Assert.Contains("Information/title: Jakość piktogramów.", s);
+        App.Do("click Information/ok");
         Config_CYRORIX.ReloadScene();
         Assert.DoesNotContain("Wersja 1.0", App.Do("wait 5", "show"));
         Assert.Empty(Debug.exceptions);

@@ -1,6 +1,6 @@
 /*
  * View_LeftMenu: the side menu with the back button
- * (SetReturnMethod) and the new-version button; GetCurrentView is the view shown beside it.
+ * (SetReturnMethod), the help button and the new-version button; GetCurrentView is the view shown beside it.
  */
 using UnityEngine;
 using PELVIREX;
@@ -55,6 +55,15 @@ public class View_LeftMenu : View
 			v.Disable();
 			View_Menu.Instance.Enable();
 		}
+	}
+
+	/// <summary>The help button: the help pop-up with the current view's chapters, when it has any.</summary>
+	public void Help()
+	{
+		View v = GetCurrentView();
+		TutorialList l = v != null ? v.GetComponent<TutorialList>() : null;
+		if (l != null)
+			Tutorial_PopUp.Instance.Enable(l.viewTutorial);
 	}
 
 	public void DisableWideMenu()

@@ -19,6 +19,7 @@ public static partial class Scenes
         ClBtn(yn, "acceptBtn", yn.Accept); ClBtn(yn, "declineBtn", yn.Decline);
         rm.resourceToShareAccept = yn.gameObject;
         rm.friendsPanel = ClPart<RectTransform>(rm, "friendsPanel").gameObject;
+        rm.friendsPanel.SetActive(false);
         rm.contactContainer = ClPart<VerticalLayoutGroup>(rm.friendsPanel.transform, "contactContainer").transform;
         rm.friendsShareButton = ClBtn(rm.friendsPanel.transform, "shareBtn", rm.ShareResourceWithFriends).gameObject;
         ClBtn(rm.friendsPanel.transform, "closeBtn", rm.DisableFriends);

@@ -1,6 +1,6 @@
 // The grids' part of the Main scene (issue 6): the tile prefabs, the grids of the main screen, the communicator
 // and the picker, the sentence bar, the enlarged pictogram, the new-pictogram chooser, the pictogram editor, the
-// grid settings dialog, the PDF printer with its page renderer, the tree list prefab and the small parts.
+// grid settings dialog, the PDF printer with its page renderer and SimplePDF's test page, the tree list prefab and the small parts.
 // Objects that an earlier part added are found and completed, never added twice.
 using System;
 using System.Reflection;
@@ -122,8 +122,8 @@ public static partial class Scenes
         }
         pdf.elementPrefab = pick.gameObject;
         pdf.rendererPrefab = renderer.gameObject;
-        pdf.colsSlider = GrSlider(pdf.transform, "colsSlider", 1, 8, v => pdf.SetColsFromSlider());
-        pdf.rowsSlider = GrSlider(pdf.transform, "rowsSlider", 1, 8, v => pdf.SetRowsFromSlider());
+        pdf.colsSlider = GrSlider(pdf.transform, "colsSlider", 1, 8, v => pdf.SetColsFromSlider(), pdf.cols);
+        pdf.rowsSlider = GrSlider(pdf.transform, "rowsSlider", 1, 8, v => pdf.SetRowsFromSlider(), pdf.rows);
         pdf.generateBtn = CoreButton(pdf.transform, "generateBtn", pdf.Generate);
         pdf.openBtn = CoreButton(pdf.transform, "openBtn", pdf.OpenPDF);
         CoreButton(pdf.transform, "horizontal", pdf.SetHorizontal);
@@ -149,15 +149,18 @@ public static partial class Scenes
         CoreText(panel.transform, "title", "");
         hc.textpanelPrefab = panel.gameObject;
 
-        var simple = Prefab<SimplePDF>("SimplePDF", "Prefabs/SimplePDF");
+        var simple = Add<SimplePDF>("SimplePDF", null, false);
         simple.button = CoreChild(simple.transform, "openBtn", false).AddComponent<Button>();
         simple.button.onClick.AddListener(simple.OpenPDF);
         simple.t = CoreText(simple.transform, "t", "");
+        CoreButton(simple.transform, "close", simple.gameObject.AddComponent<SelfDisable>().Disable);
+        CoreButton(pdf.transform, "testPageBtn", () => simple.gameObject.SetActive(true));
 
-        var cascade = Add<SelfDisable>("cascadePanel", null, false);
-        cascade.gameObject.AddComponent<Animator>();
+        var cascade = Add<Animator>("cascadePanel", null, false);
         Add<ContainerCascade>("list", cascade.transform);
-        Add<ModuleSwitch>("moduleSwitch").sceneID = 1;
+        var module = Add<ModuleSwitch>("moduleSwitch");
+        module.sceneID = 0;
+        module.gameObject.AddComponent<Button>().onClick.AddListener(module.OnClick);
     }
 
     static T GrGet<T>(string name, bool active = true) where T : Component
@@ -200,7 +203,7 @@ public static partial class Scenes
         return g;
     }
 
-    static Slider GrSlider(Transform parent, string name, float min, float max, UnityAction<float> changed)
+    static Slider GrSlider(Transform parent, string name, float min, float max, UnityAction<float> changed, float value = 0)
     {
         var s = CoreChild(parent, name, true).AddComponent<Slider>();
         s.wholeNumbers = true;
@@ -208,6 +211,7 @@ public static partial class Scenes
         s.maxValue = max;
         s.fillRect = CoreChild(s.transform, "fill", true).GetComponent<RectTransform>();
         s.handleRect = CoreChild(s.transform, "handle", true).GetComponent<RectTransform>();
+        s.value = value;
         s.onValueChanged.AddListener(changed);
         return s;
     }

@@ -1,5 +1,5 @@
 // The Main scene's painter and games part (issue 8): the painter with its sheet, tools, shapes, layer template and
-// resize pin; the word-type colours; the tutorials with their clips and the help pop-up with the views' chapters;
+// resize pin; the word-type colours; the tutorials with their clips and the help pop-up with the views' titles and chapters;
 // the entertainment screen, the puzzle and the ninja game (on a canvas of its own, as the main canvas is hidden
 // while it runs); the "Dialogs/TimePicker" prefab.
 using System.Collections.Generic;
@@ -206,12 +206,13 @@ public static partial class Scenes
             ue.rectRenderPrefab = rc.gameObject;
         }
         var left = PFind<View_LeftMenu>("View_LeftMenu", true);
-        CoreButton(left.transform, "helpBtn", () =>
-        {
-            View v = View_LeftMenu.Instance.GetCurrentView();
-            TutorialList l = v != null ? v.GetComponent<TutorialList>() : null;
-            if (l != null) pop.Enable(l.viewTutorial);
-        });
+        CoreButton(left.transform, "helpBtn", left.Help);
+        var titles = new Dictionary<string, string> { { "View_Login", "Logowanie" }, { "View_Menu", "Menu" }, { "View_Passport", "Paszport" },
+            { "View_Resources", "Zasoby" }, { "View_Entertaiment", "Rozrywka" }, { "View_TaskManager", "Zadania" }, { "View_Book", "Książka" },
+            { "View_Main", "Układanie zdań" }, { "View_Communicate", "Komunikator" }, { "View_Settings", "Ustawienia" }, { "Tutorial", "Pomoc" },
+            { "View_PickElements", "Wybór piktogramów" }, { "View_EditElement", "Edycja piktogramu" }, { "P_MessageDisplay", "Zdanie" } };
+        foreach (View v in Resources.FindObjectsOfTypeAll(typeof(View)))
+            if (titles.ContainsKey(v.name)) v.viewTitle = titles[v.name];
 
         var menu = PFind<View_Menu>("View_Menu", false);
         var help = menu.gameObject.AddComponent<TutorialList>();

@@ -99,6 +99,7 @@ public static partial class Scenes
         if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
         if (type == typeof(GameObject)) return Child(name, parent).gameObject;
         if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || depth > 2) return null;
+        if (type == typeof(PELVIREX.UI.ListController)) return null; // a row's list: set by ListController.Create
         if (type.Assembly != typeof(GameObject).Assembly)
         {
             var found = Resources.FindObjectsOfTypeAll(type);

@@ -192,15 +192,15 @@ public class GridTests
         var pdf = StartWithSavePath();
         App.Do("click View_Menu/mainPanel/sentenceMaker", "click View_Main/grid/printBtn");
         Assert.Contains("GridToPDF/elementsTxt: 5", App.Do("show"));
-        App.Do("click GridToPDF/generateBtn", "frames 10");
+        Assert.Contains("GridToPDF/colsTxt: 1", App.Do("type GridToPDF/colsSlider 1", "show"));
+        App.Do("type GridToPDF/colsSlider 5", "click GridToPDF/generateBtn", "frames 10");
         Assert.Equal(1, Pages(pdf));
         Assert.Contains("filePathInputField [Plik został zapisany: " + pdf + "]", App.Do("show"));
 
-        File.WriteAllBytes("PIMG_2.png", new Texture2D(8, 8).EncodeToPNG());
-        var simple = Object.Instantiate(Resources.Load<GameObject>("Prefabs/SimplePDF"));
-        App.Do("frames 5");
-        Assert.True(simple.GetComponent<SimplePDF>().button.gameObject.activeSelf);
-        Assert.Equal(1, Pages(Path.Combine(Application.persistentDataPath, "PDF", "SimplePDF.pdf")));
+        var simplePdf = Path.Combine(Application.persistentDataPath, "PDF", "SimplePDF.pdf");
+        Assert.Contains("SimplePDF/t: open: " + simplePdf, App.Do("click GridToPDF/testPageBtn", "click SimplePDF/openBtn", "show"));
+        Assert.Equal(1, Pages(simplePdf));
+        Assert.DoesNotContain("SimplePDF/", App.Do("click SimplePDF/close", "show"));
         Assert.Empty(Debug.exceptions);
     }
 
@@ -292,23 +292,20 @@ public class GridTests
         Assert.Equal(first, bar.content[1]);
         Assert.Equal(1, first.transform.GetSiblingIndex());
 
-        var panel = Resources.FindObjectsOfTypeAll<SelfDisable>()[0];
+        var panel = Resources.FindObjectsOfTypeAll<Animator>().First(a => a.name == "cascadePanel");
         panel.gameObject.SetActive(true);
         var list = panel.GetComponentInChildren<ContainerCascade>();
         new GameObject("item").transform.SetParent(list.transform);
-        new HiddenState().OnStateEnter(panel.GetComponent<Animator>(), new AnimatorStateInfo(), 0);
-        panel.Disable();
+        new HiddenState().OnStateEnter(panel, new AnimatorStateInfo(), 0);
         App.Do("frames 1");
         Assert.Equal(0, list.transform.childCount);
-        Assert.False(panel.gameObject.activeSelf);
 
         PercentageLoader.Instance.Enable();
         PercentageLoader.Instance.Actualize("Pobieranie", 3, 8);
         Assert.Contains("PercentageLoader/percentage: 37%", App.Do("show"));
 
         var module = Object.FindObjectOfType<ModuleSwitch>();
-        module.sceneID = 0;
-        App.Do("click ModuleSwitch.OnClick");
+        App.Do("click moduleSwitch");
         Assert.True(module == null);
     }
 }

@@ -182,7 +182,7 @@ public class PainterTests
     {
         App.Start(true);
         var s = App.Do("click ok", "click ok", "click View_LeftMenu/helpBtn", "show");
-        Assert.Contains("Pomoc dla:", s);
+        Assert.Contains("Pomoc dla: <i>Menu</i>", s);
         Assert.Contains(" -  Rozrywka", s);
         Assert.Contains("leftImage/title: Menu główne", s);
         Assert.NotNull(Tutorial_PopUp.Instance.leftImage.img.sprite);
@@ -241,8 +241,7 @@ public class PainterTests
     public void NinjaScoresACutAndReportsBack() // J52
     {
         App.Start(true);
-        App.Do("click ok", "click ok", "click View_Menu.GoToEnterteinment");
-        Data.pictograms[3].Children.AddRange(new[] { 4, 5 }); // the seed's allowed pictograms have no children
+        App.Do("click ok", "click ok", "key RightArrow", "click secondPanel/entertainment");
         View_Entertaiment.Instance.ninjaTime = 3;
         App.Do("click View_Entertaiment/ninja");
         Active<PickElement>().GetComponent<UnityEngine.UI.Button>().Press();

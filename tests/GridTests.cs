@@ -197,6 +197,7 @@ public class GridTests
         Assert.Equal(1, Pages(pdf));
         Assert.Contains("filePathInputField [Plik został zapisany: " + pdf + "]", App.Do("show"));
 
+        Directory.SetCurrentDirectory(System.AppContext.BaseDirectory); // the start's output folder holds PIMG_2.png
         var simplePdf = Path.Combine(Application.persistentDataPath, "PDF", "SimplePDF.pdf");
         Assert.Contains("SimplePDF/t: open: " + simplePdf, App.Do("click GridToPDF/testPageBtn", "click SimplePDF/openBtn", "show"));
         Assert.Equal(1, Pages(simplePdf));

@@ -207,7 +207,6 @@ public class GridTests
 
     static string StartWithSavePath()
     {
-        Directory.SetCurrentDirectory(System.AppContext.BaseDirectory); // SimplePDF's test page reads PIMG_2.png from here
         App.Start(true, d => Directory.CreateDirectory(Path.Combine(d, "device")));
         var pdf = Path.Combine(Application.persistentDataPath, "print.pdf");
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "device", "save_path.txt"), pdf);

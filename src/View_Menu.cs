@@ -59,6 +59,7 @@ public class View_Menu : View
 
 	private void Update()
 	{
+		Swipe();
 		if (Input.GetKey(KeyCode.LeftArrow) && secondPanel.gameObject.activeInHierarchy)
 		{
 			mainPanel.gameObject.SetActive(true);

@@ -2,6 +2,7 @@
 // runs frames and carries out typed commands as a user's input would reach the app.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -41,7 +42,11 @@ public static class Host
             case "key": return PressKey(parts[1]);
             case "click": { var r = AsEngine(() => Click(line.Trim().Substring(6).Trim())); Engine.RunFrames(30); return r; }
             case "type": { var r = AsEngine(() => Type(parts[1], parts.Length > 2 ? parts[2] : "")); Engine.RunFrames(30); return r; }
-            case "hold": case "drag": { var r = AsEngine(() => Press(parts[0] == "hold", parts[1], parts.Length > 2 ? parts[2] : "1")); Engine.RunFrames(30); return r; }
+            case "hold": { var r = AsEngine(() => Press(parts[1], parts.Length > 2 ? parts[2] : "1")); Engine.RunFrames(30); return r; }
+            case "drag": { var r = AsEngine(() => Drag(parts[1], (parts.Length > 2 ? parts[2] : "").Split(' '))); Engine.RunFrames(30); return r; }
+            case "wheel": return Wheel(parts[1], parts.Length > 2 ? parts[2] : "1");
+            case "swipe": return Swipe(parts[1], parts.Length > 2 ? parts[2] : "0.5");
+            case "scroll": { var r = AsEngine(() => Scroll(parts[1], parts[2])); Engine.RunFrames(30); return r; }
             default: return "unknown command: " + parts[0];
         }
     }
@@ -117,18 +122,131 @@ public static class Host
         return PointerInput.Click(go) != null ? "" : "nothing to click: " + target;
     }
 
-    /// <summary>hold: pointer down on path for arg seconds, then up; drag: down on path, enter the object at arg,
-    /// up. A path's "#n" suffix names the n-th child of the found object's parent (one tile of a grid).</summary>
-    static string Press(bool hold, string path, string arg)
+    /// <summary>hold: pointer down on path for arg seconds, then up. A path's "#n" suffix names the n-th child of
+    /// the found object's parent (one tile of a grid).</summary>
+    static string Press(string path, string arg)
     {
         var go = Nth(path);
         if (go == null || !go.activeInHierarchy) return "not on screen: " + path;
-        var to = hold ? go : Nth(arg);
         PointerInput.Down(go);
-        var ok = to != null && to.activeInHierarchy;
-        if (ok) { if (hold) Exec("wait " + arg); else PointerInput.Enter(to); }
+        Exec("wait " + arg);
         PointerInput.Up(go);
-        return ok ? "" : "not on screen: " + arg;
+        return "";
+    }
+
+    /// <summary>A drag with mouse button a[1] (0 unless given) from one place to another (a[0]), as the input module
+    /// sends it: enter and down, a frame, then ten steps of a frame each (begin-drag at the first, a drag at each,
+    /// exit and enter where the object under the pointer changes), then up and end-drag. A place is an object path
+    /// (at its position) or a screen point "x,y" (at the object drawn there, if any).</summary>
+    static string Drag(string from, string[] a)
+    {
+        Vector2 p0, p1;
+        GameObject go, to;
+        if (!Place(from, out p0, out go)) return "not on screen: " + from;
+        var button = a.Length > 1 ? int.Parse(a[1]) : 0;
+        var data = new PointerEventData { position = p0, button = (PointerEventData.InputButton)button };
+        Input.mousePosition = p0;
+        Input.SetMouseButton(button, true);
+        PointerInput.Enter(go, data);
+        PointerInput.Down(go, data);
+        Engine.RunFrame();
+        var ok = Place(a[0], out p1, out to);
+        var over = go;
+        for (int i = 1; ok && i <= 10; i++)
+        {
+            Vector2 p = p0 + (p1 - p0) * (i / 10f);
+            data.delta = p - data.position;
+            Input.mousePosition = data.position = p;
+            if (i == 1) PointerInput.BeginDrag(go, data);
+            var now = i == 10 ? to : a[0].Contains(",") ? Raycast(p) : over;
+            if (now != over) { PointerInput.Exit(over, data); PointerInput.Enter(now, data); over = now; }
+            PointerInput.Drag(go, data);
+            Engine.RunFrame();
+        }
+        Input.SetMouseButton(button, false);
+        PointerInput.Up(go, data);
+        PointerInput.EndDrag(go, data);
+        return ok ? "" : "not on screen: " + a[0];
+    }
+
+    /// <summary>A place of a drag: a screen point "x,y" and the object drawn there, or an on-screen object and its position.</summary>
+    static bool Place(string s, out Vector2 p, out GameObject go)
+    {
+        var xy = s.Split(',');
+        if (xy.Length == 2)
+        {
+            p = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+            go = Raycast(p);
+            return true;
+        }
+        go = Nth(s);
+        p = go != null ? go.transform.position : Vector3.zero;
+        return go != null && go.activeInHierarchy;
+    }
+
+    /// <summary>What a pointer at screen point p reaches: the last drawn object with a Graphic or a pointer handler
+    /// whose rect (at its position, scaled with its parents) holds p.</summary>
+    static GameObject Raycast(Vector2 p)
+    {
+        return Drawn().LastOrDefault(g =>
+        {
+            var rt = g.transform as RectTransform;
+            if (rt == null || (g.GetComponent<Graphic>() == null && g.GetComponent<IEventSystemHandler>() == null)) return false;
+            var s = Vector2.one;
+            for (var t = g.transform; t != null; t = t.parent) s = Vector2.Scale(s, t.localScale);
+            Vector2 d = p - (Vector2)g.transform.position - Vector2.Scale(rt.rect.position, s), size = Vector2.Scale(rt.rect.size, s);
+            return d.x >= 0 && d.y >= 0 && d.x <= size.x && d.y <= size.y;
+        });
+    }
+
+    /// <summary>The active scene objects in drawing order: each root, then its children in sibling order.</summary>
+    static IEnumerable<GameObject> Drawn(IEnumerable<GameObject> from = null)
+    {
+        foreach (var g in from ?? UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+            if (g.activeInHierarchy)
+            {
+                yield return g;
+                foreach (var c in Drawn(g.transform.Cast<Transform>().Select(t => t.gameObject))) yield return c;
+            }
+    }
+
+    /// <summary>Turns the mouse wheel n notches (one a frame; negative: towards the user) with the pointer at "x,y".</summary>
+    static string Wheel(string at, string n)
+    {
+        Vector2 p; GameObject go;
+        Place(at, out p, out go);
+        Input.mousePosition = p;
+        for (int i = 0, k = int.Parse(n); i < Math.Abs(k); i++) { Input.mouseScrollDelta = new Vector2(0, Math.Sign(k)); Engine.RunFrame(); }
+        Input.mouseScrollDelta = Vector2.zero;
+        Engine.RunFrames(30);
+        return "";
+    }
+
+    /// <summary>A one-finger swipe left or right across the middle of the screen over part of its width: the touch
+    /// begins, moves and ends, a frame each.</summary>
+    static string Swipe(string dir, string part)
+    {
+        var w = new Vector2(Screen.width * float.Parse(part, CultureInfo.InvariantCulture) * (dir == "left" ? -1 : 1), 0);
+        var start = new Vector2(Screen.width / 2, Screen.height / 2) - w / 2;
+        var phases = new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended };
+        for (int i = 0; i < 3; i++)
+        {
+            Input.touches = new[] { new Touch { position = start + w * (i / 2f), deltaPosition = i == 0 ? Vector2.zero : w / 2, phase = phases[i] } };
+            Engine.RunFrame();
+        }
+        Input.touches = new Touch[0];
+        Engine.RunFrames(30);
+        return "";
+    }
+
+    /// <summary>Scrolls the scroll view at path to a vertical normalised position (1 top, 0 bottom).</summary>
+    static string Scroll(string path, string v)
+    {
+        var go = Find(path);
+        var s = go != null && go.activeInHierarchy ? go.GetComponent<ScrollRect>() : null;
+        if (s == null) return "no scroll view on screen: " + path;
+        s.verticalNormalizedPosition = float.Parse(v, CultureInfo.InvariantCulture);
+        return "";
     }
 
     static GameObject Nth(string path)
@@ -151,8 +269,8 @@ public static class Host
         return "";
     }
 
-    /// <summary>What is on screen: the active views, the open dialogs (oldest first), the texts of active Text and
-    /// InputField components, and the buttons that a click reaches.</summary>
+    /// <summary>What is on screen: the active views, the open dialogs (oldest first), then in screen (sibling) order the
+    /// texts of active Text and InputField components, the toggles and the buttons that a click reaches.</summary>
     public static string Show()
     {
         var sb = new StringBuilder();
@@ -161,14 +279,15 @@ public static class Host
         var dialogs = Resources.FindObjectsOfTypeAll(typeof(MonoBehaviour)).Cast<MonoBehaviour>()
             .Where(c => c.gameObject.activeInHierarchy && OnScene(c.gameObject) && (c.GetType().Namespace == "PELVIREX.UI.Dialogs" || c is PELVIREX.UI.ListController));
         sb.AppendLine("dialogs: " + string.Join(", ", dialogs.Select(d => d.GetType().Name)));
-        foreach (var t in Resources.FindObjectsOfTypeAll(typeof(Text)).Cast<Text>())
-            if (t.gameObject.activeInHierarchy && OnScene(t.gameObject) && !string.IsNullOrEmpty(t.text)) sb.AppendLine(PathOf(t.gameObject) + ": " + t.text);
-        foreach (var f in Resources.FindObjectsOfTypeAll(typeof(InputField)).Cast<InputField>())
-            if (f.gameObject.activeInHierarchy && OnScene(f.gameObject)) sb.AppendLine(PathOf(f.gameObject) + " [" + f.text + "]");
-        foreach (var t in Resources.FindObjectsOfTypeAll(typeof(Toggle)).Cast<Toggle>())
-            if (t.gameObject.activeInHierarchy && OnScene(t.gameObject)) sb.AppendLine(PathOf(t.gameObject) + " (toggle " + (t.isOn ? "on)" : "off)"));
-        foreach (var b in Resources.FindObjectsOfTypeAll(typeof(Button)).Cast<Button>())
-            if (b.gameObject.activeInHierarchy && OnScene(b.gameObject) && b.interactable) sb.AppendLine(PathOf(b.gameObject) + " (button)");
+        var drawn = Drawn().ToList();
+        foreach (var t in drawn.SelectMany(g => g.GetComponents<Text>()))
+            if (!string.IsNullOrEmpty(t.text)) sb.AppendLine(PathOf(t.gameObject) + ": " + t.text);
+        foreach (var f in drawn.SelectMany(g => g.GetComponents<InputField>()))
+            sb.AppendLine(PathOf(f.gameObject) + " [" + f.text + "]");
+        foreach (var t in drawn.SelectMany(g => g.GetComponents<Toggle>()))
+            sb.AppendLine(PathOf(t.gameObject) + " (toggle " + (t.isOn ? "on)" : "off)"));
+        foreach (var b in drawn.SelectMany(g => g.GetComponents<Button>()))
+            if (b.interactable) sb.AppendLine(PathOf(b.gameObject) + " (button)");
         return sb.ToString();
     }
 }

@@ -56,7 +56,7 @@ public static partial class Scenes
         vr.mine = rm; vr.global = rg; vr.mailer = cc; mailer.chat = cc;
         cc.sRect = ClPart<ScrollRect>(cc, "chatScroll");
         cc.container = ClPart<VerticalLayoutGroup>(cc.sRect, "chatContent").transform;
-        ClPart<InstancesCtrl>(cc.sRect).content = cc.container;
+        ClScroll(cc.sRect, cc.container);
         cc.sRect.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 700);
         var ce = ClRow<ChatUnitExpendable>("ChatUnitExpendable");
         ce.gameObject.AddComponent<VerticalLayoutGroup>();
@@ -162,8 +162,17 @@ public static partial class Scenes
         var scroll = ClPart<ScrollRect>(parent, name + "Scroll");
         scroll.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 700);
         var content = ClPart<GridLayoutGroup>(scroll, name + "Container").transform;
-        ClPart<InstancesCtrl>(scroll).content = content;
+        ClScroll(scroll, content);
         return content;
+    }
+
+    /// <summary>Joins a scroll view, its content and the virtual list's InstancesCtrl.</summary>
+    static void ClScroll(ScrollRect scroll, Transform content)
+    {
+        var ctrl = ClPart<InstancesCtrl>(scroll);
+        ctrl.content = content;
+        scroll.content = (RectTransform)content;
+        scroll.onValueChanged.AddListener(ctrl.CheckHeight);
     }
 
     static void ClReceiver(OneSignalManager os, Config_CYRORIX.NotifyType type, UnityAction<OSNotification> received, UnityAction<OSNotification> opened)

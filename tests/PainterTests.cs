@@ -17,19 +17,12 @@ public class PainterTests
     }
 
     // A 64 px picture fills 1080 screen px from x = 420: texture pixel (x, y) is at 16.875 (x + 0.5) (+ 420).
-    static Vector3 At(float x, float y) { return new Vector3(420 + (x + 0.5f) * 16.875f, (y + 0.5f) * 16.875f, 0); }
+    static string At(float x, float y) { return System.FormattableString.Invariant($"{420 + (x + 0.5f) * 16.875f},{(y + 0.5f) * 16.875f}"); }
     static Color Px(int x, int y) { return Painter.self.tex.GetPixel(x, y); }
 
     static void Draw(float x0, float y0, float x1, float y1)
     {
-        var sheet = Painter.self.painterSheet.gameObject;
-        Input.mousePosition = At(x0, y0);
-        Input.SetMouseButton(0, true);
-        PointerInput.Down(sheet);
-        Input.mousePosition = At(x1, y1);
-        PointerInput.Drag(sheet);
-        PointerInput.Up(sheet);
-        Input.SetMouseButton(0, false);
+        Assert.Equal("", App.Do("drag " + At(x0, y0) + " " + At(x1, y1)));
     }
 
     static T Active<T>(System.Func<T, bool> match = null) where T : Component
@@ -72,29 +65,14 @@ public class PainterTests
 
         Gallery(Color.red, 8);
         App.Do("click addLayer");
-        var layer = Active<PainterLayer>(l => l.GetType() == typeof(PainterLayer));
-        Input.mousePosition = At(32, 32);
-        Input.SetMouseButton(0, true);
-        PointerInput.Down(layer.gameObject);
-        Input.mousePosition = At(40, 32);
-        App.Do("frames 2");
-        Input.SetMouseButton(0, false);
-        App.Do("frames 2", "click accept");
+        App.Do("drag " + At(32, 32) + " " + At(40, 32), "click accept");
         Assert.Equal(Color.red, Px(54, 32));
         Assert.NotEqual(Color.red, Px(20, 32));
 
         var zoom = Painter.self.img.transform.parent;
-        Input.SetMouseButton(1, true);
-        PointerInput.Down(Painter.self.painterSheet.gameObject);
-        Input.mousePosition += new Vector3(100, 0, 0);
-        App.Do("frames 2");
-        Input.SetMouseButton(1, false);
-        App.Do("frames 2");
+        App.Do("drag 960,540 1060,540 1");
         Assert.Equal(1060, zoom.position.x, 1);
-        Input.mouseScrollDelta = new Vector2(0, 1);
-        App.Do("frames 3");
-        Input.mouseScrollDelta = Vector2.zero;
-        App.Do("frames 2");
+        App.Do("wheel 960,540 3");
         Assert.True(zoom.localScale.x > 1.1f);
         Assert.True(Painter.self.painterSheet.running);
         Assert.Empty(Debug.exceptions);
@@ -148,10 +126,8 @@ public class PainterTests
     public void DraggingThePinResizesItsPanel() // J48
     {
         OpenPainter();
-        var pin = Host.Find("panel/pin");
-        PointerInput.BeginDrag(pin, new PointerEventData { position = new Vector2(384, 500) });
-        PointerInput.Drag(pin, new PointerEventData { position = new Vector2(480, 500), delta = new Vector2(96, 0) });
-        PointerInput.EndDrag(pin);
+        var pin = Host.Find("panel/pin").transform.position;
+        App.Do(System.FormattableString.Invariant($"drag panel/pin {pin.x + 96},{pin.y}"));
         Assert.Equal(0.25f, ((RectTransform)Host.Find("panel/tools").transform).anchorMax.x, 3);
     }
 
@@ -246,13 +222,8 @@ public class PainterTests
         View_Entertaiment.Instance.ninjaTime = 3;
         App.Do("click View_Entertaiment/ninja");
         Active<PickElement>().GetComponent<UnityEngine.UI.Button>().Press();
-        var target = Active<NinjaGame>().field.GetChild(0);
-        Input.mousePosition = target.position - new Vector3(100, 0, 0);
-        Input.SetMouseButton(0, true);
-        App.Do("frames 1");
-        Input.mousePosition = target.position + new Vector3(100, 0, 0);
-        App.Do("frames 1");
-        Input.SetMouseButton(0, false);
+        var t = Active<NinjaGame>().field.GetChild(0).position;
+        App.Do(System.FormattableString.Invariant($"drag {t.x},{t.y} {t.x},{t.y + 600}"));
         App.Do("wait 3");
         Assert.Matches("Wynik: [1-9]", App.Do("show"));
         Assert.True(StaticElements.Instance.mainCanvas.gameObject.activeSelf);

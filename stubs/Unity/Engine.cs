@@ -9,6 +9,7 @@
 //   Engine.MakeAsset(GameObject go)                makes go a prefab asset: out of the scene, no lifecycle calls,
 //                                                  survives scene loads; build it (parent children, add components) after
 //   Engine.Reset()                                 destroys every object, coroutine, Resources entry; time back to 0
+//   Engine.quitting                                set by Application.Quit (the host then ends); Reset clears it
 // Time: every frame advances Time.time by Time.deltaTime = 1/30 s (virtual time), so runs repeat.
 // HTTP (WWW) requests in flight are awaited at the start of each frame, so a request is done one frame after it starts.
 // Scenes: SceneManager.Register(name, buildIndex, build); Resources: Resources.Register(path, asset).
@@ -28,6 +29,7 @@ namespace UnityEngine
         internal static List<Object> toDestroy = new List<Object>();
         internal static ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
         internal static bool inEndOfFrame;
+        public static bool quitting;
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
         public static void Post(Action action) { posted.Enqueue(action); }
@@ -78,6 +80,7 @@ namespace UnityEngine
             while (posted.TryDequeue(out a)) { }
             Resources.assets.Clear();
             Time.time = 0; Time.frameCount = 0;
+            quitting = false;
             SceneManagement.SceneManager.ResetState();
         }
 

@@ -38,7 +38,7 @@ namespace UnityEngine
         /// <summary>Polish by default (settable by the host).</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Polish;
         public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
-        public static void Quit() { Console.WriteLine("Application.Quit"); }
+        public static void Quit() { Console.WriteLine("Application.Quit"); Engine.quitting = true; }
     }
 
     public static class SystemInfo

@@ -102,17 +102,18 @@ public class GridTests
     public void J41_NewPictograms()
     {
         var png = new Texture2D(4, 4).EncodeToPNG();
-        App.Start(true, d =>
+        App.Start(false, d =>
         {
+            App.Registered(d);
             Directory.CreateDirectory(Path.Combine(d, "device"));
             File.WriteAllBytes(Path.Combine(d, "device", "gallery.png"), png);
             File.WriteAllBytes(Path.Combine(d, "device", "camera.png"), png);
         });
         App.Do("click View_Menu/mainPanel/sentenceMaker");
-        CyrorixDemo.Instance.customPictogramsLimit = 100;
         var before = Data.pictograms.Keys.ToList();
-        App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
-            "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/no");
+        string[] duplicate = { "click View_Main/newPictogramBtn", "click View_NewPictogramType/duplicate",
+            "click View_PickElements/grid/content/PickElement(Clone)", "click PopUpYesNo/no" };
+        App.Do(duplicate);
         var plain = Data.pictograms.Values.Single(p => !before.Contains(p.id));
         Assert.Equal(Data.pictograms[1].GetName(), plain.GetName());
         Assert.Empty(plain.Children);
@@ -129,7 +130,10 @@ public class GridTests
         Assert.Contains("View_EditElement/nameField [moje]", App.Do("show"));
         App.Do("click View_EditElement/closeBtn");
 
-        CyrorixDemo.Instance.customPictogramsLimit = Data.customData.customPictograms.Count;
+        App.Start(true);
+        App.Do("click View_Menu/mainPanel/sentenceMaker");
+        for (int i = 0; i < CyrorixDemo.Instance.customPictogramsLimit; i++)
+            App.Do(duplicate);
         var count = Data.pictograms.Count;
         App.Do("click View_Main/newPictogramBtn", "click View_NewPictogramType/fromGallery");
         Assert.Contains("Liczba własnych piktogramów jest ograniczona w tej wersji.", App.Do("show"));

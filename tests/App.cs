@@ -33,14 +33,14 @@ public static class App
 
     /// <summary>Lays down a registered install's files in the data folder d: the settings file with the hidden
     /// "serial" (encrypted unless serialType says otherwise) and "name" (none when null), and PlayerPrefs USER_ID
-    /// (none when null). The seed's users: 1 jan, 2 anna.</summary>
+    /// (none when null) with USER_FK, jan's friend key. The seed's users: 1 jan, 2 anna.</summary>
     public static void Registered(string d, string key = "PL-1234-5678-9ABC", string userId = "1", string name = "Jan",
         InputFieldObj.InputFieldType serialType = InputFieldObj.InputFieldType.Password)
     {
         Directory.CreateDirectory(Path.Combine(d, "Config"));
         File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"InputFields\":[" + new InputFieldObj("serial", key, serialType).GetJson()
             + (name == null ? "" : "," + new InputFieldObj("name", name, InputFieldObj.InputFieldType.Name).GetJson()) + "]}");
-        if (userId != null) File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"" + userId + "\"}");
+        if (userId != null) File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"" + userId + "\",\"USER_FK\":\"JAN-1111-AAAA\"}");
     }
 
     /// <summary>Runs typed commands; returns what they print.</summary>

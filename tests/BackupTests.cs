@@ -11,14 +11,6 @@ public class BackupTests
     // The backups folder is the code's relative "C:/CYRORIX_Backups": each test runs in a working directory of its own.
     static void OwnDir() { Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("pict-cwd").FullName); }
 
-    static void Registered(string d)
-    {
-        Directory.CreateDirectory(Path.Combine(d, "Config"));
-        File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"InputFields\":[{\"name\":\"serial\",\"type\":0,\"version\":0,\"inputFieldType\":5,\"value\":\"" +
-            Cryptography.Encrypt("PL-1234-5678-9ABC") + "\",\"placeholder\":\"\"},{\"name\":\"name\",\"type\":0,\"version\":0,\"inputFieldType\":1,\"value\":\"Jan\",\"placeholder\":\"\"}]}");
-        File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"1\"}");
-    }
-
     // An own pictogram 1000000 under the root with an image, a recorded audio, a table and a book using it.
     static void OwnData(string d)
     {
@@ -47,7 +39,7 @@ public class BackupTests
     public void BackupsCreateRestoreDeleteAndRefuseAnotherUsers() // J21
     {
         OwnDir();
-        App.Start(false, Registered);
+        App.Start(false, d => App.Registered(d));
         App.Do("click View_Menu.GoToSettings", "click backupsBtn", "click View_Backups/createBtn");
         var dir = Path.GetFullPath("C:/CYRORIX_Backups/1");
         Assert.Single(Directory.GetFiles(dir));
@@ -77,7 +69,7 @@ public class BackupTests
         Assert.Contains("Eksport został zakończony.", App.Do("show"));
         Assert.Single(Directory.GetFiles("C:/CYRORIX_Backups"));
         View_Login.demoLoadAsked = false;
-        App.Start(false, Registered);
+        App.Start(false, d => App.Registered(d));
         Assert.Contains("Czy wykonać import danych", App.Do("show"));
         App.Do("click PopUpYesNo/yes", "frames 100");
         Assert.Equal(1, PlayerPrefs.GetInt("DemoImported"));

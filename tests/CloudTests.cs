@@ -17,10 +17,7 @@ public class CloudTests
         App.Start(false, d =>
         {
             data = d;
-            Directory.CreateDirectory(Path.Combine(d, "Config"));
-            File.WriteAllText(Path.Combine(d, "Config", "settings.json"), "{\"InputFields\":[{\"name\":\"serial\",\"type\":0,\"version\":0,\"inputFieldType\":5,\"value\":\""
-                + Cryptography.Encrypt("PL-1234-5678-9ABC") + "\",\"placeholder\":\"\"},{\"name\":\"name\",\"type\":0,\"version\":0,\"inputFieldType\":1,\"value\":\"Jan\",\"placeholder\":\"\"}]}");
-            File.WriteAllText(Path.Combine(d, "PlayerPrefs.json"), "{\"USER_ID\":\"" + user + "\",\"USER_FK\":\"KEY-" + user + "\"}");
+            App.Registered(d, userId: user);
             if (patch == null) return;
             string srv = Server();
             foreach (string f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"), "*", SearchOption.AllDirectories))
@@ -77,7 +74,7 @@ public class CloudTests
         Full();
         string s = Open();
         Assert.Contains("Wykorzystano", s);
-        Assert.Contains("Klucz: <b>KEY-1</b>", s);
+        Assert.Contains("Klucz: <b>JAN-1111-AAAA</b>", s);
         Assert.Contains("Pies", s); // pending share from anna
         App.Do("type searchIF xyz");
         Assert.DoesNotContain("Pies", App.Do("show"));

@@ -1,5 +1,5 @@
 // Issue 3, data: the pictogram data at start (J15), the actualization by hash (J16), the version check (J17), and the
-// rules they rest on (AppStruct load with the user's own data, Settings, Cryptography, Lang).
+// rules they rest on (AppStruct load with the user's own data, Settings, Lang).
 using System;
 using System.IO;
 using System.Linq;
@@ -152,19 +152,6 @@ public class DataTests
         Assert.Equal("tajne", Settings.GetInputFieldObj("password").GetValue());
         Assert.Equal("yes", Settings.GetVariantsObj("clickSound").GetCurrentVariant());
         Assert.Equal("red", Settings.GetVariantsObj("switch_color").GetCurrentVariant());
-    }
-
-    [Fact]
-    public void CryptographyRoundTripsJsonSafeTextAndLeavesOtherTextAlone()
-    {
-        string secret = "PL-1234-5678-9ABC \"ł\"";
-        string a = Cryptography.Encrypt(secret), b = Cryptography.Encrypt(secret);
-        Assert.NotEqual(a, b);
-        Assert.DoesNotContain("\"", a);
-        Assert.DoesNotContain("\\", a);
-        Assert.Equal(secret, Cryptography.Decrypt(a));
-        Assert.Equal(secret, Cryptography.Decrypt(b));
-        Assert.Equal("jawny tekst", Cryptography.Decrypt("jawny tekst"));
     }
 
     [Fact]

@@ -1,5 +1,7 @@
-// Adjective: the forms of an adjective
-// pictogram, by "adjective_index" of the AppStruct list Adjectives.
+/*
+ * The forms of an adjective pictogram, found by its "adjective_index" in the AppStruct list
+ * Adjectives.
+ */
 using System;
 
 [Serializable]

@@ -1,5 +1,7 @@
-// ArchiveHeader: the header of an unpacked archive (Archivizer.UnpackArchive hands it to its callback); the values
-// are strings. Callers: Data.cs, View_Backups.cs.
+/*
+ * The header of an unpacked archive, which Archivizer.UnpackArchive hands to its callback; its
+ * values are strings.
+ */
 using System.Collections.Generic;
 
 public class ArchiveHeader

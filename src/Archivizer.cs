@@ -1,9 +1,9 @@
-// Archivizer: packs a header (string values) and files or whole folders (paths relative to basePath kept) into
-// one archive, and unpacks it with an optional header check. Callers: Data.cs (packages), View_Backups.cs (backups).
-// Layout: GZip of ZipTool's records [int32 name length][name, 2-byte chars][int32 length][bytes]; the first record
-// has an empty name and holds the header as JSON. A scuffled archive has every byte XOR-ed with a running key, so
-// it is no plain gzip; UnpackArchive tells the kinds apart by the gzip magic. The work runs off the main thread
-// through Async, one part (pack) or record (unpack) at a time, so progress and callbacks run on the main thread.
+/*
+ * Packs a header and files or whole folders (their paths relative to basePath kept) into one
+ * archive of ZipTool's records, the first holding the header as JSON, and unpacks it with an
+ * optional header check. A scuffled archive has every byte XOR-ed with a running key; the work runs
+ * off the main thread through Async, with progress and callbacks on the main thread.
+ */
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,6 @@
-// Runs work off the main thread and hands its result to the callback on the main thread.
-// Callers: Data.cs (JSON parsing), PELVIREX/ZipTool.cs.
+/*
+ * Runs work off the main thread and hands its result to the callback on the main thread.
+ */
 using System;
 using System.Threading;
 using UnityEngine;

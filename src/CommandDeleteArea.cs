@@ -1,5 +1,7 @@
-// The delete area of the communicator: shown while a command is dragged (PCommand); a command dropped on it is
-// removed from the open table.
+/*
+ * The delete area of the communicator: it shows while a command is dragged, and a command dropped
+ * on it is removed from the open table.
+ */
 using UnityEngine;
 
 public class CommandDeleteArea : DropArea

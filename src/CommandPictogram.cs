@@ -1,6 +1,7 @@
-// CommandPictogram: one command of a communication
-// table: the pictogram shown, the command text and an optional recorded audio (a full path).
-// Callers: Data.cs, PCommand.cs, TablePrefab.cs, Resources_Mine.cs.
+/*
+ * One command of a communication table: the pictogram shown, the command text and an optional
+ * recorded audio given by its full path.
+ */
 using System;
 
 [Serializable]

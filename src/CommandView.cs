@@ -1,6 +1,6 @@
-// CommandView: one communication table, a named list
-// of commands. Callers: Data.cs, PCommand.cs, TablePrefab.cs, Resources_Mine.cs.
-// JSON: {"name", "commands":[CommandPictogram as JsonUtility JSON]}.
+/*
+ * One communication table, a named list of commands, kept as {"name", "commands"} JSON.
+ */
 using System.Collections.Generic;
 using System.IO;
 using System.Text;

@@ -1,6 +1,7 @@
-// CommonManager: frame-based deferred calls on a hidden
-// runner object of the current scene, a unique name maker, and quitting the app.
-// Callers: ChatController.cs, Data.cs, Resources_Mine.cs, PELVIREX/InstanceSet.cs, View_Menu.cs.
+/*
+ * Frame-based deferred calls on a hidden runner object of the current scene, a maker of unique
+ * names, and quitting the app.
+ */
 using System;
 using System.Collections;
 using UnityEngine;

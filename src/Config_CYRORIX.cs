@@ -1,6 +1,6 @@
-// Config_CYRORIX: scene reload, the backup header and
-// the push notification types. Callers: BackupElement.cs, Data.cs, View_Login.cs, View_Backups.cs, ChatController.cs,
-// Resources_Mine.cs.
+/*
+ * The app's scene reload, the header of a backup and the types of push notifications.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,8 @@
-// Cryptography: the cipher of Password settings
-// ("password", "serial"). AES with a key built into the app (not bound to the device, so backups restore on
-// another one); the text is Base64 of a random IV followed by the cipher text, so it is safe inside JSON.
-// Callers: PELVIREX/ISettingsObject.cs (InputFieldObj), BackupElement.cs.
+/*
+ * The cipher of the Password settings ("password", "serial"): AES with a key built into the app, so
+ * backups restore on another device. The text is Base64 of a random IV followed by the cipher text,
+ * so it is safe inside JSON.
+ */
 using System;
 using System.Security.Cryptography;
 using System.Text;

@@ -1,6 +1,7 @@
-// CustomData: the user's own pictograms, changes to standard ones and views ("books"), kept in persistentDataPath/CustomAppStruct
-// ({"Pictograms","Changes","ViewCategories","CurrentView"}) and persistentDataPath/Views/<ID>.
-// Callers: Data.cs (facade), View_Backups.cs (AllParts), View_NewPictogramType.cs, View_Login.cs, Resources_Mine.cs.
+/*
+ * The user's own pictograms, changes to standard ones and views ("books"), kept in
+ * persistentDataPath/CustomAppStruct and persistentDataPath/Views/<ID>.
+ */
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,7 @@
-// CyrorixDemo: the demo build's flag and its limits
-// notice. The flag is the serialized field `demo` of the scene object (start/ sets it for --demo).
-// Callers: Data.cs, ModulesChooser.cs, PELVIREX/OneSignalManager.cs.cs, View_Login.cs, View_Menu.cs, View_NewPictogramType.cs.
+/*
+ * The demo build's flag (the scene object's serialized field `demo`, which start/ sets for --demo),
+ * its limit on own pictograms and its limits notice.
+ */
 using UnityEngine;
 using PELVIREX.UI.Dialogs;
 

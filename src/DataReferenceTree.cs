@@ -1,6 +1,7 @@
-// DataReferenceTree: one view ("book"), a tree of
-// references to pictograms, keyed by reference id. Callers: Data.cs, CustomData.cs, Resources_Mine.cs, View_MainElement.cs.
-// JSON: {"name","category","references":[PictogramReference as JsonUtility JSON]}; stored in persistentDataPath/Views/<ID>.
+/*
+ * One view ("book"): a tree of references to pictograms keyed by reference id, stored as JSON in
+ * persistentDataPath/Views/<ID>.
+ */
 using System.Collections.Generic;
 using System.IO;
 using System.Text;

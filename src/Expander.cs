@@ -1,4 +1,6 @@
-// A panel that the user resizes by dragging its pin (PinController) on the given side.
+/*
+ * A panel that the user resizes by dragging its pin (PinController) on the given side.
+ */
 using UnityEngine;
 
 public class Expander : MonoBehaviour

@@ -1,5 +1,7 @@
-// Extensions: small helpers for
-// logging, sprites, sizes, layout and lists. Global, because PELVIREX.Extensions is a namespace.
+/*
+ * Small helpers for logging, sprites, sizes, layout and lists. They are global because
+ * PELVIREX.Extensions is a namespace.
+ */
 using System;
 using System.Collections.Generic;
 using System.Text;

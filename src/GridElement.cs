@@ -1,6 +1,9 @@
-// The base of a grid cell that shows one object (a pictogram, a reference, a command or a table) with its label
-// and image, on its word type's colour; its button (OnClick) hands the object to the grid's onClick. `loaded` is raised once per Initialize, when the
-// image is in place or at once when there is none.
+/*
+ * The base of a grid cell that shows one object (a pictogram, a reference, a command or a table)
+ * with its label and image on its word type's colour; its button hands the object to the grid's
+ * onClick. `loaded` is raised once per Initialize, when the image is in place or at once when there
+ * is none.
+ */
 using PELVIREX;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,7 @@
-// A mini-game that the entertainment screen starts (NinjaGameInterface); the callback gets the score and
-// whether the game was played.
+/*
+ * A mini-game that the entertainment screen starts; its callback gets the score and whether the
+ * game was played.
+ */
 using PELVIREX;
 
 public interface IEntertiment

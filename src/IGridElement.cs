@@ -1,4 +1,6 @@
-// A cell that a grid (GridContainer, GridToPDF) fills with one object.
+/*
+ * A cell that a grid (GridContainer, GridToPDF) fills with one object.
+ */
 using PELVIREX;
 
 public interface IGridElement

@@ -1,5 +1,6 @@
-// IMessangerUnit: a unit of the
-// messenger lists (ContactUnit). No call goes through it in src.
+/*
+ * A unit of the messenger lists, such as ContactUnit.
+ */
 
 public interface IMessangerUnit
 {

@@ -1,5 +1,7 @@
-// An element that can be dragged and dropped onto another of the same shift id (PCommand, DropArea,
-// TopBarReplace); MovableController drives it.
+/*
+ * An element that can be dragged and dropped onto another of the same shift id (PCommand, DropArea,
+ * TopBarReplace); MovableController drives it.
+ */
 using UnityEngine;
 
 public interface IMovable

@@ -1,4 +1,6 @@
-// What a main-screen tile shows: a pictogram or a reference to one in a book (View_MainElement).
+/*
+ * What a main-screen tile shows: a pictogram, or a reference to one in a book.
+ */
 
 public interface IPictogramElement
 {

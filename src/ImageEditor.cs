@@ -1,7 +1,8 @@
-// ImageEditor: makes a pictogram's own image in every size folder under ImageUtility.CustomImagesPath (a new
-// unique name, PNG, fitted into the folder's size), from a texture, or from the gallery or the camera through
-// the app's native image helpers.
-// Callers: Data.cs (package import), View_NewPictogramType.cs.
+/*
+ * Makes a pictogram's own image, under a new unique name, as a PNG fitted into every size folder
+ * under ImageUtility.CustomImagesPath, from a texture or from the gallery or the camera through the
+ * app's native image helpers.
+ */
 using System;
 using System.IO;
 using UnityEngine;

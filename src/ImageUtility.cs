@@ -1,7 +1,9 @@
-// ImageUtility: where pictogram images live and how
-// they get into UI Images. Server images: persistentDataPath/Images/<sizeDir>/<name>; the user's own images:
-// persistentDataPath/CustomImages/<sizeDir>/<name> (no extension). Size folders are "50", "150", "400", "700", "1000".
-// Callers: Data.cs, TablePrefab.cs, View_OneElement.cs, NinjaGameInterface.cs, Resources_Mine.cs, UniversalResource.cs, GridToPDF.cs.
+/*
+ * Where pictogram images live and how they get into UI Images: server images in
+ * persistentDataPath/Images/<size>/<name>, the user's own in
+ * persistentDataPath/CustomImages/<size>/<name>, in the size folders "50", "150", "400", "700" and
+ * "1000".
+ */
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

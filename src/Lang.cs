@@ -1,6 +1,8 @@
-// Lang: the app's UI texts by key in the chosen language ("Polish", "English", ...), kept in PlayerPrefs "Lang",
-// with listeners told of a switch. Texts ("dictionary") and per-language values such as "langCode" and "_DataLangID"
-// ("old dictionary") come from Resources/Lang.json. A key missing in the language falls back to English, then to itself.
+/*
+ * The app's UI texts by key in the chosen language, kept in PlayerPrefs "Lang", with listeners told
+ * of a switch; the texts come from Resources/Lang.json. A key missing in the language falls back to
+ * English, then to itself.
+ */
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,7 @@
-// LoadBar: the modal "loading" bar.
-// Each Run adds a message; Stop(message) ends that one, Stop() ends them all.
+/*
+ * The modal "loading" bar: each Run adds a message, Stop(message) ends that one and Stop() ends
+ * them all.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 

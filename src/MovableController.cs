@@ -1,6 +1,8 @@
-// Drives the IMovable on its GameObject: pointer down starts a drag (OnStart); while it lasts, an IMovable the
-// pointer enters that has the same shift id and is interactable gets OnHoverStart, OnHover while the pointer
-// drags, OnHoverEnd when left, and OnDrop(dragged) on release; the dragged one gets OnEnd at the end.
+/*
+ * Drives the IMovable on its GameObject through a drag: an IMovable of the same shift id that the
+ * pointer enters gets OnHoverStart, OnHover and OnHoverEnd, and OnDrop on release. The dragged one
+ * gets OnStart at the beginning and OnEnd at the end.
+ */
 using UnityEngine;
 using UnityEngine.EventSystems;
 

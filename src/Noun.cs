@@ -1,5 +1,6 @@
-// Noun: a noun pictogram's
-// "pictogramIndex" from the AppStruct list Nouns.
+/*
+ * A noun pictogram's "pictogramIndex" in the AppStruct list Nouns.
+ */
 using System;
 
 [Serializable]

@@ -1,5 +1,7 @@
-// PicLanguage: the words of one pictogram
-// language, by pictogram id, filled from the AppStruct lists Names, Synonyms, Conjugations, Adjectives, Nouns.
+/*
+ * The words of one pictogram language by pictogram id, filled from the AppStruct lists Names,
+ * Synonyms, Conjugations, Adjectives and Nouns.
+ */
 using System;
 using System.Collections.Generic;
 

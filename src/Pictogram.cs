@@ -1,7 +1,8 @@
-// Pictogram: one pictogram of the catalogue
-// tree. Read from an AppStruct "Pictograms" entry (and written back by GetJson) with these fields:
-// {"id": number, "type": number, "name": text (own pictograms), "image": "file.png" or "", "parents": [ids],
-//  "children": [ids]}; ids may also come as strings. Names per language are in Data.pLanguage.
+/*
+ * One pictogram of the catalogue tree, read from an AppStruct "Pictograms" entry (id, type, name,
+ * image, parents, children) and written back by GetJson. Its names per language are in
+ * Data.pLanguage.
+ */
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,7 @@
-// PictogramReference: one node of a view
-// (DataReferenceTree): the pictogram it shows, whether it is visible, and its child references.
-// Callers: Data.cs, View_MainElement.cs.
+/*
+ * One node of a view (DataReferenceTree): the pictogram it shows, whether it is visible, and its
+ * child references.
+ */
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,6 @@
-// ServerAnswer: a backend reply
-// {"Code": number, "Message": text, "Data": ...} read into fields.
+/*
+ * A backend reply, {"Code", "Message", "Data"}, read into fields.
+ */
 
 public class ServerAnswer
 {

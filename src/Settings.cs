@@ -1,7 +1,8 @@
-// Settings: the user's settings (input
-// fields, variants, integers, floats by name, in categories), their change and visibility events, and the
-// settings screen. The settings live in a JSON file (SettingsPath) read at Awake and written on each accept:
-// {"InputFields":[...], "Variants":[...], "Integers":[...], "Floats":[...], "Units":[...], "Categories":[...]}.
+/*
+ * The user's settings (input fields, variants, integers and floats by name, in categories), their
+ * change and visibility events, and the settings screen. They live in a JSON file (SettingsPath),
+ * read at Awake and written on each accept.
+ */
 using System.Collections.Generic;
 using System.IO;
 using PELVIREX;

@@ -1,6 +1,6 @@
-// SpeakerController: the text-to-speech host; it speaks
-// through the device's TTS (stubs/Plugins TextToSpeech) in the current language.
-// Callers: ChatUnitExpendable.cs, Cyrorix/KeyboardCyrorix.cs, Tutorial_PopUp.cs, View_OneElement.cs, Resources_Global.cs.
+/*
+ * The text-to-speech host: it speaks through the device's TTS in the current language.
+ */
 public static class SpeakerController
 {
     /// <summary>Speaks text; interrupt stops what is being spoken first.</summary>

@@ -1,7 +1,7 @@
-// StaticElements: the Main scene's object holding shared UI pieces (corner loader, main canvas, list prefab,
-// resource sprites). When the scene starts it runs the app's start of every MonoBehaviourPELVIREX.
-// Callers: ChatController.cs, Resources_Global.cs, Resources_Mine.cs, UniversalResource.cs, NinjaGameInterface.cs,
-// PELVIREX/DropdownSet.cs, PELVIREX/GridContainerSettings.cs.
+/*
+ * The Main scene's object that holds shared UI pieces (corner loader, main canvas, list prefab,
+ * resource sprites). When the scene starts it runs the app's start of every MonoBehaviourPELVIREX.
+ */
 using PELVIREX;
 using UnityEngine;
 

@@ -1,4 +1,6 @@
-// SubView: the base of a panel shown inside a view.
+/*
+ * The base of a panel shown inside a view.
+ */
 using UnityEngine;
 
 public class SubView : MonoBehaviour

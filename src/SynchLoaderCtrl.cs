@@ -1,5 +1,7 @@
-// SynchLoaderCtrl: the non-modal indicator of the data synchronisation (files downloaded of all), shown beside the
-// app rather than over it; here it keeps the current line and writes it to the log.
+/*
+ * The non-modal indicator of the data synchronisation (files downloaded of all), shown beside the
+ * app rather than over it; it keeps the current line and writes it to the log.
+ */
 using UnityEngine;
 
 public static class SynchLoaderCtrl

@@ -1,6 +1,7 @@
-// TextTranslationModule: translates the app's Polish UI phrases into a language, from Resources/Translations.json
-// ({"<Polish phrase>": {"English": "..."}}). A phrase or language not in the file stays Polish.
-// Callers: many views (GetWord), Resources_Mine.cs (GetWordInLanguage), View_Login.cs (ChangeLanguage).
+/*
+ * Translates the app's Polish UI phrases into a language from Resources/Translations.json; a phrase
+ * or language not in the file stays Polish.
+ */
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,8 @@
-// Switch access: in switch mode (VirtualMouse.IfSwitch) steps a highlight, an OutlineObject frame, over the
-// buttons a screen offers, one every VirtualMouse.SelectTime seconds; a switch press (the space key or a tap) clicks the
-// highlighted button. StartSelector replaces the buttons; out of switch mode nothing is scanned.
+/*
+ * Switch access: in switch mode it steps a highlight frame over the buttons a screen offers, one
+ * every VirtualMouse.SelectTime seconds, and a switch press (the space key or a tap) clicks the
+ * highlighted button.
+ */
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

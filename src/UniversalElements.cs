@@ -1,6 +1,7 @@
-// UniversalElements: the Main scene's object holding shared prefabs and the parent of the modules (keyboard).
-// Callers: MyKeyboard.cs, PELVIREX/PainterToolSizeSlider.cs,
-// PuzzleOnlyComponent.cs, Tutorial.cs, Tutorial_PopUp.cs.
+/*
+ * The Main scene's object that holds shared prefabs and is the parent of the modules, such as the
+ * keyboard.
+ */
 using UnityEngine;
 
 public class UniversalElements : MonoBehaviour

@@ -1,5 +1,6 @@
-// UserConfig: who the user is, the
-// content server's base address and the user's local file places.
+/*
+ * Who the user is, the content server's base address and the user's local file places.
+ */
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,7 @@
-// Verb: the conjugated forms of a verb
-// pictogram, by "conjugation_index" of the AppStruct list Conjugations.
+/*
+ * The conjugated forms of a verb pictogram, found by its "conjugation_index" in the AppStruct list
+ * Conjugations.
+ */
 using System;
 
 [Serializable]

@@ -1,4 +1,6 @@
-// View: the base of a full-screen view that is shown and hidden as a whole.
+/*
+ * The base of a full-screen view that is shown and hidden as a whole.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,8 @@
-// Switch access mode and the virtual pointer. IfSwitch is on while the "switch_mode" setting is "yes". In that mode
-// the pointer resting on a screen edge makes GCScrollHelper fill its indicator for SelectTime seconds and then
-// scroll the list nearest to the pointer; VirtualMouse registers the lists on screen for it to choose from.
-// Its Update has to run before GCScrollHelper's, so the scene places it first.
+/*
+ * Switch access mode, on while the "switch_mode" setting is "yes", and its virtual pointer: resting
+ * on a screen edge, the pointer makes GCScrollHelper scroll the nearest list it registers. Its
+ * Update has to run before GCScrollHelper's, so the scene places it first.
+ */
 using System.Collections.Generic;
 using PELVIREX;
 using UnityEngine;

@@ -1,4 +1,6 @@
-// The app's callback delegates (PELVIREX); signatures from the callers.
+/*
+ * The app's callback delegates.
+ */
 namespace PELVIREX
 {
     public delegate void VoidMethod();

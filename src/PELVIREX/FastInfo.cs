@@ -1,5 +1,7 @@
-// The dialog PELVIREX.UI.Dialogs.FastInfo: a coloured notice that closes by itself after some seconds
-// (0: stays until clicked); a click closes it and runs onClick.
+/*
+ * The dialog PELVIREX.UI.Dialogs.FastInfo: a coloured notice that closes by itself after some
+ * seconds (0: it stays until clicked); a click closes it and runs onClick.
+ */
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

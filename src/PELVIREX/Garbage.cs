@@ -1,5 +1,7 @@
-// PELVIREX.Garbage: objects kept by category
-// and cleared together; ClearCategory calls Clear() on each IClear that is not already destroyed, then empties the category.
+/*
+ * Objects kept by category and cleared together: ClearCategory calls Clear() on each IClear not yet
+ * destroyed, then empties the category.
+ */
 using System.Collections.Generic;
 
 namespace PELVIREX

@@ -1,7 +1,8 @@
-// A grid of tiles built from a provider of objects: one element prefab a object (IGridElement.Init, or
-// View_MainElement.Init for main-screen tiles), cols x rows a page. Its layout is kept per grid name in
-// persistentDataPath/GridsConfig/<name> (colsNumber, rowsNumber, style 3 scroll | 4 pages | 5 scrollbar,
-// sorting, spacing), which GridContainerSettings edits in place and writes.
+/*
+ * A grid of tiles built from a provider of objects, one element prefab an object and cols x rows a
+ * page. Its layout (columns, rows, style, sorting, spacing) is kept per grid name in
+ * persistentDataPath/GridsConfig/<name>, which GridContainerSettings edits and writes.
+ */
 using System;
 using System.Collections.Generic;
 using System.IO;

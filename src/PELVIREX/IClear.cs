@@ -1,4 +1,6 @@
-// PELVIREX.IClear: an object that frees what it made.
+/*
+ * An object that frees what it made.
+ */
 namespace PELVIREX
 {
     public interface IClear

@@ -1,4 +1,6 @@
-// PELVIREX.IDynamicList: a list row shown or hidden by VisibilityCtrl.
+/*
+ * A list row that VisibilityCtrl shows or hides.
+ */
 namespace PELVIREX
 {
     public interface IDynamicList

@@ -1,4 +1,6 @@
-// marker interface PELVIREX.IHierarchyElement; no member is called through it.
+/*
+ * A marker for the elements of a HierarchyContainer (HierarchyContainerElement); it has no members.
+ */
 namespace PELVIREX
 {
     public interface IHierarchyElement

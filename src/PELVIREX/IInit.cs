@@ -1,4 +1,6 @@
-// PELVIREX.IInit: a row element initialized with its data.
+/*
+ * A row element initialized with its data.
+ */
 namespace PELVIREX
 {
     public interface IInit

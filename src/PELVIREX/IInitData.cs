@@ -1,4 +1,6 @@
-// PELVIREX.IInitData: a node of a HierarchyContainer.
+/*
+ * A node of a HierarchyContainer: its id, its name and its children.
+ */
 using System.Collections.Generic;
 
 namespace PELVIREX

@@ -1,8 +1,8 @@
-// PELVIREX.IO: file helpers of the app.
-// SaveToFile(path, object) writes the object's runtime type name on the first line and its JSON (System.Text.Json)
-// after it; LoadFromFile reads that back as the same type (KeyboardCyrorix keeps a List<string> this way).
-// AddRequest reads a file on a worker thread and calls back on the main thread.
-// FileBrowser asks the file browser plugin's save dialog for a path.
+/*
+ * The app's file helpers: SaveToFile writes an object's runtime type name and its JSON and
+ * LoadFromFile reads it back as that type, AddRequest reads a file on a worker thread and calls
+ * back on the main thread, and FileBrowser asks the file browser plugin's save dialog for a path.
+ */
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,6 @@
-// A row of the settings screen: Settings' OK and Cancel go over every row.
+/*
+ * A row of the settings screen; the settings' OK and Cancel go over every row.
+ */
 namespace PELVIREX
 {
     public interface ISetMenuElement

@@ -1,6 +1,8 @@
-// The dialog PELVIREX.UI.Dialogs.Information: a message with a title and an OK button that runs onClose.
-// Dialogs are built in code under the scene's main canvas, on top of what is shown; the helpers here
-// (Open, Label, AddButton) build the parts of every dialog.
+/*
+ * The dialog PELVIREX.UI.Dialogs.Information: a message with a title and an OK button that runs
+ * onClose. The helpers here (Open, Label, AddButton) build the parts of every dialog under the
+ * scene's main canvas.
+ */
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,8 @@
-// The component PELVIREX.UI.ListController: a titled list of element GameObjects (ListVerticalTextElement /
-// ListVerticalImage rows, which get a link back to the list), built on top of the scene's main canvas.
-// Clear and Disable close the list; Close (the list's "close" button) also runs onClose.
+/*
+ * The component PELVIREX.UI.ListController: a titled list of element rows built on top of the
+ * scene's main canvas. Clear and Disable close the list; Close, its "close" button, also runs
+ * onClose.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
-// The base class PELVIREX.MonoBehaviourPELVIREX: components that take part in the app's start. When the Main
-// scene starts, AppStart calls OnAppStart on every instance in the scene (inactive ones too), then
-// OnLateAppStart on every instance.
+/*
+ * The base class of components that take part in the app's start: when the Main scene starts,
+ * OnAppStart runs on every instance in the scene, inactive ones too, and then OnLateAppStart.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,6 @@
-// PELVIREX.MyExtensions: // LangGet translates a text key through Lang, called as "key".LangGet() and as MyExtensions.LangGet("key").
+/*
+ * LangGet translates a text key through Lang, as "key".LangGet().
+ */
 namespace PELVIREX
 {
     public static class MyExtensions

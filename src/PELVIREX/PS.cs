@@ -1,6 +1,8 @@
-// Pan and zoom of a UI element (the painter's sheet). While enabled: dragging with mouse button mouseBtnId moves
-// the element, the wheel or a two-finger pinch zooms it around the pointer. When the gesture ends it disables
-// itself and raises OnPSStop (the sheet's EnableTools).
+/*
+ * Pan and zoom of a UI element, the painter's sheet: dragging moves it and the wheel or a
+ * two-finger pinch zooms it around the pointer. When the gesture ends it disables itself and raises
+ * OnPSStop.
+ */
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,7 @@
-// Move, scale and rotate of a pending painter layer: PS's gestures plus rotation by a two-finger twist. It raises
-// OnPSRStart when two fingers touch while it is off, and OnPSRStop when the gesture ends.
+/*
+ * Move, scale and rotate of a pending painter layer: PS's gestures plus rotation by a two-finger
+ * twist, raising OnPSRStart and OnPSRStop.
+ */
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,8 @@
-// The painter: opens a picture from the gallery and paints on it (a texture shown in img) with the brush, the
-// eraser, a line or a rectangle in the brush colour, places pictures from the gallery on it as layers, and keeps
-// the undo/redo history (PainterEvents) behind the prev/next buttons.
+/*
+ * The painter: opens a picture from the gallery and paints on it with the brush, the eraser, a line
+ * or a rectangle, places pictures from the gallery on it as layers, and keeps the undo and redo
+ * history behind the prev and next buttons.
+ */
 using System;
 using System.IO;
 using UnityEngine;

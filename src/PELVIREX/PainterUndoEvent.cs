@@ -1,4 +1,6 @@
-// One undo step of the painter: the texture's pixels and size.
+/*
+ * One undo step of the painter: the texture's pixels and size.
+ */
 using UnityEngine;
 
 namespace PELVIREX

@@ -1,6 +1,8 @@
-// The dialog PELVIREX.UI.Dialogs.PopUpText: a text prompt (title, placeholder, initial text, content type)
-// whose "ok" hands the text to onAccept when its length is within [minLength, maxLength] (0: no maximum);
-// "cancel" closes it and runs onCancel.
+/*
+ * The dialog PELVIREX.UI.Dialogs.PopUpText: a text prompt whose "ok" hands the text to onAccept
+ * when its length is within [minLength, maxLength] (0: no maximum), and whose "cancel" closes it
+ * and runs onCancel.
+ */
 using UnityEngine;
 using UnityEngine.UI;
 

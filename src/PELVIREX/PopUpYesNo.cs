@@ -1,5 +1,7 @@
-// The dialog PELVIREX.UI.Dialogs.PopUpYesNo: a question with "no" (2nd argument) and "yes" (3rd argument)
-// buttons; either closes the dialog, then runs its callback.
+/*
+ * The dialog PELVIREX.UI.Dialogs.PopUpYesNo: a question with "no" and "yes" buttons; either closes
+ * the dialog and then runs its callback.
+ */
 using UnityEngine;
 
 namespace PELVIREX.UI.Dialogs

@@ -1,6 +1,7 @@
-// Renders its canvas (canvasTransform), or a duplicate of a RectTransform placed there, through its camera into
-// a Texture2D at the end of the frame, as a screenshot is taken. One canvas unit is one pixel of a render whose
-// fixed side has the asked pixels.
+/*
+ * Renders its canvas, or a duplicate of a RectTransform placed there, through its camera into a
+ * Texture2D at the end of the frame, one canvas unit a pixel.
+ */
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,6 @@
-// What RenderCanvas does to a child (by name) of the duplicated content before rendering.
+/*
+ * What RenderCanvas does to a child, named, of the duplicated content before rendering.
+ */
 namespace PELVIREX
 {
     public class RenderCanvasOption

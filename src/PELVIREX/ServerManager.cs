@@ -1,7 +1,8 @@
-// PELVIREX.ServerManager: the app's HTTP client (forms, fields, textures, file downloads and the image sync). Requests
-// run on the engine's WWW; callbacks get (success, response text or error) on the main thread. Pending requests are kept
-// by category so a view can dispose them together. Files that Synchronize stages wait in persistentDataPath/Synchronize
-// until FlushFiles moves them into place.
+/*
+ * The app's HTTP client for forms, fields, textures, file downloads and the image sync; callbacks
+ * get success and the response text or error on the main thread. Pending requests are kept by
+ * category so that a view can dispose of them together.
+ */
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,7 @@
-// The dialog PELVIREX.UI.Dialogs.Toast: a short notice (e.g. a push notification) that closes by itself,
-// after 2 seconds, or 4 when longer is set.
+/*
+ * The dialog PELVIREX.UI.Dialogs.Toast: a short notice, such as a push notification, that closes by
+ * itself after 2 seconds, or 4 when longer is set.
+ */
 using System.Collections;
 using UnityEngine;
 

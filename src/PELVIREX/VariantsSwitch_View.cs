@@ -1,5 +1,7 @@
-// A switch that shows one of several named values; Next moves to the following one (its button), the label
-// shows the current one. GridContainerSettings sets and reads it.
+/*
+ * A switch that shows one of several named values; its button moves to the next one.
+ * GridContainerSettings sets and reads it.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

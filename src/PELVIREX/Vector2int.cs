@@ -1,4 +1,6 @@
-// PELVIREX.Vector2int: a pair of ints (min, max ranges).
+/*
+ * A pair of ints, used for min and max ranges.
+ */
 namespace PELVIREX
 {
     public struct Vector2int

@@ -1,4 +1,4 @@
-// The cloud part of the Main scene (issue 7): the resources screen (View_Resources with its tabs Resources_Mine,
+// The cloud part of the Main scene: the resources screen (View_Resources with its tabs Resources_Mine,
 // Resources_Global, ResourceDetail and the mailer with ChatController and Sub_Mailer), the composer, the message
 // polling (MessangerService), the full-screen sentence (P_MessageDisplay), their row prefabs, and the push
 // receivers on OneSignalManager. Objects another part already added are reused, never added twice.

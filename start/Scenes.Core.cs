@@ -1,4 +1,4 @@
-// The Main scene's core (issue 3): the objects that the start, the login and the menu use, with the fields that
+// The Main scene's core: the objects that the start, the login and the menu use, with the fields that
 // the jobs read set as the scene file would load them; scene buttons get their persistent listeners here.
 // Active at start: the canvas services, View_Login and the left menu; the rest waits to be opened.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The grids' part of the Main scene (issue 6): the tile prefabs, the grids of the main screen, the communicator
+// The grids' part of the Main scene: the tile prefabs, the grids of the main screen, the communicator
 // and the picker, the sentence bar, the enlarged pictogram, the new-pictogram chooser, the pictogram editor, the
 // grid settings dialog, the PDF printer with its page renderer, the tree list prefab and the small parts.
 // Objects that an earlier part added are found and completed, never added twice.

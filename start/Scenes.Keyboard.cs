@@ -1,4 +1,4 @@
-// The scene part of the on-screen keyboard, the settings screen, the click sound and switch access (issue 5):
+// The scene part of the on-screen keyboard, the settings screen, the click sound and switch access:
 // the "KeyboardT" prefab (registered for Resources.Load), the settings screen's category and row prefabs and
 // parents, and the scene's AudioController, TimeButtonsSelector, VirtualMouse and GCScrollHelper where no other
 // part adds them (VirtualMouse before GCScrollHelper: its Update must run first).

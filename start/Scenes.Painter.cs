@@ -1,4 +1,4 @@
-// The Main scene's painter and games part (issue 8): the painter with its sheet, tools, shapes, layer template and
+// The Main scene's painter and games part: the painter with its sheet, tools, shapes, layer template and
 // resize pin; the word-type colours; the tutorials with their clips and the help pop-up with the views' chapters;
 // the entertainment screen, the puzzle and the ninja game (on a canvas of its own, as the main canvas is hidden
 // while it runs); the "Dialogs/TimePicker" prefab.

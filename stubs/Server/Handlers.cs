@@ -1,4 +1,4 @@
-// Stands in for the app's backend: one handler for each `?method=` the app calls (shared/server.md), and the data
+// Stands in for the app's backend: one handler for each `?method=` the app calls (the Methods table), and the data
 // sync. Every answer is {"Code", "Message", "Data"} built from the stored state; ids, sizes, counts and grades are
 // JSON strings, as the app reads them with .str.
 using System;

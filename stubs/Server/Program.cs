@@ -1,6 +1,8 @@
-// Stands in for the app's backend (shared/server.md): an HTTP server on 127.0.0.1 that answers every endpoint the
-// app calls from JSON state in a data folder. `Server <port> <dataDir>` (port 0 = a free one), or in-process through
-// Backend.BackendServer.Start/Stop.
+// Stands in for the app's backend: an HTTP server on 127.0.0.1 that answers from JSON state in a data folder the
+// app's `?method=` calls (version check, licence, modules, statistics, cloud resources, library and grades, friends,
+// messages; the licence and module keys are refused), the data sync at api/sync (the catalogue when the client's
+// hash differs) and GETs of files under images/ and files/. `Server <port> <dataDir>` (port 0 = a free one), or
+// in-process through Backend.BackendServer.Start/Stop.
 using System;
 using System.IO;
 using System.Net;

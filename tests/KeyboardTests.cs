@@ -173,24 +173,14 @@ public class KeyboardTests
     [Fact]
     public void VirtualLists_BuildOnlyTheShownRowsAndMoveThemWhileScrolling()
     {
-        App.Start(true);
-        App.Do("click View_Menu.GoToResources");
+        App.Start(true, d => File.WriteAllText(Path.Combine(d, "CommunicationTables"),
+            "[" + string.Join(",", Enumerable.Range(1, 15).Select(i => "{\"name\":\"Tabela" + i.ToString("00") + "\",\"commands\":[]}")) + "]"));
+        var s = App.Do("key RightArrow", "click secondPanel/resources", "show");
+        Assert.Contains("Tabela10", s);
+        Assert.DoesNotContain("Tabela11", s);
+        Assert.Contains("Tabela15", App.Do("scroll localScroll 0", "show"));
         var scroll = Host.Find("localScroll").GetComponent<ScrollRect>();
         var ctrl = scroll.GetComponent<InstancesCtrl>();
-        var made = new List<InstancesCtrl.InstObject>();
-        for (int i = 0; i < 50; i++)
-        {
-            int n = i;
-            made.Add(() => new GameObject("row" + n, typeof(RectTransform)));
-        }
-        ctrl.Init(made, 1, ctrl.content.GetComponent<LayoutGroup>());
-        App.Do("frames 3");
-        Assert.Equal(10, ctrl.content.childCount);
-        scroll.verticalNormalizedPosition = 0f;
-        ctrl.CheckHeight(scroll.normalizedPosition);
-        App.Do("frames 1");
-        Assert.Equal(new[] { "row41", "row49" }, new[] { ctrl.content.GetChild(0).name, ctrl.content.GetChild(8).name });
-        Assert.Equal(41 * 101, ctrl.content.GetComponent<LayoutGroup>().padding.top);
 
         var rows = Enumerable.Range(0, 30).Select(i => new GameObject("r" + i, typeof(RectTransform)).AddComponent<Row>()).ToList();
         var vis = scroll.gameObject.AddComponent<VisibilityCtrl>();

@@ -114,6 +114,13 @@ public class StartTests
         var tiles = new[] { "communicator", "sentenceMaker", "book", "tasks", "passport", "resources", "entertainment", "settings" };
         var views = new View[] { View_Communicate.Instance, View_Main.Instance, View_Book.Instance, View_TaskManager.Instance,
             View_Passport.Instance, View_Resources.Instance, View_Entertaiment.Instance, View_Settings.Instance };
+        var menu = View_Menu.Instance;
+        App.Do("swipe left 0.05");
+        Assert.True(menu.mainPanel.gameObject.activeSelf);
+        App.Do("swipe left");
+        Assert.True(menu.secondPanel.gameObject.activeSelf);
+        App.Do("swipe right");
+        Assert.True(menu.mainPanel.gameObject.activeSelf);
         for (int i = 0; i < tiles.Length; i++)
         {
             if (i >= 5) App.Do("key RightArrow");

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -17,6 +18,7 @@ public class BasicsTests
         new System.Random(1).NextBytes(big);
         Directory.CreateDirectory(Path.Combine(src.FullName, "sub"));
         File.WriteAllBytes(Path.Combine(src.FullName, "sub", "b.bin"), big);
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(src.FullName, "sub", "deep")).FullName, "c.txt"), "c");
         object zipped = null, unzipped = null;
         var names = new List<string>();
         ZipTool.Zip(Path.Combine(d, "out.gz"), src.FullName, new[] { "a.txt", "sub", "missing" }, o => zipped = o);
@@ -25,7 +27,8 @@ public class BasicsTests
         ZipTool.Unzip(Path.Combine(d, "out.gz"), Path.Combine(d, "dst"), o => unzipped = o, n => names.Add(n));
         Assert.True(Engine.RunUntil(() => unzipped != null, 300));
         Assert.Equal(true, unzipped);
-        Assert.Equal(new[] { "a.txt", "b.bin" }, names);
+        Assert.Equal(new[] { "a.txt", "b.bin", "c.txt" }, names.OrderBy(n => n));
+        Assert.Equal("c", File.ReadAllText(Path.Combine(d, "dst", "c.txt")));
         Assert.Equal("zażółć", File.ReadAllText(Path.Combine(d, "dst", "a.txt")));
         Assert.Equal(big, File.ReadAllBytes(Path.Combine(d, "dst", "b.bin")));
     }
@@ -71,5 +74,7 @@ public class BasicsTests
         Assert.Equal(4, Ranges(r).Count);
         r.AddRange(new FloatRange(-1, true, 10, true));
         Assert.Equal(new float[] { -1 }, Ranges(r).ConvertAll(x => x.start));
+        r.AddRange(new FloatRange(-3, true, -1, false));
+        Assert.Equal(new float[] { -3, -1 }, Ranges(r).ConvertAll(x => x.start));
     }
 }

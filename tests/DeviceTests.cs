@@ -42,7 +42,7 @@ public class DeviceTests
     [Fact]
     public void ImagesGoToAndComeFromTheDevice() // J11
     {
-        App.Start(true, d => Picture(Path.Combine(d, "device", "gallery", "a.png"), 3, 3));
+        App.Start(true, d => { Picture(Path.Combine(d, "device", "gallery", "a.png"), 3, 3); Picture(Path.Combine(d, "device", "camera.png"), 5, 2); });
         var d0 = Application.persistentDataPath;
         bool? saved = null;
         Native.SaveImage.Texture(new Texture2D(4, 4), "saved", ok => saved = ok);
@@ -53,6 +53,10 @@ public class DeviceTests
         Native.LoadImage.MultiFromGallery((ok, paths) => many = paths);
         App.Do("frames 5");
         Assert.Single(many);
+        Texture2D taken = null;
+        new Native.LoadImage().GetImageFromCamera(t => taken = t);
+        App.Do("frames 5");
+        Assert.Equal(5, taken.width);
         var printed = Printed(() => Native.Share.Image(new Texture2D(4, 4), "msg", "caption"));
         Assert.True(File.Exists(Path.Combine(d0, "screenshot.png")));
         Assert.Contains("createChooser", printed);

@@ -259,8 +259,9 @@ public class GridTests
     public void J44_TreeList()
     {
         App.Start(true);
+        object clicked = null;
         var tree = HierarchyContainer.Create();
-        tree.Init(new JSONObject("{\"children\":[{\"name\":\"A\",\"children\":[{\"name\":\"A1\",\"children\":[{\"name\":\"X\"}]},{\"name\":\"A2\"}]},{\"name\":\"B\"}]}"));
+        tree.Init(new JSONObject("{\"children\":[{\"name\":\"A\",\"children\":[{\"name\":\"A1\",\"children\":[{\"name\":\"X\"}]},{\"name\":\"A2\"}]},{\"name\":\"B\"}]}"), true, o => clicked = o);
         App.Do("frames 2");
         Assert.Equal(2, Rows(tree));
         foreach (var i in new[] { 0, 1, 0 })
@@ -272,8 +273,9 @@ public class GridTests
         tree.content.GetChild(0).GetComponent<HierarchyContainerRow>().Action();
         App.Do("frames 2");
         Assert.Equal(new[] { "A", "A1", "X", "A2", "B" }, tree.content.GetComponentsInChildren<HierarchyContainerRow>().Select(r => r.title.text));
+        tree.content.GetChild(2).GetComponentsInChildren<Button>().Single(b => b.name.StartsWith("TextPanel")).Press();
+        Assert.Equal("X", ((JSONObject)((HierarchyContainerElement)clicked).initObject)["name"].str);
 
-        object clicked = null;
         var custom = HierarchyContainer.Create();
         custom.Init(new List<object> { new CustomHI("dane", null, new List<object> { new CustomHI("x", null, null, "dziecko") }, "rodzic") }, o => clicked = o);
         App.Do("frames 2");

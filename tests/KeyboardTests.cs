@@ -148,7 +148,7 @@ public class KeyboardTests
     [Fact]
     public void Settings_DependentRowsFollowTheirParentsDownTheChain()
     {
-        App.Start(true, d => Put(d, "settings.json", "{\"Variants\":[" + Variant("a", 1, "yes", "no") + ","
+        App.Start(true, d => Put(d, "settings.json", "{\"InputFields\":[{\"name\":\"d\",\"type\":0,\"value\":\"\",\"parents\":[{\"parentName\":\"a\",\"parentExpectedValues\":[\"no\"]}]}],\"Variants\":[" + Variant("a", 1, "yes", "no") + ","
             + "{\"name\":\"b\",\"type\":1,\"version\":0,\"variants\":[\"x\",\"y\"],\"current\":0,\"parents\":[{\"parentName\":\"a\",\"parentExpectedValues\":[\"yes\"]}]},"
             + "{\"name\":\"c\",\"type\":1,\"version\":0,\"variants\":[\"x\",\"y\"],\"current\":0,\"parents\":[{\"parentName\":\"b\",\"parentExpectedValues\":[\"x\"]}]}],"
             + "\"Categories\":[{\"categoryName\":\"test\",\"list\":[{\"name\":\"a\",\"type\":1},{\"name\":\"b\",\"type\":1},{\"name\":\"c\",\"type\":1}]}]}"));
@@ -161,6 +161,10 @@ public class KeyboardTests
         Assert.Equal("ab", shown());
         App.Do("click a/switch");
         Assert.Equal("a", shown());
+        App.Do("click okBtn");
+        var file = File.ReadAllText(Settings.self.SettingsPath);
+        App.Start(true, d => Put(d, "settings.json", file));
+        Assert.Equal("a", Settings.GetInputFieldObj("d").parents[0].parentName);
     }
 
     class Row : MonoBehaviour, IDynamicList

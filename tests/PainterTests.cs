@@ -100,6 +100,8 @@ public class PainterTests
         e.Redo();
         Assert.Equal(Color.blue, Px(0, 0));
         Assert.False(Painter.self.next.interactable);
+        e.Clear(); e.AddEvent(); e.Undo();
+        Assert.False(Painter.self.prev.interactable);
     }
 
     [Fact]

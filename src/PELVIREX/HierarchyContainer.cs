@@ -70,9 +70,12 @@ namespace PELVIREX
             {
                 jsonMode = true;
             }
-            int v = CompleteIds(json);
-            Debug.Log("Number of rows = " + v);
-            Init(GetInitObjectChildren(json));
+            if (autocompleteIds)
+            {
+                int v = CompleteIds(json);
+                Debug.Log("Number of rows = " + v);
+            }
+            Init(GetInitObjectChildren(json), onClick, elementPrefab, InitsGenerator);
         }
 
         public void Init(List<object> initList, ObjectMethod onClick = null, GameObject elementPrefab = null, ReturnInits_ObjMethod InitsFilter = null)
@@ -80,6 +83,7 @@ namespace PELVIREX
             if (!initialized)
             {
 
+                initialized = true;
                 initsFilter = InitsFilter;
 
                 this.onClick = onClick;

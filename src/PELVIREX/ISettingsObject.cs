@@ -233,7 +233,7 @@ namespace PELVIREX
         /// </summary>
         public override string GetJson()
         {
-            return JsonUtility.ToJson(this);
+            return base.GetJson();
         }
 
         /// <summary>

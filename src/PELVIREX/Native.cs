@@ -142,10 +142,10 @@ namespace PELVIREX
                     {
                         if (paths == null)
                         {
-                            Callback.Invoke(false, new string[0]);
+                            Callback?.Invoke(false, new string[0]);
                             return;
                         }
-                        Callback.Invoke(true, paths);
+                        Callback?.Invoke(true, paths);
                     }),"","image/*",-1);
             }
 
@@ -155,14 +155,14 @@ namespace PELVIREX
                 {
                     if (!File.Exists(path))
                     {
-                        Callback.Invoke(null);
+                        Callback?.Invoke(null);
                         return;
                     }
                     byte[] bytes = IO.BytesFromFile(path);
                     Texture2D texture = new Texture2D(2, 2, TextureFormat.RGB24, false);
                     texture.LoadImage(bytes);
                     texture.Apply();
-                    Callback.Invoke(texture);
+                    Callback?.Invoke(texture);
                 }),"","image/*",-1);
             }
 

@@ -31,7 +31,7 @@ namespace PELVIREX
         public void AddEvent()
         {
             AddNewEvent();
-            UndoMovesEnabled(true);
+            UndoMovesEnabled(id > 0);
         }
         void AddNewEvent()
         {

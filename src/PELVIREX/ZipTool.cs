@@ -60,10 +60,9 @@ namespace PELVIREX
         {
             s = null;
             byte[] bytes = new byte[sizeof(Int32)];
-            int Readed = zipStream.Read(bytes, 0, sizeof(Int32));
 
             // A short read of the first length marks the end of the stream.
-            if (Readed < sizeof(Int32))
+            if (!Fill(zipStream, bytes))
                 return null;
 
             int FileNameLength = BitConverter.ToInt32(bytes, 0);
@@ -73,21 +72,36 @@ namespace PELVIREX
             for (int i = 0; i < FileNameLength; i++)
             {
                 // Each char takes two bytes, so a 5-char name consumes 10 bytes.
-                zipStream.Read(bytes, 0, sizeof(Char));
+                if (!Fill(zipStream, bytes))
+                    throw new EndOfStreamException();
                 char Letter = BitConverter.ToChar(bytes, 0);
                 FileName.Append(Letter);
             }
             s = FileName.ToString();
 
             bytes = new byte[sizeof(Int32)];
-            zipStream.Read(bytes, 0, sizeof(Int32));
+            if (!Fill(zipStream, bytes))
+                throw new EndOfStreamException();
             int FileLength = BitConverter.ToInt32(bytes, 0);
 
-            // The whole file content is held in memory at once; a stored length of 1024 allocates
-            // 1024 bytes. A read may return fewer bytes than asked, so it is repeated until all are in.
-            bytes = new byte[FileLength];
-            for (int r = 0, n; r < FileLength && (n = zipStream.Read(bytes, r, FileLength - r)) > 0; r += n) ;
-            return bytes;
+            // The whole file content is held in memory, gathered as it is read, so a stored length
+            // larger than the stream holds allocates no more than the stream gives, and is refused.
+            MemoryStream content = new MemoryStream();
+            bytes = new byte[81920];
+            for (int r = 0, n; r < FileLength && (n = zipStream.Read(bytes, 0, Math.Min(bytes.Length, FileLength - r))) > 0; r += n)
+                content.Write(bytes, 0, n);
+            if (content.Length < FileLength)
+                throw new EndOfStreamException();
+            return content.ToArray();
+        }
+
+        // A read may return fewer bytes than asked, so it is repeated until bytes is full or the stream ends.
+        static bool Fill(Stream stream, byte[] bytes)
+        {
+            int r = 0, n;
+            while (r < bytes.Length && (n = stream.Read(bytes, r, bytes.Length - r)) > 0)
+                r += n;
+            return r == bytes.Length;
         }
 
         /// <summary>Reads one record and writes it under sourceDirectory; false at the end of the stream.</summary>
@@ -100,8 +114,11 @@ namespace PELVIREX
             if (progress != null)
                 progress(s);
 
-            // A stored name may include subfolders, which are created before the file is written.
-            string outpath = Path.Combine(sourceDirectory, s);
+            // A stored name may include subfolders, which are created before the file is written;
+            // a name that leads outside sourceDirectory is refused.
+            string outpath = Path.GetFullPath(Path.Combine(sourceDirectory, s));
+            if (!outpath.StartsWith(Path.GetFullPath(sourceDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar))
+                throw new InvalidDataException(s);
             string dir = Path.GetDirectoryName(outpath);
             if(!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
@@ -158,7 +175,7 @@ namespace PELVIREX
             DirectoryInfo dE = new DirectoryInfo(directory);
             // Each file is stored with its name alone, so extraction places it directly under the
             // target directory.
-            foreach (FileInfo infoFE in dE.GetFiles())
+            foreach (FileSystemInfo infoFE in dE.GetFileSystemInfos())
             {
                 if (File.Exists(infoFE.FullName))
                 {

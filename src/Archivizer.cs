@@ -76,8 +76,12 @@ public static class Archivizer
             byte[] bytes = File.ReadAllBytes(archivePath);
             if (bytes.Length < 2 || bytes[0] != 0x1F || bytes[1] != 0x8B)
                 Scuffle(bytes);
-            zip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress);
             string name;
+            // Every record is read once before the header goes to headerCheck, so a damaged archive
+            // is refused before the caller changes anything.
+            using (GZipStream check = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
+                while (ZipTool.ReadRecord(check, out name) != null) ;
+            zip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress);
             byte[] content = ZipTool.ReadRecord(zip, out name);
             if (name != "")
                 throw new InvalidDataException(archivePath);

@@ -44,7 +44,7 @@ public class FloatRange
 
         // Reached only when neither end of fr lies inside, so -1 means fr lies wholly before this
         // range.
-        if (fr.end < this.start) return -1;
+        if (fr.end <= this.start) return -1;
 
         return 0;
     }

@@ -68,8 +68,8 @@ public class FloatRanges
     }
 
     /// <summary>
-    /// Takes the lower start and the higher end along with their inclusion flags; on a tie, fr1's
-    /// flag is used.
+    /// Takes the lower start and the higher end along with their inclusion flags; on a tie, the
+    /// end is included when either range includes it.
     /// </summary>
     public static FloatRange ForceMerge(FloatRange fr0, FloatRange fr1)
     {
@@ -87,7 +87,7 @@ public class FloatRanges
         else
         {
             newStart = fr1.start;
-            newStartIncluded = fr1.startIncluded;
+            newStartIncluded = fr1.startIncluded || (fr0.start == fr1.start && fr0.startIncluded);
         }
 
         if (fr0.end > fr1.end)
@@ -98,7 +98,7 @@ public class FloatRanges
         else
         {
             newEnd = fr1.end;
-            newEndIncluded = fr1.endIncluded;
+            newEndIncluded = fr1.endIncluded || (fr0.end == fr1.end && fr0.endIncluded);
         }
 
         return new FloatRange(newStart, newStartIncluded, newEnd, newEndIncluded);

@@ -55,9 +55,11 @@ public class BackupTests
         Assert.Empty(Directory.GetFiles(dir));
         Assert.Empty(Debug.exceptions);
         Wait(cb => Archivizer.PackArchive(new Dictionary<string, object> { { "USER_ID", "2" } }, D, new[] { "Views" }, Path.Combine(dir, "obcy.gzip"), null, cb, true));
-        foreach (var unreadable in new[] { false, true }) // refused or unreadable: the data stays
+        var own = Path.Combine(D, "own.gzip");
+        Wait(cb => Archivizer.PackArchive(new Dictionary<string, object> { { "USER_ID", PlayerPrefs.GetString("USER_ID") } }, D, new[] { "Config", "Views" }, own, null, cb));
+        foreach (var unreadable in new[] { 0, 1, 2 }) // refused, unreadable or cut short: the data stays
         {
-            if (unreadable) File.WriteAllBytes(Path.Combine(dir, "obcy.gzip"), new byte[] { 1, 2, 3 });
+            if (unreadable > 0) File.WriteAllBytes(Path.Combine(dir, "obcy.gzip"), unreadable == 1 ? new byte[] { 1, 2, 3 } : File.ReadAllBytes(own)[..(int)(new FileInfo(own).Length / 2)]);
             App.Do("click View_Backups/closeBtn", "click backupsBtn", "click BackupElement(Clone)/loadBtn", "click PopUpYesNo/yes");
             Assert.Contains("message: " + Lang.Get("fileLoad_failed"), App.Do("show"));
             Assert.True(File.Exists(Path.Combine(D, "Config", "settings.json")));

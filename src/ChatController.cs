@@ -103,6 +103,7 @@ public class ChatController : SubView
         {
             return;
         }
+        JSONObject address = currentAddress;
 
         WWWForm form = new WWWForm();
         form.AddField("title", "");
@@ -140,9 +141,12 @@ public class ChatController : SubView
 
                 if(answer.code == 200)
                 {
-                    Reload();
+                    if (currentAddress != null)
+                    {
+                        Reload();
+                    }
 
-                    SendPush(currentAddress["onesignal"].str);
+                    SendPush(address["onesignal"].str);
                 }
                 else if(answer.code == -1)
                 {

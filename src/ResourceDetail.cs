@@ -7,6 +7,7 @@
  * the "myGrade" tag, which Disable uses to dispose of pending calls.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using PELVIREX;
@@ -108,11 +109,11 @@ public class ResourceDetail : SubView {
                 if (success) {
                     ServerAnswer s = new ServerAnswer(data.ToString());
                     if (s.code == 100) {
-                        float maxSum = float.Parse(s.data["maxSpace"].str);
-                        float occupancy = float.Parse(s.data["space"].str);
+                        float maxSum = float.Parse(s.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                        float occupancy = float.Parse(s.data["space"].str, CultureInfo.InvariantCulture);
                         // With maxSpace 100, space 90 and size 15, the total is 105 > 100, so the
                         // user sees the warning and nothing is sent.
-                        if (occupancy + float.Parse(tempResource.size) > maxSum) {
+                        if (occupancy + float.Parse(tempResource.size, CultureInfo.InvariantCulture) > maxSum) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();
@@ -127,7 +128,11 @@ public class ResourceDetail : SubView {
                                 }
                             }, "cloud");
                         }
+                    } else {
+                        PELVIREX.UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać statusu chmury.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                     }
+                } else {
+                    PELVIREX.UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać statusu chmury.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                 }
             }, "cloud");
         }, 0);

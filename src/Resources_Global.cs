@@ -8,6 +8,7 @@
  * ForceLayoutsUpdate rebuilds the layout groups after each change to the content.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using PELVIREX;
@@ -114,7 +115,7 @@ public class Resources_Global : SubView {
         actualResource = r;
         // The size string is parsed as a float and formatted by GetMemoryFormat, so size must be
         // numeric.
-        actualTitle.text = string.Format("{0} [{1}]",r.name, Extensions.GetMemoryFormat(float.Parse(r.size)));
+        actualTitle.text = string.Format("{0} [{1}]",r.name, Extensions.GetMemoryFormat(float.Parse(r.size, CultureInfo.InvariantCulture)));
         actualDescription.text = r.description.Replace("\\n", "\n");
         actualsImage.enabled = false;
 
@@ -134,9 +135,9 @@ public class Resources_Global : SubView {
                 if (success) {
                     ServerAnswer s = new ServerAnswer(data.ToString());
                     if (s.code == 100) {
-                        float maxSum = float.Parse(s.data["maxSpace"].str);
-                        float occupancy = float.Parse(s.data["space"].str);
-                        if (occupancy + float.Parse(actualResource.size) > maxSum) {
+                        float maxSum = float.Parse(s.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                        float occupancy = float.Parse(s.data["space"].str, CultureInfo.InvariantCulture);
+                        if (occupancy + float.Parse(actualResource.size, CultureInfo.InvariantCulture) > maxSum) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();
@@ -148,7 +149,11 @@ public class Resources_Global : SubView {
                                 }
                             }, "cloud");
                         }
+                    } else {
+                        PELVIREX.UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać statusu chmury.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                     }
+                } else {
+                    PELVIREX.UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać statusu chmury.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                 }
             }, "cloud");
         }

@@ -3,6 +3,7 @@ using UI = PELVIREX.UI;
 using OneSignalPush.MiniJSON;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -134,6 +135,7 @@ public class Resources_Mine : SubView
                 {
                     foreach (var go in v)
                     {
+                        if (go == null) continue;
                         var ur = go.GetComponent<UniversalResource>();
                         if (ur != null)
                         {
@@ -156,6 +158,7 @@ public class Resources_Mine : SubView
         {
             foreach(var go in v)
             {
+                if (go == null) continue;
                 var ur = go.GetComponent<UniversalResource>();
                 if (ur != null)
                 {
@@ -240,7 +243,7 @@ public class Resources_Mine : SubView
                         messages.Add(Lang.GetFromOldDictionary("langCode", Lang.CaseType.original, languages[i]), string.Format(TextTranslationModule.GetWordInLanguage("Twój przyjaciel ({0}) udostępnił Ci zasób.", languages[i]), Settings.GetInputFieldObj("name").GetValue()));
                     }
                     OneSignalManager.SendNotification(messages, Config_CYRORIX.NotifyType.SharedResource, onesignals
-                        , new Dictionary<string, object>() { { "from", UserConfig.USER_ID }, { "fromName", UserConfig.USER_ID } }
+                        , new Dictionary<string, object>() { { "from", UserConfig.USER_ID }, { "fromName", Settings.GetInputFieldObj("name").GetValue() } }
                     );
 
                     UI.Dialogs.Information.Create("Sukces", "Udostępniono element.");
@@ -352,7 +355,7 @@ public class Resources_Mine : SubView
                         messages.Add(Lang.GetFromOldDictionary("langCode", Lang.CaseType.original, languages[i]), string.Format(TextTranslationModule.GetWordInLanguage("Użytkownik ({0}) dodał Cię do znajomych.", languages[i]), Settings.GetInputFieldObj("name").GetValue()));
                     }
                     OneSignalManager.SendNotification(messages, Config_CYRORIX.NotifyType.NewFriend, recipents
-                        , new Dictionary<string, object>() { { "from", UserConfig.USER_ID }, { "fromName", UserConfig.USER_ID } });
+                        , new Dictionary<string, object>() { { "from", UserConfig.USER_ID }, { "fromName", Settings.GetInputFieldObj("name").GetValue() } });
                 }
             }
             else
@@ -383,20 +386,20 @@ public class Resources_Mine : SubView
                 ServerAnswer sa = new ServerAnswer(data.ToString());
                 if (sa.code == 100)
                 {
-                    maxSpace = float.Parse(sa.data["maxSpace"].str);
-                    freeSpace = float.Parse(sa.data["space"].str);
-                    float messSpace = float.Parse(sa.data["messages_space"].str);
+                    maxSpace = float.Parse(sa.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                    freeSpace = float.Parse(sa.data["space"].str, CultureInfo.InvariantCulture);
+                    float messSpace = float.Parse(sa.data["messages_space"].str, CultureInfo.InvariantCulture);
                     float percent = (freeSpace / maxSpace) * 100;
 
                     cloudText.text = string.Format(TextTranslationModule.GetWord("Wykorzystano {0}% ({1}) z {2}. {3} - zasoby, {4} - wiadomości."), percent.ToString("F0"), freeSpace.GetMemoryFormat(), maxSpace.GetMemoryFormat(), (freeSpace - messSpace).GetMemoryFormat(), messSpace.GetMemoryFormat());
                     cloudBar.fillAmount = freeSpace / maxSpace;
                 }
-                LoadCloud();
             }
             else
             {
                 UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać statusu chmury.");
             }
+            LoadCloud();
         }, category: "cloud");
     }
 
@@ -619,14 +622,15 @@ public class Resources_Mine : SubView
                         foreach (JSONObject j in sa.data.list)
                         {
                             var rj = new ServerResource(j);
-                            tempSpace += float.Parse(rj.size);
+                            tempSpace += float.Parse(rj.size, CultureInfo.InvariantCulture);
+                            float spaceSoFar = tempSpace;
                             cloudObjects.Add(new InstancesCtrl.InstObject(() =>
                             {
                                 var res = Instantiate(resPrefab, cloudContainer);
                                 res.transform.localScale = Vector3.one;
                                 cloudContainerList.Add(res);
                                 string name = rj.name;
-                                if (tempSpace > maxSpace)
+                                if (spaceSoFar > maxSpace)
                                 {
                                     name += $" ({TextTranslationModule.GetWord("niedostępne")})";
                                     rj.overSpace = true;
@@ -738,7 +742,7 @@ public class Resources_Mine : SubView
                                     UI.Dialogs.PopUpYesNo.Create("Zaakceptować udostępniamy zasób?", null, () =>
                                     {
 
-                                        if (freeSpace + float.Parse(rj.size) > maxSpace)
+                                        if (freeSpace + float.Parse(rj.size, CultureInfo.InvariantCulture) > maxSpace)
                                         {
                                             UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.");
                                         }
@@ -782,13 +786,12 @@ public class Resources_Mine : SubView
                         }
                     }
                 }
-
-                LoadSharedStepTwo();
             }
             else
             {
                 UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać zasobów.");
             }
+            LoadSharedStepTwo();
             LoadBar.Stop();
         }, category: "cloud");
     }
@@ -807,14 +810,15 @@ public class Resources_Mine : SubView
                         foreach (JSONObject j in sa.data.list)
                         {
                             var rj = new ServerResource(j);
-                            tempSpace += float.Parse(j["size"].str);
+                            tempSpace += float.Parse(j["size"].str, CultureInfo.InvariantCulture);
+                            float spaceSoFar = tempSpace;
                             cloudObjects.Add(new InstancesCtrl.InstObject(() =>
                             {
                                 var res = Instantiate(resPrefab, cloudContainer);
                                 cloudContainerList.Add(res);
                                 res.transform.localScale = Vector3.one;
                                 string name = j["name"].str;
-                                if (tempSpace > maxSpace)
+                                if (spaceSoFar > maxSpace)
                                 {
                                     name += " (niedostępne)";
                                     rj.overSpace = true;
@@ -885,7 +889,6 @@ public class Resources_Mine : SubView
                                 return res;
                             }));
                         }
-                        cloudContainer.parent.GetComponent<InstancesCtrl>().Init(cloudObjects, 1, cloudContainer.GetComponent<LayoutGroup>());
                     }
                 }
             }
@@ -893,6 +896,7 @@ public class Resources_Mine : SubView
             {
                 UI.Dialogs.Information.Create("Uwaga", "Nie udało się pobrać zasobów.");
             }
+            cloudContainer.parent.GetComponent<InstancesCtrl>().Init(cloudObjects, 1, cloudContainer.GetComponent<LayoutGroup>());
             StaticElements.Instance.cornerLoader.SetActive(false);
         }, category: "cloud");
     }

@@ -3,6 +3,7 @@
  * list of downloadable files.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -46,8 +47,8 @@ public class ServerResource {
         gradeAvg = 0f;
 
         if(j.HasField("grade")) {
-            if (!j["grade"]["count"].IsNull) gradeCount = float.Parse(j["grade"]["count"].str);
-            if (!j["grade"]["sum"].IsNull)  gradeSum = float.Parse(j["grade"]["sum"].str);
+            if (!j["grade"]["count"].IsNull) gradeCount = float.Parse(j["grade"]["count"].str, CultureInfo.InvariantCulture);
+            if (!j["grade"]["sum"].IsNull)  gradeSum = float.Parse(j["grade"]["sum"].str, CultureInfo.InvariantCulture);
 
             // The average is computed only when both count and sum are positive, so a resource
             // with no grades keeps 0 and never divides by zero.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using PELVIREX;
@@ -33,6 +34,10 @@ public class UniversalResource : MonoBehaviour, IClear, IInit, IDynamicList
         this.sizeMethod = sizeMethod;
 
         onClick = clickMethod;
+        if (s != null)
+        {
+            img.sprite = s;
+        }
 
 		Visible();
 	}
@@ -41,7 +46,7 @@ public class UniversalResource : MonoBehaviour, IClear, IInit, IDynamicList
     {
         DisplayAsList();
         txt.text = title;
-        float sizef = float.Parse(size);
+        float sizef = float.Parse(size, CultureInfo.InvariantCulture);
         sizeText.text = Extensions.GetMemoryFormat(sizef);
 
         onClick = clickMethod;
@@ -142,7 +147,7 @@ public class UniversalResource : MonoBehaviour, IClear, IInit, IDynamicList
         else if (pictogramTexture != null)
         {
             ImageUtility.GetTextureSeparated(pictogramTexture, (bytes, o) => {
-                if (bytes != null && this.gameObject != null && visible)
+                if (bytes != null && this != null && visible)
                 {
                     Texture2D texturePicto = new Texture2D(1, 1, TextureFormat.RGBA32, false);
                     texturePicto.LoadImage(bytes);

@@ -1,6 +1,7 @@
 // Cloud resources, library, friends, chat and pushes (J30-J38), through the scene that start/ builds, on the
 // backend stand-in; the full build begins behind the licence check from a registered install's files.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -80,6 +81,9 @@ public class CloudTests
         App.Do("type searchIF Pi", "click displayTypeBtn");
         Assert.Contains("Pies", App.Do("show"));
         Assert.Empty(Debug.exceptions);
+        // the stand-in fails GetSharedWithMe on the empty grade of the accepted Piłka; the rest is still listed
+        Full("1", t => t.Replace("\"grade\": \"4\"", "\"grade\": \"\"").Replace("\"accepted\": false }", "\"accepted\": false }, { \"resource\": \"1\", \"user\": \"1\", \"accepted\": true }"));
+        Assert.Contains("txt: Pies", Open());
     }
 
     [Fact]
@@ -126,7 +130,7 @@ public class CloudTests
     [Fact]
     public void J32_AcceptAndDeclineShares_OverSpaceRefused()
     {
-        Full("1", s => s.Replace("\"maxSpace\": \"10485760\", \"modules\": [\"1\", \"2\"]", "\"maxSpace\": \"1000\", \"modules\": [\"1\", \"2\"]"));
+        Full("1", s => s.Replace("\"maxSpace\": \"10485760\", \"modules\": [\"1\", \"2\"]", "\"maxSpace\": \"1000.5\", \"modules\": [\"1\", \"2\"]"));
         Open();
         Press("Pies", "acceptBtn");
         App.Do("click PopUpYesNo/yes");
@@ -136,6 +140,26 @@ public class CloudTests
         Press("Pies", "declineBtn");
         App.Do("click PopUpYesNo/yes");
         Assert.Empty(State()["shares"].AsArray());
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("pl-PL"); // decimal comma, while the server sends 1000.5
+        try
+        {
+            App.Do("click globalTab");
+            Press("Piłka");
+            App.Do("click ResourceDetail/getBtn", "click PopUpYesNo/yes");
+            Assert.Contains("Brak wolnego miejsca w chmurze.", App.Do("show"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        // own Piłka (2048), then shared Pies (3072 in all) and Piłka (5120): only the last is beyond 4000
+        Full("1", s => s.Replace("\"10485760\", \"modules\": [\"1\", \"2\"]", "\"4000\", \"modules\": [\"1\", \"2\"]").Replace("\"mine\": []", "\"mine\": [\"1\"]")
+            .Replace("\"accepted\": false", "\"accepted\": true }, { \"resource\": \"1\", \"user\": \"1\", \"accepted\": true"));
+        string shown = Open();
+        Assert.Contains("txt: Piłka\n", shown);
+        Assert.Contains("txt: Pies\n", shown);
+        Assert.Contains("txt: Piłka (niedostępne)", shown);
     }
 
     [Fact]

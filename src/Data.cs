@@ -387,7 +387,7 @@ public class Data : MonoBehaviour
         }
         else
         {
-            Debug.Log(json["Message"]);
+            Debug.Log(json != null ? json["Message"] : null);
             self.actualizationInProgress = false;
             CallbackCall(false);
         }

@@ -132,7 +132,7 @@ public class Tutorial : View
 		player.Stop();
 
 		List<object> data = new List<object>();
-		GameObject tempObj = new GameObject();
+		GameObject tempObj = null;
 		int i = 0;
 		foreach (TutorialUnit bi in tutorials)
 		{

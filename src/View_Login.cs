@@ -86,7 +86,8 @@ public class View_Login : View
 					{
 						View_Backups.self.Load(fis[0].FullName, delegate (bool success)
 						{
-							PlayerPrefs.SetInt("DemoImported", 1);
+							if (success)
+								PlayerPrefs.SetInt("DemoImported", 1);
 							Config_CYRORIX.ReloadScene();
 						});
 					});
@@ -188,9 +189,9 @@ public class View_Login : View
 				PELVIREX.UI.Dialogs.Information.Create("Błąd bazy!", obj["Message"].str, null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
 			}
 		}
-		else
+		else if (int.TryParse(PlayerPrefs.GetString("USER_ID"), out int storedID))
 		{
-			UserConfig.USER_ID = int.Parse(PlayerPrefs.GetString("USER_ID"));
+			UserConfig.USER_ID = storedID;
 			UserConfig.USER_LOGIN = "LOGIN";
 			UserConfig.USER_NAME = "NAME";
 			UserConfig.USER_FRIEND_KEY = PlayerPrefs.GetString("USER_FK");

@@ -77,11 +77,12 @@ public class KeyboardTests
         var was = Lang.GetCurrentLanguage();
         try
         {
-            foreach (var lang in new[] { "English", "Polish", "German", "French", "Macedonian" })
+            foreach (var lang in new[] { "English", "Polish", "German", "French", "Macedonian", "Czech" })
             {
                 Lang.SetLanguage(lang);
                 var names = Open().keyboard.GetKeys().Select(k => k.name).ToList();
                 first[lang] = names[0] + names[5] + (names.Contains("key_alt") ? "+alt" : "");
+                if (lang == "Czech") first[lang] = App.Do("click key_alt") + MyKeyboard.currentKeyboard.keyboard.GetKeys()[1].name;
                 App.Do("click CloseGo");
             }
         }
@@ -91,6 +92,7 @@ public class KeyboardTests
         Assert.Equal("key_qkey_z+alt", first["German"]);
         Assert.StartsWith("key_a", first["French"]);
         Assert.StartsWith("key_љ", first["Macedonian"]);
+        Assert.Equal("key_ě", first["Czech"]);
     }
 
     [Fact]

@@ -73,6 +73,12 @@ public class StartTests
         Assert.Contains("View_Menu/loginAs: Anna Nowak", App.Do("wait 5", "show"));
         Assert.Equal(2, UserConfig.USER_ID);
         Assert.Empty(Debug.exceptions);
+
+        View_Login.demoLoadAsked = false; // a device that never stored a user id, with the backend out of reach
+        App.Start(false, d => App.Registered(d, userId: null));
+        System.Environment.SetEnvironmentVariable("APP_SERVER", null);
+        App.Do("click View_Login/loginBtn", "type PopUpText/input anna", "click PopUpText/ok", "frames 3");
+        Assert.True(Host.Find("View_Login/loginBtn").GetComponent<UnityEngine.UI.Button>().interactable);
     }
 
     [Fact]

@@ -419,7 +419,7 @@ namespace Cyrorix {
 			case "Czech":
 				keyboard.NewLine ();
 				keyboard.NewKey ("é");
-				keyboard.NewKey ("ê");
+				keyboard.NewKey ("ě");
 				keyboard.NewKey ("ř");
 				keyboard.NewKey ("ť");
 				keyboard.NewKey ("ž");
@@ -704,7 +704,7 @@ namespace Cyrorix {
 				keyboard.NewLine ();
 				keyboard.NewKey ("À");
 				keyboard.NewKey ("Æ");
-				keyboard.NewKey ("É");
+				keyboard.NewKey ("È");
 				keyboard.NewKey ("Ê");
 				keyboard.NewKey ("Ù");
 				keyboard.NewKey ("Ü");
@@ -713,7 +713,7 @@ namespace Cyrorix {
 				keyboard.NewLine ();
 				keyboard.NewKey ("Â");
 				keyboard.NewKey ("Ë");
-				keyboard.NewKey ("é");
+				keyboard.NewKey ("É");
 				keyboard.NewKey ("Ÿ");
 				keyboard.NewKey ("Û");
 				keyboard.NewKey ("Î");

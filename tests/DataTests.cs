@@ -1,4 +1,4 @@
-// Issue 3, data: the pictogram data at start (J15), the actualization by hash (J16), the version check (J17), and the
+// Data: the pictogram data at start (J15), the actualization by hash (J16), the version check (J17), and the
 // rules they rest on (AppStruct load with the user's own data, Settings, Lang).
 using System;
 using System.IO;

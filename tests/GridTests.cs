@@ -1,4 +1,5 @@
-// Issue 6 (J14, J39-J45) through the scene that start/ builds, and the rules they rest on.
+// Small parts, tiles, grids and their settings, PDF, the tree list (J14, J39-J45), through the scene that start/
+// builds, and the rules they rest on.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

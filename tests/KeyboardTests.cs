@@ -1,4 +1,4 @@
-// Issue 5: the on-screen keyboard (J24), the settings screen (J25), virtual lists (J26), the click sound (J28)
+// The on-screen keyboard (J24), the settings screen (J25), virtual lists (J26), the click sound (J28)
 // and switch access (J29), driven through the scene that start/ builds.
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 
 namespace Cyrorix {
 	public class KeyboardCyrorix : MonoBehaviour {
-		UnityAction<List<GameObject>> Updatekeyslist;
+		UnityAction<List<GameObject>> updateKeysList;
 
 		public Keyboard keyboard;
 		public Sprite remove;
@@ -21,7 +21,7 @@ namespace Cyrorix {
 
 		UnityAction<Keyboard> initialization;
 
-		List<string> list = new List<string>();
+		List<string> words = new List<string>();
 		public char[] separators = new char[] { '.', ',', '!', '?', ' '};
 
 		public InputField input;
@@ -45,7 +45,7 @@ namespace Cyrorix {
 			var kt = go.GetComponent<KeyboardCyrorix> ();
 			kt.initialization = Initialization;
 			kt.callback = Callback;
-			kt.Updatekeyslist = UpdateKeysList;
+			kt.updateKeysList = UpdateKeysList;
 			kt.keyboard.OnInit = OnInit;
 			kt.input.text = initvalue;
 
@@ -73,29 +73,28 @@ namespace Cyrorix {
 		bool isShiftOn;
 		bool isAltOn;
 
-		string cat;
+		string configFolder;
 		string file;
 		void Awake () {
 			input.readOnly = true;
 
-			cat = Path.Combine(Application.persistentDataPath, "Config");
-			if ( !Directory.Exists(cat) ) {
-				Directory.CreateDirectory(cat);
+			configFolder = Path.Combine(Application.persistentDataPath, "Config");
+			if ( !Directory.Exists(configFolder) ) {
+				Directory.CreateDirectory(configFolder);
 			}
-			file = Path.Combine (cat,"keyboard_ditionary");
+			file = Path.Combine (configFolder,"keyboard_ditionary");
 
 			if (File.Exists (file)) {
-				object obj = PELVIREX.IO.LoadFromFile (file);
-				list = obj as List<string>;
+				words = PELVIREX.IO.LoadFromFile (file) as List<string>;
 			} 
 		}
 		void AddToList(string word) {
-			list.Add (word);
-			if (list.Count > 100000)
-				list.RemoveRange (0, 1000);
+			words.Add (word);
+			if (words.Count > 100000)
+				words.RemoveRange (0, 1000);
 		}
 		void Save() {
-			PELVIREX.IO.SaveToFile (file, list);
+			PELVIREX.IO.SaveToFile (file, words);
 		}
 
 		void StartInitialization() {
@@ -116,10 +115,10 @@ namespace Cyrorix {
 		}
 			
 		void UpdateKeys () {
-			if (Updatekeyslist != null) {
+			if (updateKeysList != null) {
 				List<GameObject> newList;
-				var list = keyboard.GetKeys (); 
-				newList = new List<GameObject> (list.Count + 5);
+				var keys = keyboard.GetKeys (); 
+				newList = new List<GameObject> (keys.Count + 5);
 
 				newList.Add (CloseGo);
 				newList.Add (ReadGo);
@@ -129,8 +128,8 @@ namespace Cyrorix {
 						newList.Add (b.gameObject);
 				}
 					
-				newList.AddRange (list);
-				Updatekeyslist.Invoke (newList);
+				newList.AddRange (keys);
+				updateKeysList.Invoke (newList);
 			}
 		}
 
@@ -966,8 +965,7 @@ namespace Cyrorix {
 				if (end < 0)
 					end = 0;
 				if ((end - start + 1) > 1) {
-					string str = input.text.Substring (start, end - start + 1);
-					TryAddToList (str);
+					TryAddToList (input.text.Substring (start, end - start + 1));
 					for (int i = 0; i < bt.Length; i++) {
 						su [i].text = "";
 					}
@@ -977,22 +975,22 @@ namespace Cyrorix {
 
 		void TryAddToList (string word) {
 			if (word.Length > 1) {			
-				list.Remove (word);
+				words.Remove (word);
 				AddToList (word);
 			}
 		}
 
 		void TryAddToListAll () {
-			string[] r = input.text.Split (separators);
-			for (int i = 0; i < r.Length; i++) {
-				TryAddToList (r [i]);
+			string[] parts = input.text.Split (separators);
+			for (int i = 0; i < parts.Length; i++) {
+				TryAddToList (parts [i]);
 			}
 		}
 			
 		public void SearchForWord () {
 			CurrentWord (delegate(int start, int end) {
 				string word = input.text.Substring(start, end-start+1);
-				List<string> found = list.FindAll (delegate(string x) {
+				List<string> found = words.FindAll (delegate(string x) {
 					return x.StartsWith(word)&& x!=word;
 				} );
 				bool changes=false;

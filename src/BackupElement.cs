@@ -41,11 +41,11 @@ public class BackupElement : MonoBehaviour
 
     string GetPassword()
     {
-        var pass = Settings.GetInputFieldObj("password");
+        var passwordField = Settings.GetInputFieldObj("password");
         string password = "";
-        if(pass != null)
+        if(passwordField != null)
         {
-            password = pass.GetValue();
+            password = passwordField.GetValue();
         }
 
         return password;
@@ -57,19 +57,19 @@ public class BackupElement : MonoBehaviour
         var presets = IO.ReadFromFile(Settings.self.SettingsPath);
         if(presets != null)
         {
-            JSONObject jsonP = new JSONObject(presets, -2, false, false);
+            JSONObject settingsJson = new JSONObject(presets, -2, false, false);
 
-            if (jsonP.HasField("InputFields"))
+            if (settingsJson.HasField("InputFields"))
             {
-                List<JSONObject> inputfields = jsonP["InputFields"].list;
+                List<JSONObject> inputfields = settingsJson["InputFields"].list;
                 if (inputfields != null)
                 {
-                    foreach (JSONObject ipf in inputfields)
+                    foreach (JSONObject inputField in inputfields)
                     {
-                        if (ipf["name"].str == "password")
+                        if (inputField["name"].str == "password")
                         {
-                            ipf["value"].str = Cryptography.Encrypt(pass);
-                            IO.SaveToFile(Settings.self.SettingsPath, jsonP.ToString());
+                            inputField["value"].str = Cryptography.Encrypt(pass);
+                            IO.SaveToFile(Settings.self.SettingsPath, settingsJson.ToString());
                             break;
                         }
                     }

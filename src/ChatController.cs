@@ -78,10 +78,10 @@ public class ChatController : SubView
         View_PickElements.Instance.Enable(categories, currentSentence,
                 (o) =>
                 {
-                    List<int> test = o as List<int>;
-                    if (test != null)
+                    List<int> picked = o as List<int>;
+                    if (picked != null)
                     {
-                        currentSentence = new List<int>(test);
+                        currentSentence = new List<int>(picked);
                     }
                 }
             , true, false, false, string.Format(TextTranslationModule.GetWord("Wybierz wyrażenie (max. {0} piktogramów)"), 10), true, true, true, 10);

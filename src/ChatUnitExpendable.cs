@@ -68,13 +68,13 @@ public class ChatUnitExpendable : MonoBehaviour, IClear
                 link += ".dat";
             }
 
-            ServerManager.GetTextureFromServer(link, (b, t) =>
+            ServerManager.GetTextureFromServer(link, (success, texture) =>
             {
-                if(b)
+                if(success)
                 {
-                    if (t != null)
+                    if (texture != null)
                     {
-                        sentenceImage.sprite = t.ToSprite();
+                        sentenceImage.sprite = texture.ToSprite();
                     }
                 }
             }, category: "msg" + message.id);

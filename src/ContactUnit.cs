@@ -58,9 +58,9 @@ public class ContactUnit : MonoBehaviour, IClear, IMessangerUnit
                     {
                         avatarGenerated = true;
 
-                        Texture2D tx = new Texture2D(1, 1, TextureFormat.RGBA32, false);
-                        tx.LoadImage(bytes);
-                        avatar.sprite = Sprite.Create(tx, new Rect(0f, 0f, tx.width, tx.height), new Vector2(0.5f, 0.5f));
+                        Texture2D texture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
+                        texture.LoadImage(bytes);
+                        avatar.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                     }
                 }, null, false);
             }
@@ -107,25 +107,25 @@ public class ContactUnit : MonoBehaviour, IClear, IMessangerUnit
         });
     }
 
-    void DeleteCallback(bool b, object o)
+    void DeleteCallback(bool success, object data)
     {
-        if (b)
+        if (success)
         {
-            JSONObject bd = new JSONObject(o.ToString());
+            JSONObject answer = new JSONObject(data.ToString());
 
-            if (bd["Code"].i == 200)
+            if (answer["Code"].i == 200)
             {
                 UI.Dialogs.Information.Create("Sukces", "Usunięto przyjaciela");
                 Resources_Mine.Instance.LoadContacts();
             }
             else
             {
-                UI.Dialogs.Information.Create("Błąd bazy", bd["Message"].str);
+                UI.Dialogs.Information.Create("Błąd bazy", answer["Message"].str);
             }
         }
         else
         {
-            UI.Dialogs.Information.Create("Błąd serwera!", o.ToString());
+            UI.Dialogs.Information.Create("Błąd serwera!", data.ToString());
         }
     }
 

@@ -103,24 +103,22 @@ public class ColorsController : MonoBehaviourPELVIREX {
 
     public Color GetMyColor(int type)
     {
-        int typeColor = GetMyTypeColorID(type);
+        int colorID = GetMyTypeColorID(type);
 
-        int colorCode = ColorCode;
-        if (colorCode == 0)
+        if (ColorCode == 0)
         {
-            return simpleColors[typeColor];
+            return simpleColors[colorID];
         }
         else
         {
-            return extendedColors[typeColor];
+            return extendedColors[colorID];
         }
 
     }
 
     public int GetMyTypeColorID(int type)
     {
-        int colorCode = ColorCode;
-        if (colorCode == 0)
+        if (ColorCode == 0)
         {
 
 
@@ -177,15 +175,14 @@ public class ColorsController : MonoBehaviourPELVIREX {
 
     public string GetMyTypeNamePlural(int type)
     {
-        int typeColor = GetMyTypeColorID(type);
-        int colorCode = ColorCode;
-        if (colorCode == 0)
+        int colorID = GetMyTypeColorID(type);
+        if (ColorCode == 0)
         {
-            return simpleNames[typeColor];
+            return simpleNames[colorID];
         }
         else
         {
-            return extendedNames[typeColor];
+            return extendedNames[colorID];
         }
     }
 

@@ -929,16 +929,16 @@ namespace Cyrorix {
 				RemoveSelection ();
 		}
 		void RemoveSelection () {
-			int st, ed;
+			int start, end;
 			if (selectStart > selectEnd) {
-				st = selectEnd;
-				ed = selectStart;
+				start = selectEnd;
+				end = selectStart;
 			} else {
-				ed = selectEnd;
-				st = selectStart;
+				end = selectEnd;
+				start = selectStart;
 			}
-			caretPos = st;
-			int deleteLength = ed - st;
+			caretPos = start;
+			int deleteLength = end - start;
 			input.text = input.text.Remove (caretPos, deleteLength);
 		}
 
@@ -1027,23 +1027,23 @@ namespace Cyrorix {
 
 		void CurrentWord (UnityAction<int, int> action, int endSub = 0) {
 			if (input.text.Length > 0) {
-				int ed = caretPos + endSub;
-				ed = Mathf.Clamp (ed, 0, input.text.Length-1);
-				int st = ed;
-				if (CheckSeparation (input.text [ed])) ed -= 1;
+				int end = caretPos + endSub;
+				end = Mathf.Clamp (end, 0, input.text.Length-1);
+				int start = end;
+				if (CheckSeparation (input.text [end])) end -= 1;
 				else
-					while (ed < input.text.Length-1) {
-						if (CheckSeparation (input.text [ed+1])) break;
-						ed += 1;
+					while (end < input.text.Length-1) {
+						if (CheckSeparation (input.text [end+1])) break;
+						end += 1;
 					}
-				if (CheckSeparation (input.text [st])) st += 1;
+				if (CheckSeparation (input.text [start])) start += 1;
 				else
-					while (st > 0) {
-						if (CheckSeparation (input.text [st-1])) break;
-						st -= 1;
+					while (start > 0) {
+						if (CheckSeparation (input.text [start-1])) break;
+						start -= 1;
 					}
-				if ((ed - st) >= 0)
-					action (st, ed);
+				if ((end - start) >= 0)
+					action (start, end);
 			}
 		}
 

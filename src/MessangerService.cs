@@ -89,46 +89,46 @@ public class MessangerService : MonoBehaviour
 					ServerAnswer res = new ServerAnswer(data.ToString());
 					if(res.data.IsArray)
 					{
-						bool flag = false;
+						bool anyNew = false;
 						// Messages the user sent are skipped. A message counts as new when its
 						// sender has no read entry or its id is above the stored one, e.g. id 100
 						// from sender 9 with 95 stored.
-						foreach(JSONObject obj in res.data.list)
+						foreach(JSONObject message in res.data.list)
 						{
-							if(int.Parse(obj["from_user"].str)!=UserConfig.USER_ID)
+							if(int.Parse(message["from_user"].str)!=UserConfig.USER_ID)
 							{
-								if(receivedMessages.ContainsKey(obj["from_user"].str))
+								if(receivedMessages.ContainsKey(message["from_user"].str))
 								{
-									if(int.Parse(receivedMessages[obj["from_user"].str])<int.Parse(obj["id"].str))
+									if(int.Parse(receivedMessages[message["from_user"].str])<int.Parse(message["id"].str))
 									{
-										flag = true;
-										if(newMessages.ContainsKey(obj["from_user"].str))
+										anyNew = true;
+										if(newMessages.ContainsKey(message["from_user"].str))
 										{
-											newMessages[obj["from_user"].str] = obj["id"].str;
+											newMessages[message["from_user"].str] = message["id"].str;
 										}
 										else
 										{
-											newMessages.Add(obj["from_user"].str,obj["id"].str);
+											newMessages.Add(message["from_user"].str,message["id"].str);
 										}
 									}
 								}
 								else
 								{
-									flag = true;
-									if(newMessages.ContainsKey(obj["from_user"].str))
+									anyNew = true;
+									if(newMessages.ContainsKey(message["from_user"].str))
 									{
-										newMessages[obj["from_user"].str] = obj["id"].str;
+										newMessages[message["from_user"].str] = message["id"].str;
 									}
 									else
 									{
-										newMessages.Add(obj["from_user"].str,obj["id"].str);
+										newMessages.Add(message["from_user"].str,message["id"].str);
 									}
 								}
 							}
 						}
 						// If anything new arrived, an open mailer is told directly; otherwise the
 						// button appears so NewMessageAction can open the mailer.
-						if(flag)
+						if(anyNew)
 						{
 							if(View_Resources.Instance.mailer.IsActive())
 							{
@@ -149,27 +149,27 @@ public class MessangerService : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Records key as read for friend and keeps only the larger id: with 95 stored, key 100 stores
-	/// 100, while key 90 leaves 95. The unread entry is removed only when it equals key exactly, so
-	/// a newer unread id survives reading an older one. Keys must parse as Int32 or the call
-	/// throws.
+	/// Records messageId as read for friend and keeps only the larger id: with 95 stored, messageId
+	/// 100 stores 100, while 90 leaves 95. The unread entry is removed only when it equals messageId
+	/// exactly, so a newer unread id survives reading an older one. Ids must parse as Int32 or the
+	/// call throws.
 	/// </summary>
-	public void AddState(string friend,string key)
+	public void AddState(string friend,string messageId)
 	{
 		if (!receivedMessages.ContainsKey(friend))
 		{
-			receivedMessages.Add (friend,key);
+			receivedMessages.Add (friend,messageId);
 		}
 		else
 		{
-			if(Int32.Parse(key) > Int32.Parse(receivedMessages[friend]))
+			if(Int32.Parse(messageId) > Int32.Parse(receivedMessages[friend]))
 			{
-				receivedMessages [friend] = key;
+				receivedMessages [friend] = messageId;
 			}
 		}
 		if(newMessages.ContainsKey(friend))
 		{
-			if(newMessages[friend] == key)
+			if(newMessages[friend] == messageId)
 			{
 				newMessages.Remove (friend);
 			}
@@ -182,13 +182,13 @@ public class MessangerService : MonoBehaviour
 		receivedMessages.Clear ();
 		// Expects a JSON array of {client, value} objects as written by SaveReceivedState;
 		// anything else leaves the dictionary empty.
-		JSONObject obj = new JSONObject((IO.ReadFromFile (UserConfig.receivedMessagesPath)).ToString());
-		if (obj.IsArray) 
+		JSONObject saved = new JSONObject((IO.ReadFromFile (UserConfig.receivedMessagesPath)).ToString());
+		if (saved.IsArray) 
 		{
-			foreach (JSONObject single in obj.list) 
+			foreach (JSONObject entry in saved.list) 
 			{
 				// Add throws if the file holds a duplicate client entry.
-				receivedMessages.Add (single ["client"].str, single ["value"].str);
+				receivedMessages.Add (entry ["client"].str, entry ["value"].str);
 			}
 		}
 		
@@ -202,29 +202,29 @@ public class MessangerService : MonoBehaviour
 	{
 		if (receivedMessages.Count > 0)
 		{
-			List<string> strList = new List<string> (receivedMessages.Values);
-			strList.Sort (
+			List<string> ids = new List<string> (receivedMessages.Values);
+			ids.Sort (
 				delegate(string x, string y) {
 					int a =  Int32.Parse (x);
 					return (Int32.Parse (y).CompareTo (a));
 			});
-			return Int32.Parse(strList[0]);
+			return Int32.Parse(ids[0]);
 		}
 		return 0;
 	}
 
 	public void SaveReceivedState()
 	{
-		JSONObject objs = new JSONObject ();
+		JSONObject entries = new JSONObject ();
 		foreach (string key in receivedMessages.Keys) 
 		{
-			JSONObject obj = new JSONObject ();
-			obj.AddField ("client",key);
-			obj.AddField ("value",receivedMessages [key]);
-			objs.Add (obj);
+			JSONObject entry = new JSONObject ();
+			entry.AddField ("client",key);
+			entry.AddField ("value",receivedMessages [key]);
+			entries.Add (entry);
 		}
 
 		// Rewrites the whole file on each call, so AddState persists immediately.
-		IO.SaveToFile (UserConfig.receivedMessagesPath,objs.ToString());
+		IO.SaveToFile (UserConfig.receivedMessagesPath,entries.ToString());
 	}
 }

@@ -95,9 +95,9 @@ public class Data : MonoBehaviour
 
     private void LangChange()
     {
-        if(int.TryParse(Lang.GetFromOldDictionary("_DataLangID", Lang.CaseType.original), out int L))
+        if(int.TryParse(Lang.GetFromOldDictionary("_DataLangID", Lang.CaseType.original), out int langID))
         {
-            currentLang = L;
+            currentLang = langID;
         }
         else if(pLanguage.Count > 0)
         {
@@ -440,10 +440,10 @@ public class Data : MonoBehaviour
     }
 
     //-------------POMOCNICZE
-    private void CallbackCall(bool ret)
+    private void CallbackCall(bool success)
     {
         if (Callback != null)
-            Callback(ret);
+            Callback(success);
         Callback = null;
     }
 

@@ -792,7 +792,6 @@ public class Data : MonoBehaviour
                     JSONObject jsonImage = new JSONObject(parameters["imgs"] as string);
                     string importPictoName = parameters["cmdViewName"] as string;
                     Dictionary<int, int> oldToNew = new Dictionary<int, int>();
-                    List<Pictogram> list = pictograms.Values.ToList();
                     JSONObject jsonPictograms = new JSONObject(parameters["pics"] as string);
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count>0)
                     {
@@ -1015,7 +1014,6 @@ public class Data : MonoBehaviour
                     JSONObject jsonImage = new JSONObject(parameters["imgs"] as string);
                     string importPictoName = parameters["drtName"] as string;
                     Dictionary<int, int> oldToNew = new Dictionary<int, int>();
-                    List<Pictogram> list = pictograms.Values.ToList();
                     JSONObject jsonPictograms = new JSONObject(parameters["pics"] as string);
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count > 0)
                     {

@@ -25,10 +25,10 @@ public class FloatRanges
         {
             if (merged != null)
             {
-                FloatRange merge2 = Merge(this.ranges[i], merged);
-                if (merge2 == null) break;
+                FloatRange widened = Merge(this.ranges[i], merged);
+                if (widened == null) break;
                 rangesToRemoveIds.Add(i);
-                merged = merge2;
+                merged = widened;
             }
             else
             {

@@ -4,7 +4,7 @@ using UnityEngine;
 public class HierarchyUniversalResource
 {
     public VoidMethod vm;
-    public Sprite s;
+    public Sprite sprite;
     public string title = "";
     public string size = "";
 }

@@ -95,9 +95,9 @@ public class Data : MonoBehaviour
 
     private void LangChange()
     {
-        if(int.TryParse(Lang.GetFromOldDictionary("_DataLangID", Lang.CaseType.original), out int L))
+        if(int.TryParse(Lang.GetFromOldDictionary("_DataLangID", Lang.CaseType.original), out int langID))
         {
-            currentLang = L;
+            currentLang = langID;
         }
         else if(pLanguage.Count > 0)
         {
@@ -440,10 +440,10 @@ public class Data : MonoBehaviour
     }
 
     //-------------POMOCNICZE
-    private void CallbackCall(bool ret)
+    private void CallbackCall(bool success)
     {
         if (Callback != null)
-            Callback(ret);
+            Callback(success);
         Callback = null;
     }
 
@@ -792,7 +792,6 @@ public class Data : MonoBehaviour
                     JSONObject jsonImage = new JSONObject(parameters["imgs"] as string);
                     string importPictoName = parameters["cmdViewName"] as string;
                     Dictionary<int, int> oldToNew = new Dictionary<int, int>();
-                    List<Pictogram> list = pictograms.Values.ToList();
                     JSONObject jsonPictograms = new JSONObject(parameters["pics"] as string);
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count>0)
                     {
@@ -1015,7 +1014,6 @@ public class Data : MonoBehaviour
                     JSONObject jsonImage = new JSONObject(parameters["imgs"] as string);
                     string importPictoName = parameters["drtName"] as string;
                     Dictionary<int, int> oldToNew = new Dictionary<int, int>();
-                    List<Pictogram> list = pictograms.Values.ToList();
                     JSONObject jsonPictograms = new JSONObject(parameters["pics"] as string);
                     if (jsonPictograms != null && jsonPictograms.list != null && jsonPictograms.list.Count > 0)
                     {

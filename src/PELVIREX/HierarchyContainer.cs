@@ -58,10 +58,10 @@ namespace PELVIREX
 
         public static HierarchyContainer Create()
         {
-            var g = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/HierarchyContainer"));
-            var comp = g.GetComponent<HierarchyContainer>();
-            comp.createdInRuntime = true;
-            return comp;
+            var go = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/HierarchyContainer"));
+            var container = go.GetComponent<HierarchyContainer>();
+            container.createdInRuntime = true;
+            return container;
         }
 
         public void Init(JSONObject json, bool autocompleteIds = true, ObjectMethod onClick = null, GameObject elementPrefab = null, ReturnInits_ObjMethod InitsGenerator = null)
@@ -72,8 +72,7 @@ namespace PELVIREX
             }
             if (autocompleteIds)
             {
-                int v = CompleteIds(json);
-                Debug.Log("Number of rows = " + v);
+                Debug.Log("Number of rows = " + CompleteIds(json));
             }
             Init(GetInitObjectChildren(json), onClick, elementPrefab, InitsGenerator);
         }
@@ -98,8 +97,7 @@ namespace PELVIREX
 
                 delta = rowPrefab.GetComponent<RectTransform>().sizeDelta.y + layout.spacing;
 
-                RectTransform temp = content.parent.GetComponent<RectTransform>();
-                rowsPerScreen = Mathf.CeilToInt(temp.rect.height / delta);
+                rowsPerScreen = Mathf.CeilToInt(content.parent.GetComponent<RectTransform>().rect.height / delta);
                 maxRowsNumber = rowsPerScreen + 3;
 
                 firstLine = 0;
@@ -250,7 +248,7 @@ namespace PELVIREX
 
         public void InsertRows(HierarchyContainerRow row)
         {
-            int id = FindMyInitPos(GetInitObjectID(row.Element.initObject));
+            int pos = FindMyInitPos(GetInitObjectID(row.Element.initObject));
 
             List<object> childList;
             if (jsonMode)
@@ -275,40 +273,38 @@ namespace PELVIREX
                     }
             }
 
-            int insertID = id + 1;
 
-
-            InsertRows(insertID, childList, row.Level + 1);
+            InsertRows(pos + 1, childList, row.Level + 1);
 
             Refresh();
         }
 
-        private void InsertRows(int id, List<object> initList, int rowLevel)
+        private void InsertRows(int pos, List<object> initList, int rowLevel)
         {
-            levels.InsertRange(id, GenerateIntList(rowLevel, initList.Count));
+            levels.InsertRange(pos, GenerateIntList(rowLevel, initList.Count));
 
-            currentInitList.InsertRange(id, initList);
+            currentInitList.InsertRange(pos, initList);
             for (int j = initList.Count - 1; j >= 0; j--)
             {
                 if (openedDictionary.Contains(GetInitObjectID(initList[j])))
                 {
-                    InsertRows(id + j + 1, GetInitObjectChildren(initList[j]), rowLevel + 1);
+                    InsertRows(pos + j + 1, GetInitObjectChildren(initList[j]), rowLevel + 1);
                 }
             }
         }
 
         public void RemoveRows(HierarchyContainerRow row)
         {
-            int id = FindMyInitPos(GetInitObjectID(row.Element.initObject));
+            int pos = FindMyInitPos(GetInitObjectID(row.Element.initObject));
             int offset = row.Children.Count;
 
-            for (int j = id + 1 + offset; j < currentInitList.Count; j++)
+            for (int j = pos + 1 + offset; j < currentInitList.Count; j++)
             {
                 if (row.Level >= levels[j]) break;
                 offset++;
             }
-            levels.RemoveRange(id + 1, offset);
-            currentInitList.RemoveRange(id + 1, offset);
+            levels.RemoveRange(pos + 1, offset);
+            currentInitList.RemoveRange(pos + 1, offset);
 
             Refresh();
         }
@@ -426,14 +422,14 @@ namespace PELVIREX
         {
             if (json["children"] != null && json["children"].list != null)
             {
-                var x = json["children"].list;
-                for (int i = 0; i < x.Count; i++)
+                var childNodes = json["children"].list;
+                for (int i = 0; i < childNodes.Count; i++)
                 {
-                    if (x[i] != null)
+                    if (childNodes[i] != null)
                     {
-                        x[i].AddField("id", startID++);
+                        childNodes[i].AddField("id", startID++);
 
-                        startID = CompleteIds(x[i], startID);
+                        startID = CompleteIds(childNodes[i], startID);
                     }
                 }
             }
@@ -445,13 +441,13 @@ namespace PELVIREX
         {
             if (((JSONObject)o)["children"] != null && ((JSONObject)o)["children"].list != null)
             {
-                var x = ((JSONObject)o)["children"].list;
-                var children = new List<object>(x.Count);
-                for (int i = 0; i < x.Count; i++)
+                var childNodes = ((JSONObject)o)["children"].list;
+                var children = new List<object>(childNodes.Count);
+                for (int i = 0; i < childNodes.Count; i++)
                 {
-                    if (x[i] != null)
+                    if (childNodes[i] != null)
                     {
-                        children.Add(x[i]);
+                        children.Add(childNodes[i]);
                     }
                 }
                 return children;

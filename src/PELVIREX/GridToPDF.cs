@@ -48,7 +48,7 @@ namespace PELVIREX
         public Text nrTxt;
         public Transform gear;
 
-        string attacName = "cyrorixPDF.pdf";
+        string pdfPath = "cyrorixPDF.pdf";
         string catName = "CYRORIX_PDF";
 
         public Button openBtn;
@@ -145,15 +145,15 @@ namespace PELVIREX
 
             for (int r = 0; r < rowsGo.Count; r++)
             {
-                int indexer = r * rowslength;
+                int rowStart = r * rowslength;
                 for (int i = 0; i < number; i++)
                 {
-                    cells[indexer + i].SetActive(true);
+                    cells[rowStart + i].SetActive(true);
                 }
 
                 for (int i = number; i < rowslength; i++)
                 {
-                    cells[indexer + i].SetActive(false);
+                    cells[rowStart + i].SetActive(false);
                 }
             }
             colsTxt.text = cols.ToString();
@@ -176,7 +176,7 @@ namespace PELVIREX
         void CalculatePages()
         {
             perpage = rows * cols;
-            pagesNumber = Mathf.CeilToInt((float)initList.Count / (float)perpage);
+            pagesNumber = Mathf.CeilToInt((float)initList.Count / perpage);
             pagesTxt.text = pagesNumber.ToString();
         }
 
@@ -210,16 +210,16 @@ namespace PELVIREX
             //PRINTED SIZE
             int[] imageSizes = { 50, 150, 400, 700, 1000 };
             int closestIndex = 0;
-            int closestValue = (int)Mathf.Abs(imageSizes[0] - minSide);
+            int closestDifference = (int)Mathf.Abs(imageSizes[0] - minSide);
 
             for (int i = 1; i < imageSizes.Length; i++)
             {
                 int currentDifference = (int)Mathf.Abs(imageSizes[i] - minSide);
 
-                if (currentDifference < closestValue)
+                if (currentDifference < closestDifference)
                 {
                     closestIndex = i;
-                    closestValue = currentDifference;
+                    closestDifference = currentDifference;
                 }
             }
 
@@ -256,29 +256,29 @@ namespace PELVIREX
                 // (which only Renderer world actually has a page' background).
                 // Note: if we ever add more Images per cell we'll have to adapt this line
                 Image[] cellsPrint = page.GetComponentsInChildren<VerticalLayoutGroup>()[0].gameObject.GetComponentsInChildren<Image>();
-                int u = 0;
+                int cellIndex = 0;
                 for (int n = from; n < to; n++)
                 {
                     GameObject newInstance = GameObject.Instantiate(elementPrefab);
-                    IGridElement newStuff = newInstance.GetComponent<IGridElement>();
+                    IGridElement gridElement = newInstance.GetComponent<IGridElement>();
 
                     newInstance.GetComponent<GridElement>().imageSize = closest;
 
                     newInstance.GetComponent<GridElement>().loaded.AddListener(collector.Increment);
                     newInstance.SetActive(true);
-                    newStuff.Init(initList[n]);
-                    newInstance.transform.SetParent(cellsPrint[u].transform, false);
+                    gridElement.Init(initList[n]);
+                    newInstance.transform.SetParent(cellsPrint[cellIndex].transform, false);
 
                     RectTransform rt = newInstance.GetComponent<RectTransform>();
                     rt.anchorMax = Vector2.one;
                     rt.offsetMin = Vector2.zero; // get rid of offsets
                     rt.offsetMax = Vector2.zero;
 
-                    elements.Add(newStuff);
+                    elements.Add(gridElement);
 
                     newInstance.transform.localScale = Vector3.one;
 
-                    u++;
+                    cellIndex++;
                 }
             }
 
@@ -342,16 +342,16 @@ namespace PELVIREX
                 };
 
                 // Choose save location
-                attacName = PELVIREX.IO.FileBrowser.SaveSingleFile(extensions, "cyrorixPDF");
+                pdfPath = PELVIREX.IO.FileBrowser.SaveSingleFile(extensions, "cyrorixPDF");
 
-                thePDF.createPDF(attacName);
+                thePDF.createPDF(pdfPath);
 
                 // Open file
                 OpenPDF();
 
                 openBtn.interactable = true;
                 filePathInputField.gameObject.SetActive(true);
-                filePathInputField.text = String.Format(Lang.Get("fileSaved", Lang.CaseType.original), attacName);
+                filePathInputField.text = String.Format(Lang.Get("fileSaved", Lang.CaseType.original), pdfPath);
 
             }
             catch (Exception e)
@@ -364,9 +364,9 @@ namespace PELVIREX
 
         public void OpenPDF()
         {
-            if (File.Exists(attacName))
+            if (File.Exists(pdfPath))
             {
-                Application.OpenURL(attacName);
+                Application.OpenURL(pdfPath);
             }
             else
             {

@@ -13,15 +13,15 @@ public class NinjaGameInterface : MonoBehaviour, IEntertiment
 {
 	public void StartGame(int value, ParamsMethod Callback)
 	{
-		List<PickerCategory> all = new List<PickerCategory> ();
+		List<PickerCategory> categories = new List<PickerCategory> ();
 		List<int> allowed = new List<int> () { 3, 4, 5, 6, 12 };
-		all.Add (new PickerCategory( Data.pictograms.Values.Where(o=> allowed.Contains(o.id)).ToList(),"Piktogramy",ColorsController.Instance.picotgramColor));
-		View_PickElements.Instance.Enable (all, null, (o) => {
+		categories.Add (new PickerCategory( Data.pictograms.Values.Where(o=> allowed.Contains(o.id)).ToList(),"Piktogramy",ColorsController.Instance.picotgramColor));
+		View_PickElements.Instance.Enable (categories, null, (o) => {
 			if (o != null) { 
 				List<int> pickedIDS = o as List<int>;
 				if (pickedIDS.Count > 0) 
 				{
-					List<Texture2D> tex = new List<Texture2D>();
+					List<Texture2D> textures = new List<Texture2D>();
 					int i = 0;
 					// Only children that have an image are loaded, at the 150 size, and i counts
 					// only the loaded ones, so the loop stops after five textures.
@@ -31,7 +31,7 @@ public class NinjaGameInterface : MonoBehaviour, IEntertiment
 						{
 							Texture2D tex2D = new Texture2D (1, 1);
 							tex2D.LoadImage (IO.BytesFromFile (ImageUtility.GetBestImagePath (Data.pictograms [id].image, ImageUtility.ImageSize._150)));
-							tex.Add (tex2D);
+							textures.Add (tex2D);
 							i++;
 							if(i>=5)
 							{
@@ -39,14 +39,14 @@ public class NinjaGameInterface : MonoBehaviour, IEntertiment
 							}
 						}
 					}
-					if (tex.Count == 0) 
+					if (textures.Count == 0) 
 					{
 						Callback.Invoke(0f,false);
 					}
 					else
 					{
 						StaticElements.Instance.mainCanvas.gameObject.SetActive (false);
-						NinjaGame.Instance.StartGame (value,Callback,tex);	
+						NinjaGame.Instance.StartGame (value,Callback,textures);	
 					}
 				}
 				else 

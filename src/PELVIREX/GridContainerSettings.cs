@@ -128,12 +128,12 @@ namespace PELVIREX
         public void ChangeSortingOrder()
         {
             List<object> sortBtns = new List<object>();
-            foreach (var m in container.SortingFunctions)
+            foreach (var sorting in container.SortingFunctions)
             {
                 var go = GameObject.Instantiate(StaticElements.Instance.listVerticalPrefab);
-                go.GetComponent<ListVerticalTextElement>().Initialize(m.Key.LangGet(Lang.CaseType.original), null, new ObjectMethod(ChangeSortingOrderDone), m.Key);
+                go.GetComponent<ListVerticalTextElement>().Initialize(sorting.Key.LangGet(Lang.CaseType.original), null, new ObjectMethod(ChangeSortingOrderDone), sorting.Key);
 
-                if (m.Key == currentSortingKey)
+                if (sorting.Key == currentSortingKey)
                 {
                     go.GetComponent<Image>().color = ColorsController.Instance.picotgramColor;
                 }
@@ -279,9 +279,7 @@ namespace PELVIREX
                     Directory.CreateDirectory(path);
                 }
 
-                JSONObject j = new JSONObject(parameters);
-
-                IO.SaveToFile(savePath, j.ToString());
+                IO.SaveToFile(savePath, new JSONObject(parameters).ToString());
             }
         }
 
@@ -298,9 +296,7 @@ namespace PELVIREX
                     Directory.CreateDirectory(path);
                 }
 
-                JSONObject j = new JSONObject(parameters);
-
-                IO.SaveToFile(savePath, j.ToString());
+                IO.SaveToFile(savePath, new JSONObject(parameters).ToString());
             }
         }
 

@@ -7,9 +7,9 @@ namespace PELVIREX
         public object initObject;
         public HierarchyContainer container;
 
-        public void Init(object o, HierarchyContainer container)
+        public void Init(object initObject, HierarchyContainer container)
         {
-            this.initObject = o;
+            this.initObject = initObject;
             this.container = container;
         }
 

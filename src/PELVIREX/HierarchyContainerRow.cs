@@ -41,22 +41,22 @@ namespace PELVIREX
             this.gameObject.GetComponent<RectTransform>().sizeDelta = container.rowPrefab.GetComponent<RectTransform>().sizeDelta;
             rowContent.offsetMin = new Vector2(container.levelSpacing * rowLvl, 0);
 
-            CustomHI tmp = null;
+            CustomHI custom = null;
             try
             {
-                tmp = (CustomHI)initObject;
+                custom = (CustomHI)initObject;
             }
             catch (Exception) { }
 
-            if (tmp != null && tmp.customPrefab != null)
+            if (custom != null && custom.customPrefab != null)
             {
-                var go = Instantiate(tmp.customPrefab);
+                var go = Instantiate(custom.customPrefab);
                 element = go.AddComponent<HierarchyContainerElement>();
                 element.Init(initObject, container);
 
                 var init = go.GetComponent<IInit>();
                 if (init != null)
-                    init.Init(tmp.data);
+                    init.Init(custom.data);
 
                 go.transform.SetParent(rowContent);
                 var tmpRectTr = go.GetComponent<RectTransform>();
@@ -102,9 +102,9 @@ namespace PELVIREX
                 {
                     element = panel.gameObject.AddComponent<HierarchyContainerElement>();
                     panel.gameObject.AddComponent<Image>().color = Color.clear;
-                    Button tmpButton = panel.gameObject.AddComponent<Button>();
+                    Button panelButton = panel.gameObject.AddComponent<Button>();
                     if (container.OnClick != null)
-                        tmpButton.onClick.AddListener(() => { container.OnClick(element); });
+                        panelButton.onClick.AddListener(() => { container.OnClick(element); });
                 }
 
                 element.Init(initObject, container);
@@ -169,9 +169,9 @@ namespace PELVIREX
         {
             if (element != null)
             {
-                var destroible = element.GetComponent<IClear>();
-                if (destroible != null)
-                    destroible.Clear();
+                var clearable = element.GetComponent<IClear>();
+                if (clearable != null)
+                    clearable.Clear();
                 Destroy(element.gameObject);
             }
 

@@ -573,15 +573,15 @@ namespace PELVIREX
         /// </summary>
         public JSONObject GetJsonString()
         {
-            JSONObject objt = new JSONObject();
-            objt.AddField("categoryName", categoryName);
+            JSONObject json = new JSONObject();
+            json.AddField("categoryName", categoryName);
             JSONObject order=new JSONObject();
             for (int i = 0; i < list.Count; i++)
             {
                 order.Add(new JSONObject(list[i].GetJson()));
             }
-            objt.AddField("list", order);
-            return objt;
+            json.AddField("list", order);
+            return json;
         }
         /// <summary>
         /// Remove stts element name from the list 

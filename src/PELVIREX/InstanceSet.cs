@@ -99,8 +99,8 @@ namespace PELVIREX
                     {
                         continue;
                     }
-                    SettingObj pSo = Settings.GetSettingObj(p.parentName);
-                    active = active || (pSo.CheckExpected(p.parentExpectedValues) && IsActive(pSo));
+                    SettingObj parentObj = Settings.GetSettingObj(p.parentName);
+                    active = active || (parentObj.CheckExpected(p.parentExpectedValues) && IsActive(parentObj));
                     if(active)
                     {
                         return true;

@@ -24,7 +24,7 @@ namespace PELVIREX
         Dictionary<int, GameObject> elements = new Dictionary<int, GameObject>();
         int rowsPerScreen;
         int maxRowsNumber;
-        float h;
+        float rowHeight;
         LayoutGroup layout;
 
         bool ready;
@@ -57,10 +57,10 @@ namespace PELVIREX
 
             delta = firstGO.GetComponent<RectTransform>().sizeDelta.y + spacing;
 
-            RectTransform temp = content.parent.GetComponent<RectTransform>();
-            rowsPerScreen = Mathf.CeilToInt(temp.rect.height / delta);
+            RectTransform viewport = content.parent.GetComponent<RectTransform>();
+            rowsPerScreen = Mathf.CeilToInt(viewport.rect.height / delta);
             maxRowsNumber = rowsPerScreen + 3;
-            h = firstGO.GetComponent<RectTransform>().rect.height;
+            rowHeight = firstGO.GetComponent<RectTransform>().rect.height;
 
             for (int i = 1; i < maxRowsNumber; i++)
             {
@@ -82,8 +82,8 @@ namespace PELVIREX
             float topAddPixels = firstID;
             float bottomAddPixels = instList.Count - lastID - 1;
 
-            topAddPixels *= h + spacing;
-            bottomAddPixels *= h + spacing;
+            topAddPixels *= rowHeight + spacing;
+            bottomAddPixels *= rowHeight + spacing;
 
             layout.padding.top = (int)topAddPixels;
             layout.padding.bottom = (int)bottomAddPixels;
@@ -163,9 +163,9 @@ namespace PELVIREX
         {
             if (elements[i] != null)
             {
-                var destroible = elements[i].GetComponent<IClear>();
-                if (destroible != null)
-                    destroible.Clear();
+                var clearable = elements[i].GetComponent<IClear>();
+                if (clearable != null)
+                    clearable.Clear();
                 Destroy(elements[i]);
             }
 

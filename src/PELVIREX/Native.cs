@@ -33,7 +33,7 @@ namespace PELVIREX
             {
                 try
                 {
-                    List<AN_Permission> ap = new List<AN_Permission>()
+                    List<AN_Permission> permissions = new List<AN_Permission>()
                 {
                     AN_Permission.CAMERA,
                     AN_Permission.READ_EXTERNAL_STORAGE,
@@ -49,7 +49,7 @@ namespace PELVIREX
                     AN_Permission.FOREGROUND_SERVICE
                 };
                 List<AN_Permission> nongranted = new List<AN_Permission>();
-                foreach (AN_Permission per in ap)
+                foreach (AN_Permission per in permissions)
                 {
                     if (!PermissionsManager.IsPermissionGranted(per))
                     {
@@ -195,8 +195,8 @@ namespace PELVIREX
                 IO.SaveToFile(filePath, texture.EncodeToJPG());
                 
         
-                AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject currentActivity = jclass.GetStatic<AndroidJavaObject>("currentActivity");
+                AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 
                
                 string fileProvider = "com.pelvirex.cyrorix.fileprovider";
@@ -216,9 +216,9 @@ namespace PELVIREX
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uri);
                 intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), message);
 
-                AndroidJavaObject jChooser = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+                AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
                 AndroidJavaObject intentChooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, caption);
-                jChooser.Call("startActivity", intentChooser);
+                activity.Call("startActivity", intentChooser);
 
                 callback?.Invoke();
             }

@@ -49,10 +49,10 @@ namespace PELVIREX{
         /// <summary>
         /// Holds "1" until CatchUserID runs. With GetUserID as shown, it becomes "NOT_ANDROID".
         /// </summary>
-        private static string _USERID = "1";
+        private static string userID = "1";
         public static string UserID{
             get {
-                return _USERID;
+                return userID;
             }
         }
 
@@ -82,7 +82,7 @@ namespace PELVIREX{
             GetUserID (CatchUserID);
         }
         private void CatchUserID(string uid){
-            _USERID = uid;
+            userID = uid;
         }
         public static bool active = true;
 		private static void HandleNotificationReceived(OSNotification notification){

@@ -13,17 +13,17 @@ namespace PELVIREX
         bool redoMoves;
         bool undoMoves;
 
-        bool far;
+        bool historyTrimmed;
         Painter painter;
 
         public bool AreThereAnyMoves()
         {
-            return far || undoMoves;
+            return historyTrimmed || undoMoves;
         }
-        public void Set(Texture2D t,Painter p)
+        public void Set(Texture2D texture,Painter painter)
         {
-            painter = p;
-            tex = t;
+            this.painter = painter;
+            tex = texture;
             AddNewEvent();
             
             UndoMovesEnabled(false);
@@ -49,7 +49,7 @@ namespace PELVIREX
                 if (list.Count > 50)
                 {
                     list.RemoveAt(0);
-                    far = true;
+                    historyTrimmed = true;
                 }
             RedoMovesEnabled(false);
         }

@@ -17,11 +17,11 @@ namespace PELVIREX
         {
             GameObject go = Instantiate(gameObject);
             go.name = (id++).ToString();
-            Transform tg = go.transform;
-            tg.SetParent(transform.parent);
-            tg.position = transform.position;
-            tg.localEulerAngles = transform.localEulerAngles;
-            tg.localScale = transform.localScale;
+            Transform copy = go.transform;
+            copy.SetParent(transform.parent);
+            copy.position = transform.position;
+            copy.localEulerAngles = transform.localEulerAngles;
+            copy.localScale = transform.localScale;
 
             painter.painterSheet.running = false;
 
@@ -37,10 +37,10 @@ namespace PELVIREX
             sheet = painter.img.transform;
             foreach(Image img in GetComponentsInChildren<Image>())
             {
-                Outline oln = img.GetComponent<Outline>();
-                if(oln != null)
+                Outline outline = img.GetComponent<Outline>();
+                if(outline != null)
                 {
-                    outlines.Add(oln);
+                    outlines.Add(outline);
                 }
             }
 

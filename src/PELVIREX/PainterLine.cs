@@ -12,17 +12,17 @@ namespace PELVIREX
 
         public override void Set(Vector2 start, Vector2 end)
         {
-            Vector2 v2 = end - start;
-            if (v2.y > 0)
+            Vector2 delta = end - start;
+            if (delta.y > 0)
             {
-                obj.localEulerAngles = new Vector3(0, 0, Vector2.Angle(v2, Vector2.right));
+                obj.localEulerAngles = new Vector3(0, 0, Vector2.Angle(delta, Vector2.right));
             }
             else
             {
-                obj.localEulerAngles = new Vector3(0, 0, -Vector2.Angle(v2, Vector2.right));
+                obj.localEulerAngles = new Vector3(0, 0, -Vector2.Angle(delta, Vector2.right));
             }
 
-            obj.sizeDelta = new Vector2(v2.magnitude / painter.canvas.scaleFactor / sheetScaleTrans.localScale.x,
+            obj.sizeDelta = new Vector2(delta.magnitude / painter.canvas.scaleFactor / sheetScaleTrans.localScale.x,
                 20);
 
 
@@ -37,9 +37,9 @@ namespace PELVIREX
             }
 
 
-            Vector2 v = new Vector2(size, size);
-            node1.sizeDelta = v;
-            node2.sizeDelta = v;
+            Vector2 nodeSize = new Vector2(size, size);
+            node1.sizeDelta = nodeSize;
+            node2.sizeDelta = nodeSize;
 
             inter.sizeDelta = new Vector2(inter.sizeDelta.x, size);
         }

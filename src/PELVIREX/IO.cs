@@ -71,12 +71,12 @@ namespace PELVIREX
             }
         }
 
-        public static void AddRequest(string path, UnityAction<byte[], object> callback, object arg3 = null, bool arg4 = true)
+        public static void AddRequest(string path, UnityAction<byte[], object> callback, object state = null, bool arg4 = true)
         {
             Async.OperationToDo(o => File.ReadAllBytes(path), null, o =>
             {
                 if (o != null)
-                    callback((byte[])o, arg3);
+                    callback((byte[])o, state);
             });
         }
 

@@ -47,7 +47,7 @@ namespace PELVIREX
         void Zoom(float f, Vector2 pivot)
         {
             element.localScale = element.localScale * f;
-            element.position = (Vector2)pivot + ((Vector2)element.position - pivot) * f;
+            element.position = pivot + ((Vector2)element.position - pivot) * f;
         }
 
         protected virtual void Rotate(float angle)

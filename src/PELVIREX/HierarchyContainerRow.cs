@@ -59,14 +59,14 @@ namespace PELVIREX
                     init.Init(custom.data);
 
                 go.transform.SetParent(rowContent);
-                var tmpRectTr = go.GetComponent<RectTransform>();
-                tmpRectTr.localScale = Vector2.one;
-                tmpRectTr.anchorMin = new Vector2(0, 0);
-                tmpRectTr.anchorMax = new Vector2(1, 1);
-                tmpRectTr.offsetMin = new Vector2(50, 0);
-                tmpRectTr.offsetMax = new Vector2(0, 0);
+                var elementRect = go.GetComponent<RectTransform>();
+                elementRect.localScale = Vector2.one;
+                elementRect.anchorMin = new Vector2(0, 0);
+                elementRect.anchorMax = new Vector2(1, 1);
+                elementRect.offsetMin = new Vector2(50, 0);
+                elementRect.offsetMax = new Vector2(0, 0);
 
-                Debug.Log(tmpRectTr.localScale);
+                Debug.Log(elementRect.localScale);
             }
             else if (container.elementPrefab != null)
             {
@@ -79,12 +79,12 @@ namespace PELVIREX
                     init.Init(initObject);
 
                 go.transform.SetParent(rowContent);
-                var tmpRectTr = go.GetComponent<RectTransform>();
-                tmpRectTr.localScale = Vector2.one;
-                tmpRectTr.anchorMin = new Vector2(0, 0);
-                tmpRectTr.anchorMax = new Vector2(1, 1);
-                tmpRectTr.offsetMin = new Vector2(50, 0);
-                tmpRectTr.offsetMax = new Vector2(0, 0);
+                var elementRect = go.GetComponent<RectTransform>();
+                elementRect.localScale = Vector2.one;
+                elementRect.anchorMin = new Vector2(0, 0);
+                elementRect.anchorMax = new Vector2(1, 1);
+                elementRect.offsetMin = new Vector2(50, 0);
+                elementRect.offsetMax = new Vector2(0, 0);
             }
             else
             {

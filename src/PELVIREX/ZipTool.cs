@@ -56,9 +56,9 @@ namespace PELVIREX
         /// Numbers are read with BitConverter, so their byte order is the machine's, matching
         /// CompressFile on the same kind of machine.
         /// </summary>
-        public static byte[] ReadRecord(GZipStream zipStream, out string s)
+        public static byte[] ReadRecord(GZipStream zipStream, out string fileName)
         {
-            s = null;
+            fileName = null;
             byte[] bytes = new byte[sizeof(Int32)];
 
             // A short read of the first length marks the end of the stream.
@@ -68,16 +68,16 @@ namespace PELVIREX
             int FileNameLength = BitConverter.ToInt32(bytes, 0);
 
             bytes = new byte[sizeof(Char)];
-            StringBuilder FileName = new StringBuilder();
+            StringBuilder nameBuilder = new StringBuilder();
             for (int i = 0; i < FileNameLength; i++)
             {
                 // Each char takes two bytes, so a 5-char name consumes 10 bytes.
                 if (!Fill(zipStream, bytes))
                     throw new EndOfStreamException();
                 char Letter = BitConverter.ToChar(bytes, 0);
-                FileName.Append(Letter);
+                nameBuilder.Append(Letter);
             }
-            s = FileName.ToString();
+            fileName = nameBuilder.ToString();
 
             bytes = new byte[sizeof(Int32)];
             if (!Fill(zipStream, bytes))
@@ -107,18 +107,18 @@ namespace PELVIREX
         /// <summary>Reads one record and writes it under sourceDirectory; false at the end of the stream.</summary>
         public static bool DecompressFile(string sourceDirectory, GZipStream zipStream, StringMethod progress)
         {
-            string s;
-            byte[] bytes = ReadRecord(zipStream, out s);
+            string fileName;
+            byte[] bytes = ReadRecord(zipStream, out fileName);
             if (bytes == null)
                 return false;
             if (progress != null)
-                progress(s);
+                progress(fileName);
 
             // A stored name may include subfolders, which are created before the file is written;
             // a name that leads outside sourceDirectory is refused.
-            string outpath = Path.GetFullPath(Path.Combine(sourceDirectory, s));
+            string outpath = Path.GetFullPath(Path.Combine(sourceDirectory, fileName));
             if (!outpath.StartsWith(Path.GetFullPath(sourceDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar))
-                throw new InvalidDataException(s);
+                throw new InvalidDataException(fileName);
             string dir = Path.GetDirectoryName(outpath);
             if(!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
@@ -172,21 +172,21 @@ namespace PELVIREX
 
         static void CompressDirectory(string directory, GZipStream zipStream, StringMethod progress)
         {
-            DirectoryInfo dE = new DirectoryInfo(directory);
+            DirectoryInfo directoryInfo = new DirectoryInfo(directory);
             // Each file is stored with its name alone, so extraction places it directly under the
             // target directory.
-            foreach (FileSystemInfo infoFE in dE.GetFileSystemInfos())
+            foreach (FileSystemInfo entry in directoryInfo.GetFileSystemInfos())
             {
-                if (File.Exists(infoFE.FullName))
+                if (File.Exists(entry.FullName))
                 {
-                    CompressFile(directory, infoFE.Name, zipStream);
+                    CompressFile(directory, entry.Name, zipStream);
                     if (progress != null)
-                        progress(infoFE.Name);
+                        progress(entry.Name);
 
                 }
-                else if (Directory.Exists(infoFE.FullName))
+                else if (Directory.Exists(entry.FullName))
                 {
-                    CompressDirectory(infoFE.FullName, zipStream, progress);
+                    CompressDirectory(entry.FullName, zipStream, progress);
                 }
             }
         }

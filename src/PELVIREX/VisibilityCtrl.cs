@@ -26,8 +26,6 @@ namespace PELVIREX
                 this.list = list;
                 this.spacing = spacing;
 
-                this.rowsPerScreen = rowsPerScreen;
-
                 StartCoroutine(InitCo());
             }
         }
@@ -39,8 +37,8 @@ namespace PELVIREX
 
             delta = list[0].GetComponent<RectTransform>().sizeDelta.y + spacing;
 
-            RectTransform temp = content.parent.GetComponent<RectTransform>();
-            rowsPerScreen = Mathf.CeilToInt(temp.rect.height / delta);
+            RectTransform viewport = content.parent.GetComponent<RectTransform>();
+            rowsPerScreen = Mathf.CeilToInt(viewport.rect.height / delta);
             maxRowsNumber = rowsPerScreen + 3;
 
             firstLine = 0;

@@ -17,7 +17,7 @@ namespace PELVIREX
         {
             rect.position = (start + end)/2;
 
-            Vector2 v2 = new Vector2(Mathf.Abs(start.x - end.x), Mathf.Abs(start.y - end.y));
+            Vector2 rectSize = new Vector2(Mathf.Abs(start.x - end.x), Mathf.Abs(start.y - end.y));
 
             float size;
             if (painter.ToolRadius == 0)
@@ -28,15 +28,15 @@ namespace PELVIREX
             {
                 size = painter.ToolRadius * 2 * painter.ScaleFactor+1;
             }
-            if (v2.x < size)
+            if (rectSize.x < size)
             {
-                v2.x = size;
+                rectSize.x = size;
             }
-            if (v2.y < size)
+            if (rectSize.y < size)
             {
-                v2.y = size;
+                rectSize.y = size;
             }
-            rect.sizeDelta = v2 / painter.canvas.scaleFactor / sheetScaleTrans.localScale.x;
+            rect.sizeDelta = rectSize / painter.canvas.scaleFactor / sheetScaleTrans.localScale.x;
         }
 
         public void On(Color color)

@@ -22,8 +22,8 @@ namespace PELVIREX
 
         public static string ConvertToUTF8(string text)
         {
-            foreach (CodeMeaning f in self.codes)
-                text = text.Replace(f.code, f.meaning);
+            foreach (CodeMeaning entry in self.codes)
+                text = text.Replace(entry.code, entry.meaning);
             return text;
         }
     }

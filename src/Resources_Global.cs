@@ -61,29 +61,25 @@ public class Resources_Global : SubView {
         DisposeWWW();
         // The stored full language name, with "english" as the default, is turned into the short
         // code the server expects.
-        string s = PlayerPrefs.GetString("Lang", "english");
-
-        string lang = "en";
-
-        lang = SpeakerController.GetShortLanguageNameFromFull(s);
+        string lang = SpeakerController.GetShortLanguageNameFromFull(PlayerPrefs.GetString("Lang", "english"));
 
         wwwCall = ServerManager.SendField("language", lang, "http://server.example/app/api/get?method=GetResources", false, (bool success, object data) => {
             if (success) {
-                ServerAnswer f = new ServerAnswer(data.ToString());
-                if (f.IsCode100()) {
-                    if (f.data.IsArray) {
-                        for(int i=0;i<f.data.list.Count;i++) {
-                            JSONObject item = f.data.list[i];
+                ServerAnswer answer = new ServerAnswer(data.ToString());
+                if (answer.IsCode100()) {
+                    if (answer.data.IsArray) {
+                        for(int i=0;i<answer.data.list.Count;i++) {
+                            JSONObject item = answer.data.list[i];
                             if (item.HasField("resources") && item["resources"].IsArray) {
-                                GameObject g = GameObject.Instantiate(categoryPrefab, categoryContainer);
-                                g.SetActive(true);
-                                g.GetComponent<ResourcesCategory>().Initialize(item);
+                                GameObject category = GameObject.Instantiate(categoryPrefab, categoryContainer);
+                                category.SetActive(true);
+                                category.GetComponent<ResourcesCategory>().Initialize(item);
                                 // Links the category's inner scroll view to the outer one so that
                                 // scrolling can pass from one to the other.
-                                g.GetComponent<ResourcesCategory>().container.parent.GetComponent<ScrollRectNested>().parentScrollRect = scrollrect;
+                                category.GetComponent<ResourcesCategory>().container.parent.GetComponent<ScrollRectNested>().parentScrollRect = scrollrect;
                                 // Registration under "resourcesView" is what lets Disable remove
                                 // these objects through ClearCategory.
-                                Garbage.Instance.AddTrash("resourcesView", g.GetComponent<IClear>());
+                                Garbage.Instance.AddTrash("resourcesView", category.GetComponent<IClear>());
                             }
                         }
                     }
@@ -106,17 +102,17 @@ public class Resources_Global : SubView {
     /// Forces an immediate rebuild so that the sizes are correct in this frame and not a later one.
     /// </summary>
     private void ForceLayoutsUpdate() {
-        foreach (LayoutGroup g in layoutElements) {
-            LayoutRebuilder.ForceRebuildLayoutImmediate(g.GetComponent<RectTransform>());
+        foreach (LayoutGroup layoutGroup in layoutElements) {
+            LayoutRebuilder.ForceRebuildLayoutImmediate(layoutGroup.GetComponent<RectTransform>());
         }
     }
 
-    public void InitializeActual(ServerResource r) {
-        actualResource = r;
+    public void InitializeActual(ServerResource resource) {
+        actualResource = resource;
         // The size string is parsed as a float and formatted by GetMemoryFormat, so size must be
         // numeric.
-        actualTitle.text = string.Format("{0} [{1}]",r.name, Extensions.GetMemoryFormat(float.Parse(r.size, CultureInfo.InvariantCulture)));
-        actualDescription.text = r.description.Replace("\\n", "\n");
+        actualTitle.text = string.Format("{0} [{1}]",resource.name, Extensions.GetMemoryFormat(float.Parse(resource.size, CultureInfo.InvariantCulture)));
+        actualDescription.text = resource.description.Replace("\\n", "\n");
         actualsImage.enabled = false;
 
         ForceLayoutsUpdate();
@@ -133,11 +129,11 @@ public class Resources_Global : SubView {
         if(actualResource != null) {
             ServerManager.SendField("id", UserConfig.USER_ID.ToString(), "http://server.example/app/api/get?method=GetCloudStatus", false, (bool success, object data) => {
                 if (success) {
-                    ServerAnswer s = new ServerAnswer(data.ToString());
-                    if (s.code == 100) {
-                        float maxSum = float.Parse(s.data["maxSpace"].str, CultureInfo.InvariantCulture);
-                        float occupancy = float.Parse(s.data["space"].str, CultureInfo.InvariantCulture);
-                        if (occupancy + float.Parse(actualResource.size, CultureInfo.InvariantCulture) > maxSum) {
+                    ServerAnswer answer = new ServerAnswer(data.ToString());
+                    if (answer.code == 100) {
+                        float maxSpace = float.Parse(answer.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                        float occupancy = float.Parse(answer.data["space"].str, CultureInfo.InvariantCulture);
+                        if (occupancy + float.Parse(actualResource.size, CultureInfo.InvariantCulture) > maxSpace) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();

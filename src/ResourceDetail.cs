@@ -57,10 +57,10 @@ public class ResourceDetail : SubView {
         // load never shows an empty image.
         icon.enabled = false;
         if (!string.IsNullOrEmpty(resource.icon)) {
-            ServerManager.GetTextureFromServer(UserConfig.serverURL + resource.icon, (bool b, Texture2D t) => {
-                if (b && t != null) {
+            ServerManager.GetTextureFromServer(UserConfig.serverURL + resource.icon, (bool success, Texture2D texture) => {
+                if (success && texture != null) {
                     icon.enabled = true;
-                    icon.CreateSprite(t);
+                    icon.CreateSprite(texture);
                 }
             });
         }
@@ -74,8 +74,8 @@ public class ResourceDetail : SubView {
     /// All stars are reset to white first, so a missing or zero grade leaves none of them lit.
     /// </summary>
     private void GetMyRate() {
-        stars.ForEach((Image o) => {
-            o.color = Color.white;
+        stars.ForEach((Image star) => {
+            star.color = Color.white;
         });
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
@@ -83,8 +83,8 @@ public class ResourceDetail : SubView {
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=GetMyGrade", false, (bool success, object data) => {
 
             if (success) {
-                ServerAnswer s = new ServerAnswer(data.ToString());
-                int grade = int.Parse(s.data.str);
+                ServerAnswer answer = new ServerAnswer(data.ToString());
+                int grade = int.Parse(answer.data.str);
                 if (grade > 0) {
                     // Grade 3 lights stars[0] to stars[2]; the Count bound stops a grade larger
                     // than the star list from going out of range.
@@ -107,13 +107,13 @@ public class ResourceDetail : SubView {
         PELVIREX.UI.Dialogs.PopUpYesNo.Create("Dodać zasób własnej kolekcji?", null, () => {
             ServerManager.SendField("id", UserConfig.USER_ID.ToString(), "http://server.example/app/api/get?method=GetCloudStatus", false, (bool success, object data) => {
                 if (success) {
-                    ServerAnswer s = new ServerAnswer(data.ToString());
-                    if (s.code == 100) {
-                        float maxSum = float.Parse(s.data["maxSpace"].str, CultureInfo.InvariantCulture);
-                        float occupancy = float.Parse(s.data["space"].str, CultureInfo.InvariantCulture);
+                    ServerAnswer answer = new ServerAnswer(data.ToString());
+                    if (answer.code == 100) {
+                        float maxSpace = float.Parse(answer.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                        float occupancy = float.Parse(answer.data["space"].str, CultureInfo.InvariantCulture);
                         // With maxSpace 100, space 90 and size 15, the total is 105 > 100, so the
                         // user sees the warning and nothing is sent.
-                        if (occupancy + float.Parse(tempResource.size, CultureInfo.InvariantCulture) > maxSum) {
+                        if (occupancy + float.Parse(tempResource.size, CultureInfo.InvariantCulture) > maxSpace) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();
@@ -139,14 +139,14 @@ public class ResourceDetail : SubView {
     }
 
     /// <summary>
-    /// Sends grade i for the current resource; on success it reloads the stars through GetMyRate
+    /// Sends grade for the current resource; on success it reloads the stars through GetMyRate
     /// instead of colouring them locally.
     /// </summary>
-    public void Rate(int i) {
+    public void Rate(int grade) {
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
         form.AddField("resource", int.Parse(tempResource.id));
-        form.AddField("grade", i);
+        form.AddField("grade", grade);
 
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=SetMyGrade", false, (bool success, object data) => {
             

@@ -30,50 +30,50 @@ public class PuzzleOnlyComponent : MonoBehaviour
 		UI.Dialogs.Information.Create ("Witaj!","Witaj w grze Puzzle aplikacji Things I Mean.",delegate 
 			{
 				List<object> objs = new List<object>();
-				foreach(Texture2D t2d in textures)
+				foreach(Texture2D texture in textures)
 				{
 					GameObject clone = Instantiate (UniversalElements.Instance.listVerticalImage);
 					// The image entry's callback builds the three level entries; each one captures
-					// this texture t2d and the clicked image entry o.
-					clone.GetComponent<ListVerticalImage>().Initialize("Piktogram",null,null,o=>
+					// this texture and the clicked image entry.
+					clone.GetComponent<ListVerticalImage>().Initialize("Piktogram",null,null,pictureEntry=>
 						{
 							List<object> list = new List<object>();
 							
 							GameObject textClone = Instantiate (UniversalElements.Instance.listVerticalPrefab);
-							textClone.GetComponent<ListVerticalTextElement>().Initialize("Łatwy (2x2)",null,o1=> 
+							textClone.GetComponent<ListVerticalTextElement>().Initialize("Łatwy (2x2)",null,levelEntry=> 
 								{
-									LevelCallback(t2d,o,2,o1);
+									LevelCallback(texture,pictureEntry,2,levelEntry);
 								},1,null,null,null,false);
 							list.Add(textClone);
 
 							textClone = Instantiate (UniversalElements.Instance.listVerticalPrefab);
-							textClone.GetComponent<ListVerticalTextElement>().Initialize("Średni (3x3)",null,o1=> 
+							textClone.GetComponent<ListVerticalTextElement>().Initialize("Średni (3x3)",null,levelEntry=> 
 								{
-									LevelCallback(t2d,o,3,o1);
+									LevelCallback(texture,pictureEntry,3,levelEntry);
 								},2,null,null,null,false);
 							list.Add(textClone);
 
 							textClone = Instantiate (UniversalElements.Instance.listVerticalPrefab);
-							textClone.GetComponent<ListVerticalTextElement>().Initialize("Trudny (4x4)",null,o1=> 
+							textClone.GetComponent<ListVerticalTextElement>().Initialize("Trudny (4x4)",null,levelEntry=> 
 								{
-									LevelCallback(t2d,o,4,o1);
+									LevelCallback(texture,pictureEntry,4,levelEntry);
 								},3,null,null,null,false);
 							list.Add(textClone);
 							UI.ListController.Create("Wybierz poziom",list,null,false,true,null,false,6f);
 						},null);
-					Extensions.CreateSprite(clone.GetComponent<ListVerticalImage>().image,t2d);
+					Extensions.CreateSprite(clone.GetComponent<ListVerticalImage>().image,texture);
 					objs.Add(clone);
 				}
 				UI.ListController.Create("Wybierz piktogram",objs,null,false,false,null,false,3f);
 			},UI.Dialogs.Information.InfoType.Info);
 	}
 
-	private void LevelCallback (Texture2D t2d, object o, int level, object o1)
+	private void LevelCallback (Texture2D texture, object pictureEntry, int level, object levelEntry)
 	{
 		// The game gets a separate texture with copied pixels rather than the texture held in
 		// textures.
-		Texture2D clone = new Texture2D (t2d.width, t2d.height);
-		clone.SetPixels32 (t2d.GetPixels32 ());
+		Texture2D clone = new Texture2D (texture.width, texture.height);
+		clone.SetPixels32 (texture.GetPixels32 ());
 		// level is passed as both of the last two arguments, matching the square grids named in
 		// the labels; the result the callback receives is shown as seconds.
 		PuzzleGame.Instance.EnableGame (clone, (int result) => 
@@ -83,7 +83,7 @@ public class PuzzleOnlyComponent : MonoBehaviour
 						Enable();
 					},UI.Dialogs.Information.InfoType.Info);
 			},level,level);
-		(o1 as ListVerticalTextElement).listController.Clear ();
-		(o as ListVerticalImage).listController.Clear ();
+		(levelEntry as ListVerticalTextElement).listController.Clear ();
+		(pictureEntry as ListVerticalImage).listController.Clear ();
 	}
 }

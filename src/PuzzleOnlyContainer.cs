@@ -26,9 +26,9 @@ public class PuzzleOnlyContainer : MonoBehaviour
 	{
 		gameObject.SetActive (true);
 		List<object> objects = new List<object>();
-		foreach(Texture2D t2d in PuzzleOnlyComponent.Instance.textures)
+		foreach(Texture2D texture in PuzzleOnlyComponent.Instance.textures)
 		{
-			objects.Add(t2d);
+			objects.Add(texture);
 		}
 		// The provider ignores its int argument and always returns the same list.
 		container.Init ("puzzleOnly",(int i)=>

@@ -17,27 +17,27 @@ public class PinController : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 		this.rt = rt;
 	}
 
-	public void OnDrag(PointerEventData ed)
+	public void OnDrag(PointerEventData eventData)
 	{
-		RectTransform t = GetComponent<RectTransform>(); 
-		t.position = new Vector3(ed.position.x, t.position.y, t.position.z);
+		RectTransform handle = GetComponent<RectTransform>(); 
+		handle.position = new Vector3(eventData.position.x, handle.position.y, handle.position.z);
 		switch(type)
 		{
 		case Expander.SideType.Left:
 			// Example: width 300 and delta 10 in a parent 1000 wide give anchorMax.x 0.31.
-			float dx = (rt.rect.width + ed.delta.x) / rt.parent.GetComponent<RectTransform>().rect.width;
-			rt.anchorMax = new Vector2(dx, rt.anchorMax.y);
+			float anchorX = (rt.rect.width + eventData.delta.x) / rt.parent.GetComponent<RectTransform>().rect.width;
+			rt.anchorMax = new Vector2(anchorX, rt.anchorMax.y);
 			break;
 		}
 	}
 
-	public void OnBeginDrag(PointerEventData ed)
+	public void OnBeginDrag(PointerEventData eventData)
 	{
 		transform.SetParent(rt.transform, false);
 		transform.SetAsLastSibling();
 	}
 
-	public void OnEndDrag(PointerEventData ed)
+	public void OnEndDrag(PointerEventData eventData)
 	{
 		transform.SetParent(rt.transform.parent, false);
 		transform.SetAsLastSibling();

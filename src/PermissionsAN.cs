@@ -61,10 +61,10 @@ public class PermissionsAN : MonoBehaviour
         int index;
         if (PlayerPrefs.HasKey("Lang"))
         {
-            string stringlang = PlayerPrefs.GetString("Lang");
+            string savedLanguage = PlayerPrefs.GetString("Lang");
             // A saved "Lang" preference is matched against the enum name, such as English, and
             // takes precedence over the device language.
-            index = phrases.FindIndex(x => x.language.ToString() == stringlang);
+            index = phrases.FindIndex(x => x.language.ToString() == savedLanguage);
         }
         else
         {

@@ -116,10 +116,10 @@ namespace PELVIREX
             Fetch(files, serverPath, "", localPath, null, callback);
         }
 
-        public static void SetStatusMethods(UnityAction<float> arg1, UnityAction<float> arg2)
+        public static void SetStatusMethods(UnityAction<float> upload, UnityAction<float> download)
         {
-            uploadStatus = arg1;
-            downloadStatus = arg2;
+            uploadStatus = upload;
+            downloadStatus = download;
         }
 
         static void Fetch(List<string> files, string serverPath, string extension, string localPath, UnityAction<float, int, int> progress, BoolMethod done)

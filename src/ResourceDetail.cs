@@ -3,7 +3,7 @@
  * collection. Enable fills the texts, loads the icon and calls GetMyRate, which reads the user's
  * own grade from the server and colours the stars. Rate stores a new grade and then calls
  * GetMyRate again. GetResource asks for confirmation, checks free cloud space and only then
- * accepts the resource. Every method after Enable reads tempResource, and the grade requests share
+ * accepts the resource. Every method after Enable reads currentResource, and the grade requests share
  * the "myGrade" tag, which Disable uses to dispose of pending calls.
  */
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ public class ResourceDetail : SubView {
     /// <summary>
     /// Set by Enable; GetMyRate, GetResource and Rate all read it, so Enable must run before them.
     /// </summary>
-    private ServerResource tempResource;
+    private ServerResource currentResource;
 
     private static ResourceDetail instance;
     public static ResourceDetail Instance {
@@ -39,7 +39,7 @@ public class ResourceDetail : SubView {
 
     public void Enable(ServerResource resource) {
         icon.ClearSelf();
-        tempResource = resource;
+        currentResource = resource;
         title.text = resource.name;
         // The server text carries a literal backslash followed by n, which is turned into a real
         // line break here.
@@ -79,7 +79,7 @@ public class ResourceDetail : SubView {
         });
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
-        form.AddField("resource", tempResource.id);
+        form.AddField("resource", currentResource.id);
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=GetMyGrade", false, (bool success, object data) => {
 
             if (success) {
@@ -113,11 +113,11 @@ public class ResourceDetail : SubView {
                         float occupancy = float.Parse(answer.data["space"].str, CultureInfo.InvariantCulture);
                         // With maxSpace 100, space 90 and size 15, the total is 105 > 100, so the
                         // user sees the warning and nothing is sent.
-                        if (occupancy + float.Parse(tempResource.size, CultureInfo.InvariantCulture) > maxSpace) {
+                        if (occupancy + float.Parse(currentResource.size, CultureInfo.InvariantCulture) > maxSpace) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();
-                            form.AddField("resourceID", tempResource.id);
+                            form.AddField("resourceID", currentResource.id);
                             form.AddField("userID", UserConfig.USER_ID);
                             ServerManager.SendForm(form, "http://server.example/app/api/get?method=AcceptAsMine", false, (bool success1, object data1) => {
                                 if (success1) {
@@ -145,7 +145,7 @@ public class ResourceDetail : SubView {
     public void Rate(int grade) {
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
-        form.AddField("resource", int.Parse(tempResource.id));
+        form.AddField("resource", int.Parse(currentResource.id));
         form.AddField("grade", grade);
 
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=SetMyGrade", false, (bool success, object data) => {

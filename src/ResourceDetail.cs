@@ -3,7 +3,7 @@
  * collection. Enable fills the texts, loads the icon and calls GetMyRate, which reads the user's
  * own grade from the server and colours the stars. Rate stores a new grade and then calls
  * GetMyRate again. GetResource asks for confirmation, checks free cloud space and only then
- * accepts the resource. Every method after Enable reads tempResource, and the grade requests share
+ * accepts the resource. Every method after Enable reads currentResource, and the grade requests share
  * the "myGrade" tag, which Disable uses to dispose of pending calls.
  */
 using System.Collections.Generic;
@@ -23,7 +23,7 @@ public class ResourceDetail : SubView {
     /// <summary>
     /// Set by Enable; GetMyRate, GetResource and Rate all read it, so Enable must run before them.
     /// </summary>
-    private ServerResource tempResource;
+    private ServerResource currentResource;
 
     private static ResourceDetail instance;
     public static ResourceDetail Instance {
@@ -39,7 +39,7 @@ public class ResourceDetail : SubView {
 
     public void Enable(ServerResource resource) {
         icon.ClearSelf();
-        tempResource = resource;
+        currentResource = resource;
         title.text = resource.name;
         // The server text carries a literal backslash followed by n, which is turned into a real
         // line break here.
@@ -57,10 +57,10 @@ public class ResourceDetail : SubView {
         // load never shows an empty image.
         icon.enabled = false;
         if (!string.IsNullOrEmpty(resource.icon)) {
-            ServerManager.GetTextureFromServer(UserConfig.serverURL + resource.icon, (bool b, Texture2D t) => {
-                if (b && t != null) {
+            ServerManager.GetTextureFromServer(UserConfig.serverURL + resource.icon, (bool success, Texture2D texture) => {
+                if (success && texture != null) {
                     icon.enabled = true;
-                    icon.CreateSprite(t);
+                    icon.CreateSprite(texture);
                 }
             });
         }
@@ -74,17 +74,17 @@ public class ResourceDetail : SubView {
     /// All stars are reset to white first, so a missing or zero grade leaves none of them lit.
     /// </summary>
     private void GetMyRate() {
-        stars.ForEach((Image o) => {
-            o.color = Color.white;
+        stars.ForEach((Image star) => {
+            star.color = Color.white;
         });
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
-        form.AddField("resource", tempResource.id);
+        form.AddField("resource", currentResource.id);
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=GetMyGrade", false, (bool success, object data) => {
 
             if (success) {
-                ServerAnswer s = new ServerAnswer(data.ToString());
-                int grade = int.Parse(s.data.str);
+                ServerAnswer answer = new ServerAnswer(data.ToString());
+                int grade = int.Parse(answer.data.str);
                 if (grade > 0) {
                     // Grade 3 lights stars[0] to stars[2]; the Count bound stops a grade larger
                     // than the star list from going out of range.
@@ -107,17 +107,17 @@ public class ResourceDetail : SubView {
         PELVIREX.UI.Dialogs.PopUpYesNo.Create("Dodać zasób własnej kolekcji?", null, () => {
             ServerManager.SendField("id", UserConfig.USER_ID.ToString(), "http://server.example/app/api/get?method=GetCloudStatus", false, (bool success, object data) => {
                 if (success) {
-                    ServerAnswer s = new ServerAnswer(data.ToString());
-                    if (s.code == 100) {
-                        float maxSum = float.Parse(s.data["maxSpace"].str, CultureInfo.InvariantCulture);
-                        float occupancy = float.Parse(s.data["space"].str, CultureInfo.InvariantCulture);
+                    ServerAnswer answer = new ServerAnswer(data.ToString());
+                    if (answer.code == 100) {
+                        float maxSpace = float.Parse(answer.data["maxSpace"].str, CultureInfo.InvariantCulture);
+                        float occupancy = float.Parse(answer.data["space"].str, CultureInfo.InvariantCulture);
                         // With maxSpace 100, space 90 and size 15, the total is 105 > 100, so the
                         // user sees the warning and nothing is sent.
-                        if (occupancy + float.Parse(tempResource.size, CultureInfo.InvariantCulture) > maxSum) {
+                        if (occupancy + float.Parse(currentResource.size, CultureInfo.InvariantCulture) > maxSpace) {
                             PELVIREX.UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.", null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
                         } else {
                             WWWForm form = new WWWForm();
-                            form.AddField("resourceID", tempResource.id);
+                            form.AddField("resourceID", currentResource.id);
                             form.AddField("userID", UserConfig.USER_ID);
                             ServerManager.SendForm(form, "http://server.example/app/api/get?method=AcceptAsMine", false, (bool success1, object data1) => {
                                 if (success1) {
@@ -139,14 +139,14 @@ public class ResourceDetail : SubView {
     }
 
     /// <summary>
-    /// Sends grade i for the current resource; on success it reloads the stars through GetMyRate
+    /// Sends grade for the current resource; on success it reloads the stars through GetMyRate
     /// instead of colouring them locally.
     /// </summary>
-    public void Rate(int i) {
+    public void Rate(int grade) {
         WWWForm form = new WWWForm();
         form.AddField("user", UserConfig.USER_ID);
-        form.AddField("resource", int.Parse(tempResource.id));
-        form.AddField("grade", i);
+        form.AddField("resource", int.Parse(currentResource.id));
+        form.AddField("grade", grade);
 
         ServerManager.SendForm(form, "http://server.example/app/api/get?method=SetMyGrade", false, (bool success, object data) => {
             

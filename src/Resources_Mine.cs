@@ -162,8 +162,7 @@ public class Resources_Mine : SubView
                 var ur = go.GetComponent<UniversalResource>();
                 if (ur != null)
                 {
-                    string s = ur.txt.text;
-                    go.SetActive(s.Contains(searchIF.text) | show_empty);
+                    go.SetActive(ur.txt.text.Contains(searchIF.text) | show_empty);
                 }
             }
         }
@@ -330,11 +329,11 @@ public class Resources_Mine : SubView
         });
     }
 
-    public void AddFriendCallback(bool b, object o)
+    public void AddFriendCallback(bool success, object data)
     {
-        if (b)
+        if (success)
         {
-            ServerAnswer sa = new ServerAnswer(o.ToString());
+            ServerAnswer sa = new ServerAnswer(data.ToString());
             if (sa.code == 200)
             {
                 ServerStatistics.Instance.AddStatistic("friend_add");
@@ -360,8 +359,7 @@ public class Resources_Mine : SubView
             }
             else
             {
-                var errorCode = sa.message;
-                if (errorCode == "ERR_NO_CLIENTS_WITH_KEY")
+                if (sa.message == "ERR_NO_CLIENTS_WITH_KEY")
                 {
                     UI.Dialogs.Information.Create("Błąd bazy", TextTranslationModule.GetWord("Brak użytkownika z podanym kluczem."));
                 }
@@ -373,7 +371,7 @@ public class Resources_Mine : SubView
         }
         else
         {
-            UI.Dialogs.Information.Create("Błąd serwera!", o.ToString());
+            UI.Dialogs.Information.Create("Błąd serwera!", data.ToString());
         }
     }
 
@@ -670,8 +668,7 @@ public class Resources_Mine : SubView
                 JSONObject js = new JSONObject(data.ToString());
                 if (js.GetField("Data").IsArray)
                 {
-                    List<JSONObject> l = js.GetField("Data").list;
-                    InstantiateContacts(l);
+                    InstantiateContacts(js.GetField("Data").list);
                 }
             }
             else
@@ -881,7 +878,7 @@ public class Resources_Mine : SubView
                                             }, category: "cloud");
                                         });
                                     });
-                                    UI.ListController.Create("Wybierz akcję", ListeElementFromEnumChoice(new List<EnumChoice>() { download, share, delete }));
+                                    UI.ListController.Create("Wybierz akcję", ListElementsFromEnumChoice(new List<EnumChoice>() { download, share, delete }));
                                 });
                                 GetSpriteFromResource(rj, res.GetComponent<UniversalResource>());
                                 AddResourceWithGameObjectToList(int.Parse(rj.type), res);
@@ -965,17 +962,17 @@ public class Resources_Mine : SubView
         destination.img.enabled = true;
     }
 
-    private void ChoiceCloud(ServerResource j)
+    private void ChoiceCloud(ServerResource resource)
     {
         EnumChoice download = new EnumChoice(TextTranslationModule.GetWord("Pobierz"), () =>
         {
-            if (j.overSpace)
+            if (resource.overSpace)
             {
                 UI.Dialogs.Information.Create("Uwaga!", "Element przekracza wielkość dostępnego miejsca na chmurze. Usuń niepotrzebne rzeczy lub zwiększ rozmiar chmury.");
             }
             else
             {
-                View_Resources.Instance.DownloadResourceFromServer(j, (b) =>
+                View_Resources.Instance.DownloadResourceFromServer(resource, (b) =>
                 {
                     if (b)
                     {
@@ -988,13 +985,13 @@ public class Resources_Mine : SubView
         });
         EnumChoice share = new EnumChoice(TextTranslationModule.GetWord("Udostępnij"), () =>
         {
-            if (j.overSpace)
+            if (resource.overSpace)
             {
                 UI.Dialogs.Information.Create("Uwaga!", "Element przekracza wielkość dostępnego miejsca na chmurze. Usuń niepotrzebne rzeczy lub zwiększ rozmiar chmury.");
             }
             else
             {
-                resourceToShare = j.id;
+                resourceToShare = resource.id;
                 EnableFriends(true);
             }
         });
@@ -1004,7 +1001,7 @@ public class Resources_Mine : SubView
             {
                 WWWForm wwwForm = new WWWForm();
                 wwwForm.AddField("userID", UserConfig.USER_ID);
-                wwwForm.AddField("resourceID", j.id);
+                wwwForm.AddField("resourceID", resource.id);
                 ServerManager.SendForm(wwwForm, "http://cloudhost.example/wim/api/get?method=DeleteResource", callback: (success, data) =>
                 {
                     if (success)
@@ -1016,10 +1013,10 @@ public class Resources_Mine : SubView
                 }, category: "cloud");
             });
         });
-        UI.ListController.Create("Wybierz akcję", ListeElementFromEnumChoice(new List<EnumChoice>() { download, share, delete }));
+        UI.ListController.Create("Wybierz akcję", ListElementsFromEnumChoice(new List<EnumChoice>() { download, share, delete }));
     }
 
-    private List<object> ListeElementFromEnumChoice(List<EnumChoice> enumList)
+    private List<object> ListElementsFromEnumChoice(List<EnumChoice> enumList)
     {
         List<object> listOfObjects = new List<object>();
         foreach (var enumChoice in enumList)

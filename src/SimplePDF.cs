@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 public class SimplePDF : MonoBehaviour
 {
-    string attacName = "SimplePDF.pdf";
-    string catName = "PDF";
+    string pdfPath = "SimplePDF.pdf";
+    string pdfFolder = "PDF";
 
     public Button button;
     public Text t;
@@ -15,12 +15,12 @@ public class SimplePDF : MonoBehaviour
 
     void Awake()
     {
-        catName = Path.Combine(Application.persistentDataPath, catName);
-        if (!Directory.Exists(catName))
+        pdfFolder = Path.Combine(Application.persistentDataPath, pdfFolder);
+        if (!Directory.Exists(pdfFolder))
         {
-            Directory.CreateDirectory(catName);
+            Directory.CreateDirectory(pdfFolder);
         }
-        attacName = Path.Combine(catName, attacName);
+        pdfPath = Path.Combine(pdfFolder, pdfPath);
     }
 
     void Start()
@@ -53,14 +53,14 @@ public class SimplePDF : MonoBehaviour
         try
         {
             sharpPDF.pdfDocument pdfDoc = new sharpPDF.pdfDocument("Sample Application", "Me", false);
-            sharpPDF.pdfPage myFirstPage = pdfDoc.addPage();
+            sharpPDF.pdfPage page = pdfDoc.addPage();
 
-            myFirstPage.addText("Test Driving", 10, 730, sharpPDF.Enumerators.predefinedFont.csTimes, 30, new sharpPDF.pdfColor(sharpPDF.Enumerators.predefinedColor.csBlack));
+            page.addText("Test Driving", 10, 730, sharpPDF.Enumerators.predefinedFont.csTimes, 30, new sharpPDF.pdfColor(sharpPDF.Enumerators.predefinedColor.csBlack));
 
-            myFirstPage.newAddImage(imageBytes, imageTex.width, imageTex.height, 2, 100);
+            page.newAddImage(imageBytes, imageTex.width, imageTex.height, 2, 100);
 
 
-            pdfDoc.createPDF(attacName);
+            pdfDoc.createPDF(pdfPath);
 
 
             button.gameObject.SetActive(true);
@@ -73,10 +73,10 @@ public class SimplePDF : MonoBehaviour
 
     public void OpenPDF()
     {
-        t.text = "open: " + attacName;
+        t.text = "open: " + pdfPath;
         try
         {
-            Application.OpenURL(attacName);
+            Application.OpenURL(pdfPath);
         }
         catch (System.Exception ex)
         {

@@ -18,7 +18,7 @@ public class Tutorial : View
 
 	public List<TutorialUnit> tutorials = new List<TutorialUnit>();
 
-	private int actualClipID;
+	private int currentClipID;
 
 	private GameObject helpList;
 
@@ -58,8 +58,8 @@ public class Tutorial : View
 			helpList = null;
 		}
 		StopCoroutine("ActualizeProgressBar");
-		title.text = tutorials[actualClipID].name;
-		player.clip = Resources.Load<VideoClip>(tutorials[actualClipID].file);
+		title.text = tutorials[currentClipID].name;
+		player.clip = Resources.Load<VideoClip>(tutorials[currentClipID].file);
 		player.time = 0;
 		player.Play();
 		StartCoroutine("ActualizeProgressBar");
@@ -80,20 +80,20 @@ public class Tutorial : View
 
 	public void Right()
 	{
-		if (actualClipID < tutorials.Count - 1)
-			actualClipID++;
+		if (currentClipID < tutorials.Count - 1)
+			currentClipID++;
 		else
-			actualClipID = 0;
+			currentClipID = 0;
 
 		PlayClip();
 	}
 
 	public void Left()
 	{
-		if (actualClipID > 0)
-			actualClipID--;
+		if (currentClipID > 0)
+			currentClipID--;
 		else
-			actualClipID = tutorials.Count - 1;
+			currentClipID = tutorials.Count - 1;
 
 		PlayClip();
 	}
@@ -132,22 +132,22 @@ public class Tutorial : View
 		player.Stop();
 
 		List<object> data = new List<object>();
-		GameObject tempObj = null;
+		GameObject element = null;
 		int i = 0;
-		foreach (TutorialUnit bi in tutorials)
+		foreach (TutorialUnit tutorial in tutorials)
 		{
-			tempObj = Instantiate(UniversalElements.Instance.listVerticalPrefab);
-			tempObj.GetComponent<ListVerticalTextElement>().Initialize(bi.name, null, Callback, i);
-			data.Add(tempObj);
+			element = Instantiate(UniversalElements.Instance.listVerticalPrefab);
+			element.GetComponent<ListVerticalTextElement>().Initialize(tutorial.name, null, OnTutorialChosen, i);
+			data.Add(element);
 			i++;
 		}
 		helpList = ListController.Create("Wybierz poradnik", data, null, false, false, () => { base.Disable(); View_Menu.Instance.Enable(); });
 	}
 
-	private void Callback(object o)
+	private void OnTutorialChosen(object o)
 	{
-		ListVerticalTextElement el = o.Convert<ListVerticalTextElement>();
-		actualClipID = (int)el.data;
+		ListVerticalTextElement chosen = o.Convert<ListVerticalTextElement>();
+		currentClipID = (int)chosen.data;
 		PlayClip();
 	}
 }

@@ -79,20 +79,20 @@ public class Tutorial_PopUp : SubView
         title.text = string.Format("Pomoc dla: <i>{0}</i>", View_LeftMenu.Instance.GetCurrentView().viewTitle);
         foreach (TutorialStep ts in currentTutorial)
         {
-            GameObject currtc = Instantiate(chapterPrefab, chaptersContainer);
-            currtc.SetActive(true);
-            currtc.GetComponent<TutorialChapter>().Initialize(ts, false);
-            currtc.GetComponent<RectTransform>().sizeDelta = new Vector2(0, elementsHeight);
-            chapters.Add(currtc);
+            GameObject chapter = Instantiate(chapterPrefab, chaptersContainer);
+            chapter.SetActive(true);
+            chapter.GetComponent<TutorialChapter>().Initialize(ts, false);
+            chapter.GetComponent<RectTransform>().sizeDelta = new Vector2(0, elementsHeight);
+            chapters.Add(chapter);
             if(ts.subMenu != null)
             {
-                foreach(TutorialStep ts2 in ts.subMenu.viewTutorial)
+                foreach(TutorialStep subStep in ts.subMenu.viewTutorial)
                 {
-                    GameObject currsub = Instantiate(chapterPrefab, chaptersContainer);
-                    currsub.SetActive(true);
-                    currsub.GetComponent<TutorialChapter>().Initialize(ts2,true);
-                    currsub.GetComponent<RectTransform>().sizeDelta = new Vector2(0, elementsHeight - 10);
-                    chapters.Add(currsub);
+                    GameObject subChapter = Instantiate(chapterPrefab, chaptersContainer);
+                    subChapter.SetActive(true);
+                    subChapter.GetComponent<TutorialChapter>().Initialize(subStep,true);
+                    subChapter.GetComponent<RectTransform>().sizeDelta = new Vector2(0, elementsHeight - 10);
+                    chapters.Add(subChapter);
                 }
             }
         }
@@ -109,11 +109,11 @@ public class Tutorial_PopUp : SubView
         leftImage.Clear(imageCreated);
         centerImage.Clear(imageCreated);
     }
-    public void TakseScreenshot(RectTransform g)
+    public void TakseScreenshot(RectTransform target)
     {
         RenderCanvas render = Instantiate(UniversalElements.Instance.rectRenderPrefab).GetComponent<RenderCanvas>();
         render.cam.backgroundColor = new Color32(17, 21, 32, 255);
-        render.Render(RenderCanvas.Dimension.Height, 400, TakeScreenshotCallback, g, true,RenderCanvas.Content.Duplicate, new RenderCanvasOption("Suggestions", RenderCanvasOption.Option.destroyGameObject));
+        render.Render(RenderCanvas.Dimension.Height, 400, TakeScreenshotCallback, target, true,RenderCanvas.Content.Duplicate, new RenderCanvasOption("Suggestions", RenderCanvasOption.Option.destroyGameObject));
     }
     private void TakeScreenshotCallback(Texture2D tex)
     {

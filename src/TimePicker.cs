@@ -26,7 +26,7 @@ public class TimePicker : MonoBehaviour
         }
     }
 
-    public delegate void IntListMethod(List<int> s);
+    public delegate void IntListMethod(List<int> values);
 
     public static bool Hello()
     {

@@ -10,15 +10,15 @@ using UnityEngine.UI;
         public InputField digit;
         public Slider slider;
 
-        public void Initialize(TimePickerUnit tpu)
+        public void Initialize(TimePickerUnit unit)
         {
-        mainUnit = tpu;
+        mainUnit = unit;
 
-            digit.text = tpu.current.ToString();
+            digit.text = unit.current.ToString();
 
-            slider.minValue = tpu.min;
-            slider.maxValue = tpu.max;
-            slider.value = tpu.current;
+            slider.minValue = unit.min;
+            slider.maxValue = unit.max;
+            slider.value = unit.current;
         }
 
         public  void Up()
@@ -26,27 +26,27 @@ using UnityEngine.UI;
 
  
 
-            int numb = int.Parse(digit.text);
-            numb++;
-            if (numb > mainUnit.max)
+            int value = int.Parse(digit.text);
+            value++;
+            if (value > mainUnit.max)
             {
-                numb = mainUnit.min;
+                value = mainUnit.min;
             }
-            digit.text = numb.ToString("D2");
-            slider.value = numb;
+            digit.text = value.ToString("D2");
+            slider.value = value;
         }
 
         public void Down()
         {
 
-            int numb = int.Parse(digit.text);
-            numb--;
-            if (numb < mainUnit.min)
+            int value = int.Parse(digit.text);
+            value--;
+            if (value < mainUnit.min)
             {
-                numb = mainUnit.max;
+                value = mainUnit.max;
             }
-            digit.text = numb.ToString("D2");
-            slider.value = numb;
+            digit.text = value.ToString("D2");
+            slider.value = value;
         }
 
         public void OnSliderValueChanged()
@@ -59,8 +59,8 @@ using UnityEngine.UI;
             if (string.IsNullOrEmpty(digit.text))
                 digit.text = mainUnit.current.ToString("D2");
 
-            int numb = int.Parse(digit.text);
-            if (numb < mainUnit.min || numb> mainUnit.max)
+            int value = int.Parse(digit.text);
+            if (value < mainUnit.min || value> mainUnit.max)
             {
                 digit.text = mainUnit.current.ToString("D2");
             }

@@ -20,13 +20,13 @@ public class SentenceBar : MonoBehaviour
         content.Add(go);
     }
 
-    public void Replace(GameObject arg1, GameObject arg2)
+    public void Replace(GameObject dragged, GameObject target)
     {
-        int a = content.IndexOf(arg1), b = content.IndexOf(arg2);
-        if (a < 0 || b < 0)
+        int draggedIndex = content.IndexOf(dragged), targetIndex = content.IndexOf(target);
+        if (draggedIndex < 0 || targetIndex < 0)
             return;
-        content[a] = arg2;
-        content[b] = arg1;
+        content[draggedIndex] = target;
+        content[targetIndex] = dragged;
         for (int i = 0; i < content.Count; i++)
             content[i].transform.SetSiblingIndex(i);
     }

@@ -45,8 +45,8 @@ public class ServerStatistics : MonoBehaviour
 		if (sending || queue.Count == 0)
 			return;
 		sending = true;
-		KeyValuePair<string, string> s = queue.Dequeue();
-		Send(s.Key, s.Value, null);
+		KeyValuePair<string, string> statistic = queue.Dequeue();
+		Send(statistic.Key, statistic.Value, null);
 	}
 
 	void Send(string name, string data, VoidMethod onSent)

@@ -46,10 +46,10 @@ public static class TextTranslationModule
         JSONObject json = new JSONObject(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Translations.json")));
         for (int i = 0; i < json.keys.Count; i++)
         {
-            Dictionary<string, string> t = new Dictionary<string, string>();
+            Dictionary<string, string> translations = new Dictionary<string, string>();
             for (int j = 0; j < json.list[i].keys.Count; j++)
-                t[json.list[i].keys[j]] = json.list[i].list[j].str;
-            words[json.keys[i]] = t;
+                translations[json.list[i].keys[j]] = json.list[i].list[j].str;
+            words[json.keys[i]] = translations;
         }
         return words;
     }

@@ -37,7 +37,7 @@ public class View_Backups : MonoBehaviourPELVIREX
         {
             if (_userBackupsPath == null)
             {
-                _userBackupsPath = Path.Combine(_backupsPath, PlayerPrefs.GetString("USER_ID").ToString());
+                _userBackupsPath = Path.Combine(_backupsPath, PlayerPrefs.GetString("USER_ID"));
             }
             return _userBackupsPath;
         }
@@ -124,10 +124,10 @@ public class View_Backups : MonoBehaviourPELVIREX
             }
 
             DirectoryInfo dir = new DirectoryInfo(UserBackupPath);
-            FileInfo[] info = dir.GetFiles();
-            for (int i = 0; i < info.Length; i++)
+            FileInfo[] files = dir.GetFiles();
+            for (int i = 0; i < files.Length; i++)
             {
-                PutNewElement(UserBackupPath, info[i].Name, info[i].CreationTime);
+                PutNewElement(UserBackupPath, files[i].Name, files[i].CreationTime);
             }
             Resize();
         }
@@ -148,10 +148,10 @@ public class View_Backups : MonoBehaviourPELVIREX
             string userID = PlayerPrefs.GetString("USER_ID");
             Archivizer.UnpackArchive(filePath, Application.persistentDataPath, LoadProgress, Loaded, delegate (Dictionary<string, object> parameters)
             {
-                bool iAmThis = parameters.ContainsKey("USER_ID") && parameters["USER_ID"].ToString() != userID;
-                Debug.Log("Am I this package owner? : " + iAmThis);
+                bool otherUsersPackage = parameters.ContainsKey("USER_ID") && parameters["USER_ID"].ToString() != userID;
+                Debug.Log("Am I this package owner? : " + otherUsersPackage);
                 // The current data parts are deleted only once the archive's header has passed the check.
-                for (int i = 0; !iAmThis && i < Data.customData.AllParts.Length; i++)
+                for (int i = 0; !otherUsersPackage && i < Data.customData.AllParts.Length; i++)
                 {
                     string destPath = Path.Combine(Application.persistentDataPath, Data.customData.AllParts[i]);
 
@@ -164,7 +164,7 @@ public class View_Backups : MonoBehaviourPELVIREX
                         File.Delete(destPath);
                     }
                 }
-                return iAmThis;
+                return otherUsersPackage;
             });
         }
     }
@@ -239,7 +239,7 @@ public class View_Backups : MonoBehaviourPELVIREX
         LoadBar.LogOperation(Lang.Get("creatingBckp") + " " + msg);
     }
 
-    void Created(object success)
+    void Created(object archivePath)
     {
         LoadBar.Stop();
         Refresh();

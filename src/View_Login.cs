@@ -171,22 +171,22 @@ public class View_Login : View
 
 	string myLogin = "";
 
-	public void LoginCallback(bool b, object o)
+	public void LoginCallback(bool success, object response)
 	{
-		if (b)
+		if (success)
 		{
-			JSONObject obj = new JSONObject(o.ToString());
-			if (obj["Code"].i == 200)
+			JSONObject answer = new JSONObject(response.ToString());
+			if (answer["Code"].i == 200)
 			{
-				UserConfig.USER_ID = int.Parse(obj.GetField("Data")["id"].str);
-				UserConfig.USER_NAME = obj.GetField("Data")["name"].str;
-				UserConfig.USER_FRIEND_KEY = obj.GetField("Data")["friend_key"].str;
-				FastInfo.Create("Witaj " + obj.GetField("Data")["name"].str, Color.white, 1, null);
+				UserConfig.USER_ID = int.Parse(answer.GetField("Data")["id"].str);
+				UserConfig.USER_NAME = answer.GetField("Data")["name"].str;
+				UserConfig.USER_FRIEND_KEY = answer.GetField("Data")["friend_key"].str;
+				FastInfo.Create("Witaj " + answer.GetField("Data")["name"].str, Color.white, 1, null);
 				StartCoroutine(AppSync());
 			}
 			else
 			{
-				PELVIREX.UI.Dialogs.Information.Create("Błąd bazy!", obj["Message"].str, null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
+				PELVIREX.UI.Dialogs.Information.Create("Błąd bazy!", answer["Message"].str, null, PELVIREX.UI.Dialogs.Information.InfoType.Info);
 			}
 		}
 		else if (int.TryParse(PlayerPrefs.GetString("USER_ID"), out int storedID))
@@ -325,16 +325,16 @@ public class View_Login : View
                 MessangerService.Instance.Enable();
                 ServerManager.self.defaultProgSMStream = DownloadUploadStatus.Instance.Actualize;
 
-                ServerManager.SetStatusMethods((float arg0) =>
+                ServerManager.SetStatusMethods((float progress) =>
                 {
                     DownloadUploadStatus.Instance.SetImage(true);
-                    DownloadUploadStatus.Instance.Actualize(arg0);
+                    DownloadUploadStatus.Instance.Actualize(progress);
                 }
                 ,
-                (float arg0) =>
+                (float progress) =>
                 {
                     DownloadUploadStatus.Instance.SetImage(false);
-                    DownloadUploadStatus.Instance.Actualize(arg0);
+                    DownloadUploadStatus.Instance.Actualize(progress);
                 });
             }
 		}

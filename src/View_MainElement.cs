@@ -30,10 +30,10 @@ public class View_MainElement : GridElement
 
 		IPictogramElement elem = ob as IPictogramElement;
 
-		PictogramReference refe = elem as PictogramReference;
-		if (refe != null)
+		PictogramReference reference = elem as PictogramReference;
+		if (reference != null)
 		{
-			if (!refe.visible && !View_Main.Instance.inEditMode)
+			if (!reference.visible && !View_Main.Instance.inEditMode)
 			{
 				avoidComponentsInitialization = true;
 			}

@@ -41,33 +41,32 @@ public class View_NewPictogramType : SubView
 		{
 			var containerIDL = containerID;
 
-			var list = new System.Collections.Generic.List<PickerCategory>();
-			var categoryPicto = new PickerCategory(Data.pictograms.Values.ToList(), "Piktogramy", ColorsController.Instance.picotgramColor);
-			list.Add(categoryPicto);
+			var categories = new System.Collections.Generic.List<PickerCategory>();
+			categories.Add(new PickerCategory(Data.pictograms.Values.ToList(), "Piktogramy", ColorsController.Instance.picotgramColor));
 
-			View_PickElements.Instance.Enable(list, null,
+			View_PickElements.Instance.Enable(categories, null,
 			delegate (object o)
 			{
 				if (o != null)
 				{
-					var list2 = o as System.Collections.Generic.List<int>;
-					if (list2.Count > 0)
+					var pickedIDs = o as System.Collections.Generic.List<int>;
+					if (pickedIDs.Count > 0)
 					{
-						if (Data.pictograms[list2[0]].Children.Count > 0)
+						if (Data.pictograms[pickedIDs[0]].Children.Count > 0)
 						{
 							PopUpYesNo.Create("Skopiować z zawartością?", delegate
 							{
-								Data.pictograms[list2[0]].DuplicatePictogram(containerIDL, false);
+								Data.pictograms[pickedIDs[0]].DuplicatePictogram(containerIDL, false);
 								InvokeAndDisable();
 							}, delegate
 							{
-								Data.pictograms[list2[0]].DuplicatePictogram(containerIDL);
+								Data.pictograms[pickedIDs[0]].DuplicatePictogram(containerIDL);
 								InvokeAndDisable();
 							});
 						}
 						else
 						{
-							Data.pictograms[list2[0]].DuplicatePictogram(containerIDL);
+							Data.pictograms[pickedIDs[0]].DuplicatePictogram(containerIDL);
 							InvokeAndDisable();
 						}
 					}
@@ -166,14 +165,14 @@ public class View_NewPictogramType : SubView
 			PopUpText.Create("Dodaj nowy piktogram", "Podaj nazwę...", null, delegate (string text)
 			{
 				var id = Data.AddPictogram(containerID);
-				var p = Data.pictograms[id];
-				p.name = text;
+				var pictogram = Data.pictograms[id];
+				pictogram.name = text;
 
 				Data.Save();
 
 				Disable();
 
-				View_EditElement.Instance.EnableFromView(p, delegate
+				View_EditElement.Instance.EnableFromView(pictogram, delegate
 				{
 					if (disableEvent != null)
 					{

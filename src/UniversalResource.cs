@@ -46,8 +46,7 @@ public class UniversalResource : MonoBehaviour, IClear, IInit, IDynamicList
     {
         DisplayAsList();
         txt.text = title;
-        float sizef = float.Parse(size, CultureInfo.InvariantCulture);
-        sizeText.text = Extensions.GetMemoryFormat(sizef);
+        sizeText.text = Extensions.GetMemoryFormat(float.Parse(size, CultureInfo.InvariantCulture));
 
         onClick = clickMethod;
         if (s != null)
@@ -125,13 +124,13 @@ public class UniversalResource : MonoBehaviour, IClear, IInit, IDynamicList
         visible = true;
 		if (!string.IsNullOrEmpty(textureURL))
 		{
-			textureWWW = ServerManager.GetTextureFromServer(UserConfig.serverURL + textureURL, (bool b, Texture2D t) => {
-				if (b)
+			textureWWW = ServerManager.GetTextureFromServer(UserConfig.serverURL + textureURL, (bool success, Texture2D texture) => {
+				if (success)
 				{
-					if (t != null)
+					if (texture != null)
 					{
 						externalImage = true;
-						img.sprite = t.ToSprite();
+						img.sprite = texture.ToSprite();
 					}
 					else
 					{

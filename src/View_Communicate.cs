@@ -121,14 +121,14 @@ public class View_Communicate : View
 	}
 
 	/// <summary>Swaps the two commands in the open table and saves; nothing when the drop was not on a command.</summary>
-	public void ReplaceElements(PCommand arg1, PCommand arg2)
+	public void ReplaceElements(PCommand target, PCommand dragged)
 	{
-		if (arg1 == null || arg2 == null)
+		if (target == null || dragged == null)
 			return;
 		List<CommandPictogram> commands = current.commands;
-		int a = commands.IndexOf((CommandPictogram)arg1.myObject), b = commands.IndexOf((CommandPictogram)arg2.myObject);
-		commands[a] = (CommandPictogram)arg2.myObject;
-		commands[b] = (CommandPictogram)arg1.myObject;
+		int a = commands.IndexOf((CommandPictogram)target.myObject), b = commands.IndexOf((CommandPictogram)dragged.myObject);
+		commands[a] = (CommandPictogram)dragged.myObject;
+		commands[b] = (CommandPictogram)target.myObject;
 		SaveTables();
 	}
 

@@ -294,9 +294,9 @@ public class View_Menu : View
 	/// <summary>
 	/// Załadowanie awataru użytkownika.
 	/// </summary>
-	void AvatarDownloaded(bool b)
+	void AvatarDownloaded(bool downloaded)
 	{
-		if (b)
+		if (downloaded)
 		{
 			Extensions.Log("AV:Downloaded successfully", "");
 

@@ -325,9 +325,9 @@ namespace PELVIREX
             }
         }
 
-        public int CalculateFirstLine(float v)
+        public int CalculateFirstLine(float scrollPosition)
         {
-            int result = (int)((1 - v) * (currentInitList.Count - rowsPerScreen) + 1) - 3;
+            int result = (int)((1 - scrollPosition) * (currentInitList.Count - rowsPerScreen) + 1) - 3;
 
             if (result < 0)
             {

@@ -182,9 +182,9 @@ namespace PELVIREX
             ready = false;
         }
 
-        public int CalculateFirstLine(float v)
+        public int CalculateFirstLine(float scrollPosition)
         {
-            int result = (int)((1 - v) * (instList.Count - rowsPerScreen) + 1) - 3;
+            int result = (int)((1 - scrollPosition) * (instList.Count - rowsPerScreen) + 1) - 3;
 
             if (result < 0)
             {

@@ -91,9 +91,9 @@ namespace PELVIREX
             }
         }
 
-        public int CalculateFirstLine(float v)
+        public int CalculateFirstLine(float scrollPosition)
         {
-            int result = (int)((1 - v) * (list.Count - rowsPerScreen) + 1) - 3;
+            int result = (int)((1 - scrollPosition) * (list.Count - rowsPerScreen) + 1) - 3;
 
             if (result < 0)
             {

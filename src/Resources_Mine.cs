@@ -385,12 +385,12 @@ public class Resources_Mine : SubView
                 if (sa.code == 100)
                 {
                     maxSpace = float.Parse(sa.data["maxSpace"].str, CultureInfo.InvariantCulture);
-                    freeSpace = float.Parse(sa.data["space"].str, CultureInfo.InvariantCulture);
+                    usedSpace = float.Parse(sa.data["space"].str, CultureInfo.InvariantCulture);
                     float messSpace = float.Parse(sa.data["messages_space"].str, CultureInfo.InvariantCulture);
-                    float percent = (freeSpace / maxSpace) * 100;
+                    float percent = (usedSpace / maxSpace) * 100;
 
-                    cloudText.text = string.Format(TextTranslationModule.GetWord("Wykorzystano {0}% ({1}) z {2}. {3} - zasoby, {4} - wiadomości."), percent.ToString("F0"), freeSpace.GetMemoryFormat(), maxSpace.GetMemoryFormat(), (freeSpace - messSpace).GetMemoryFormat(), messSpace.GetMemoryFormat());
-                    cloudBar.fillAmount = freeSpace / maxSpace;
+                    cloudText.text = string.Format(TextTranslationModule.GetWord("Wykorzystano {0}% ({1}) z {2}. {3} - zasoby, {4} - wiadomości."), percent.ToString("F0"), usedSpace.GetMemoryFormat(), maxSpace.GetMemoryFormat(), (usedSpace - messSpace).GetMemoryFormat(), messSpace.GetMemoryFormat());
+                    cloudBar.fillAmount = usedSpace / maxSpace;
                 }
             }
             else
@@ -415,7 +415,7 @@ public class Resources_Mine : SubView
     public Text friendID, cloudText;
     public Image cloudBar;
 
-    public float maxSpace, freeSpace, tempSpace = 0;
+    public float maxSpace, usedSpace, tempSpace = 0;
 
     private void LoadLocal()
     {
@@ -739,7 +739,7 @@ public class Resources_Mine : SubView
                                     UI.Dialogs.PopUpYesNo.Create("Zaakceptować udostępniamy zasób?", null, () =>
                                     {
 
-                                        if (freeSpace + float.Parse(rj.size, CultureInfo.InvariantCulture) > maxSpace)
+                                        if (usedSpace + float.Parse(rj.size, CultureInfo.InvariantCulture) > maxSpace)
                                         {
                                             UI.Dialogs.Information.Create("Uwaga!", "Brak wolnego miejsca w chmurze.");
                                         }

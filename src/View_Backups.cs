@@ -149,7 +149,7 @@ public class View_Backups : MonoBehaviourPELVIREX
             Archivizer.UnpackArchive(filePath, Application.persistentDataPath, LoadProgress, Loaded, delegate (Dictionary<string, object> parameters)
             {
                 bool otherUsersPackage = parameters.ContainsKey("USER_ID") && parameters["USER_ID"].ToString() != userID;
-                Debug.Log("Am I this package owner? : " + otherUsersPackage);
+                Debug.Log("Another user's package? : " + otherUsersPackage);
                 // The current data parts are deleted only once the archive's header has passed the check.
                 for (int i = 0; !otherUsersPackage && i < Data.customData.AllParts.Length; i++)
                 {

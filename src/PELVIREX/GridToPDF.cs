@@ -49,7 +49,7 @@ namespace PELVIREX
         public Transform gear;
 
         string pdfPath = "cyrorixPDF.pdf";
-        string catName = "CYRORIX_PDF";
+        string pdfFolder = "CYRORIX_PDF";
 
         public Button openBtn;
         public Button generateBtn;

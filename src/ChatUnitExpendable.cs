@@ -102,8 +102,6 @@ public class ChatUnitExpendable : MonoBehaviour, IClear
 
         if (mainPanel.transform.GetComponent<RectTransform>().sizeDelta.x > transform.parent.GetComponent<RectTransform>().rect.width)
         {
-            Vector2 v = mainPanel.transform.GetComponent<RectTransform>().sizeDelta;
-
             mainPanel.GetComponent<LayoutElement>().preferredWidth = transform.parent.GetComponent<RectTransform>().rect.width * maxPercentageWidth;
         }
 

@@ -47,7 +47,7 @@ namespace PELVIREX{
             }
         }
         /// <summary>
-        /// Holds "1" until CatchUserID runs. With GetUserID as shown, it becomes "NOT_ANDROID".
+        /// Holds "1" until CatchUserID runs; GetUserID then sets it to "NOT_ANDROID".
         /// </summary>
         private static string userID = "1";
         public static string UserID{
